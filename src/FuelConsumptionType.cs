@@ -1,0 +1,38 @@
+namespace QuateRio.Mobile.Core
+{
+    /// <summary>
+    /// km/l is the base unit, so each factor turns one of its units into km/l. For example, 10
+    /// km/gal × 0.264172052358148 ≈ 2.64 km/l.
+    /// </summary>
+    public class FuelConsumptionType : UnitType
+    {
+        public FuelConsumptionType()
+        {
+            FillUnitList();
+        }
+
+        private void FillUnitList()
+        {
+            Unit unit = new Unit();
+            unit.Name = "km/l";
+            unit.IsBase = true;
+            unit.ConversionFactor = 1;
+            units.Add(unit);
+
+            unit = new Unit();
+            unit.Name = "km/gal";
+            unit.ConversionFactor = 0.264172052358148;
+            units.Add(unit);
+
+            unit = new Unit();
+            unit.Name = "mpg";
+            unit.ConversionFactor = 0.164148903066869;
+            units.Add(unit);
+
+            unit = new Unit();
+            unit.Name = "m/l";
+            unit.ConversionFactor = 0.621371192;
+            units.Add(unit);
+        }
+    }
+}

@@ -1,0 +1,288 @@
+using QuateRio.Mobile.Core;
+using System;
+using System.Windows.Forms;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace QuateRio.Mobile.Core
+{
+    /// <summary>
+    /// Drives a list view of info records through reflection on the info list class named at
+    /// construction, keeping sort state and restoring the selected row after every reload.
+    /// </summary>
+    public class InfoListviewPresenter
+    {
+        int count;
+        public int GetCount() { return count;  }
+        IBindableListviewControl listView;
+        IServiceMgr serviceMgr;
+        IReflectionService reflector;
+        string infoListClassName = string.Empty, screenType = string.Empty, filter = string.Empty, pageName = string.Empty, className = string.Empty;
+        protected List<string> columnBindings = new List<string>();
+        ListSortDirection columnSortDirection;
+        int sortedColumn;
+        SearchMethod currentMethod;
+        /// <summary>
+        /// -1 means no row to restore. The alternate oid is a neighbouring row, used when the
+        /// stored row is gone after a reload.
+        /// </summary>
+        int lastSelectedOid = -1, alternateSelectedOid = -1; //stores the currently selected oid so when we do a refresh, we can select the same item in the report after the list has been filled with the current data.
+        object infoList = null;
+
+        public InfoListviewPresenter(IBindableListviewControl listView, IServiceMgr serviceMgr, string infoListClassName, string pageName, string className, string screenType, string filter)
+        {
+            this.listView = listView;
+            this.serviceMgr = serviceMgr;
+            this.screenType = screenType;
+            this.filter = filter;
+            this.pageName = pageName;
+            this.className = className;
+            //// We're binding to an info source so we'll can the DisplayColumnHeaders with a list of ColumnBindings to setup the bindings.
+            reflector = serviceMgr.GetService<IReflectionService>();
+            // Falls back to the generated "Versa" class when the named class is absent.
+            // SignsInspectionsSearchInfoList always takes the fallback, even when it exists.
+            if (!reflector.ClassExists(infoListClassName) || infoListClassName == "SignsInspectionsSearchInfoList")
+            {
+                this.infoListClassName = "Versa" + className + "SearchInfoList";
+            }
+            else
+                this.infoListClassName = infoListClassName;
+            columnBindings = (List<string>)reflector.InvokeStaticMethod(this.infoListClassName, "GetColumnBindings", null);
+            DisplayColumnHeaders();
+            listView.ColumnClicked += new ColumnClickedEventHandler(OnColumnClicked);
+            // sortedColumn must be set before ShowEntries, because GetSortExpression reads it. The
+            // sort direction keeps its default (Ascending) until a column is clicked.
+            sortedColumn = (int)reflector.InvokeStaticMethod(this.infoListClassName, "GetDefaultColumnToSort", null);
+            listView.FixColumnSortIndicator(sortedColumn);
+
+            // infoList is still null at this point, so this only clears the rows. Data appears
+            // after the first Refresh or FilterList.
+            ShowEntries();
+        }
+
+        void OnColumnClicked(int columnIndex)
+        {
+            // Captures the selection before ShowEntries clears the rows, so re-sorting keeps the
+            // same record selected.
+            StoreListPosition();
+            // Clicking the sorted column again toggles the direction. Clicking a new column always
+            // starts ascending.
+            if (sortedColumn == columnIndex)
+                columnSortDirection = (columnSortDirection == ListSortDirection.Descending) ? ListSortDirection.Ascending : ListSortDirection.Descending;
+            else
+            {
+                sortedColumn = columnIndex;
+                columnSortDirection = ListSortDirection.Ascending;
+            }
+            ShowEntries();
+        }
+
+        protected void DisplayColumnHeaders()
+        {
+            ColumnHeader[] colHeaders = (ColumnHeader[])reflector.InvokeStaticMethod(infoListClassName, "GetColumnHeaders", null);
+            foreach (ColumnHeader column in colHeaders)
+            {
+                //double everything to work right on hires device
+                if (MobileApp.IsScreenHiRes())
+                {
+                    // Header widths are doubled on high-resolution screens, e.g. 60 becomes 120.
+                    column.Width *= 2;
+                }
+                listView.AddColumn(column);
+            }
+        }
+
+        protected void UpdateInfoList()
+        {
+            //THere are two kinds of classes that deal with infolists, ones that are provided by the user 
+            //and thus shared with the User Layer and ones that are auto generated by the ValidateProject tool
+            //The Validate project tool generated class names are prefixed with Versa
+
+            if (infoListClassName.StartsWith("Versa"))
+            {
+                object[] p1;
+                // Generated "VersaSearch" lists always load every record and ignore the chosen
+                // filter method.
+                if (infoListClassName.StartsWith("VersaSearch"))
+                    p1 = new object[] { SearchMethod.All, pageName };
+                else
+                    p1 = new object[] { currentMethod, pageName };
+                infoList = reflector.InvokeStaticMethod(infoListClassName, "GetList", p1);
+            }
+            else
+            {
+                object[] p2;
+                // User-provided classes get a SearchMethod on Search screens and the filter string
+                // otherwise. Their GetList overloads must accept those argument types.
+                if (screenType == "Search")
+                    p2 = new object[] { currentMethod };
+                else
+                    p2 = new object[] { filter };
+                infoList = reflector.InvokeStaticMethod(infoListClassName, "GetList", p2);
+            }
+            ShowEntries();
+        }
+
+        protected void ShowEntries()
+        {
+            // Rows are cleared first, so a null list leaves the view empty rather than stale.
+            listView.ClearRows();
+            if (infoList == null)
+                return;
+            object[] p1 = { GetSortExpression(), columnSortDirection };
+            System.Collections.IList list = (System.Collections.IList)reflector.InvokeMethod(infoList, "GetSortedList", p1);
+            listView.ColumnBindings = columnBindings;
+            listView.List = list;
+            count = list.Count;
+            if (count > 0)
+            {
+                // Selects the restored row, or row 0 when neither stored oid is still in the list.
+                int rowToSelect = CalcRowToSelect();
+                listView.SelectRow(rowToSelect);
+            }
+        }
+
+        private string GetValue(object rowInstance, string propName)
+        {
+            object val = reflector.GetProperty(rowInstance, propName);
+            if (val == null)
+                return "";
+            string typeName = reflector.GetPropertyTypeFullName(rowInstance, propName);
+            if (typeName.CompareTo("System.Boolean") == 0)
+                return ((bool)val) ? "X" : "";
+            return val.ToString();
+        }
+
+        private string GetSortExpression()
+        {
+            object[] p1 = { sortedColumn };
+            return (string)reflector.InvokeStaticMethod(infoListClassName, "GetSortExpression", p1);
+        }
+
+        private void StoreListPosition()
+        {
+            lastSelectedOid = -1;
+            alternateSelectedOid = -1;
+            // Both oids are reset to -1 up front, so an empty list or no selection gives a default
+            // selection of row 0 afterwards.
+            if (count > 0)
+            {
+                int selectedRow = listView.GetSelectedRow();
+                if (selectedRow > -1)
+                {
+                    object[] rowNum = { selectedRow };
+                    object rowInstance = reflector.InvokeMethod(infoList, "GetInfo", rowNum);
+                    if (rowInstance != null)
+                    {
+                        lastSelectedOid = (int)reflector.GetProperty(rowInstance, "Oid");
+                        if (count >= 2)
+                        {
+                            // Takes the next row, or the previous one when the last row is
+                            // selected. With 5 rows and row 4 selected, the alternate is row 3.
+                            rowNum[0] = (selectedRow < count - 1) ? selectedRow + 1 : selectedRow - 1;
+                            rowInstance = reflector.InvokeMethod(infoList, "GetInfo", rowNum);
+                            if (rowInstance != null)
+                                alternateSelectedOid = (int)reflector.GetProperty(rowInstance, "Oid");
+                        }
+                    }
+                }
+            }
+        }
+
+        private int CalcRowToSelect()
+        {
+            if (infoList == null)
+                return 0;
+            // Only the lastSelectedOid is tried first. The neighbour is used only if that record
+            // disappeared, e.g. after it was deleted or filtered out.
+            if (lastSelectedOid != -1)
+            {
+                object[] p1 = { lastSelectedOid };
+                int row = (int)reflector.InvokeMethod(infoList, "GetIndex", p1);
+                if (row > -1)
+                    return row;
+            }
+            if (alternateSelectedOid != -1)
+            {
+                object[] p2 = { alternateSelectedOid };
+                int row = (int)reflector.InvokeMethod(infoList, "GetIndex", p2);
+                if (row > -1)
+                    return row;
+            }
+            return 0;
+        }
+
+        public void FilterList(int filterIndex)
+        {
+            StoreListPosition();
+            object[] p1 = { filterIndex };
+            // The filter index is mapped to a SearchMethod by the info list class.
+            // StoreListPosition runs first because UpdateInfoList replaces the list.
+            currentMethod = (SearchMethod)reflector.InvokeStaticMethod(infoListClassName, "GetFilterMethod", p1);
+            UpdateInfoList();
+        }
+
+        public void Refresh()
+        {
+            StoreListPosition();
+            UpdateInfoList();
+        }
+
+        public void ViewSelectedItem()
+        {
+            int selectedRow = listView.GetSelectedRow();
+            // Nothing happens when no row is selected or no list has been loaded.
+            if (selectedRow <= -1 || infoList == null)
+                return;
+
+            if (count < 1)
+                return;
+
+            object[] p1 = { selectedRow };
+            object infoRow = reflector.InvokeMethod(infoList, "GetInfo", p1);
+            // The row may be gone if the list changed under the selection.
+            if (infoRow == null)
+            {
+                serviceMgr.GetService<IMessageService>().DisplayMessage("Item no longer in list.", MessageType.Warning);
+                return;
+            }
+            int itemOid = (int)reflector.GetProperty(infoRow, "Oid");
+            // The record is checked on the device, via the pageName+className Exists method,
+            // before the edit screen opens.
+            System.Reflection.MethodInfo methInfo = serviceMgr.GetService<IProductsService>().FindMethod(pageName + className, "Exists");
+            p1[0] = itemOid;
+            bool exists = (bool)methInfo.Invoke(null, p1);
+            if (exists)
+            {
+                string url = "Mobile/Components/" + pageName + "/" + pageName + "/Edit?classname=" + pageName;
+                // Without a className the record itself is edited. Otherwise the parent record is
+                // opened, on a tab chosen by className, and it must still exist too.
+                if (string.IsNullOrEmpty(className))
+                    url += "&oid=" + itemOid;
+                else
+                {
+                    int parentOid = (int)reflector.GetProperty(infoRow, "ParentOid");
+                    methInfo = serviceMgr.GetService<IProductsService>().FindMethod(pageName, "Exists");
+                    p1[0] = parentOid;
+                    exists = (bool)methInfo.Invoke(null, p1);
+                    if (exists)
+                    {
+                        if (className == "Inspections")
+                            url += "&tab=Inspect";
+                        if (className == "Events")
+                            url += "&tab=Event";
+                        url += "&oid=" + parentOid;
+                    }
+                    else
+                    {
+                        serviceMgr.GetService<IMessageService>().DisplayMessage(pageName + " no longer exists on mobile device.", MessageType.Warning);
+                        return;
+                    }
+                }
+                serviceMgr.GetService<INavigationService>().ShowScreen(url);
+            }
+            else
+                serviceMgr.GetService<IMessageService>().DisplayMessage(pageName + className + " no longer exists on mobile device.", MessageType.Warning);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace QuateRio.Mobile.Core
+{
+	/// <summary>
+	/// Event names passed to IEventChannel. Publishers and subscribers must use identical strings.
+	/// </summary>
+	public static class MobileEventType
+	{
+    public static string AfterInsert = "AfterInsert";
+    public static string AfterUpdate = "AfterUpdate";
+    public static string AfterDelete = "AfterDelete";
+    public static string UnloadMapLayers = "UnloadMapLayers";
+    public static string SyncComplete = "SyncComplete";
+    /// <summary>
+    /// The field name and its string value differ. Subscribers must match the value "AfterMapLoad".
+    /// </summary>
+    public static string AfterMapLoap = "AfterMapLoad";
+    public static string MapRefresh = "MapRefresh";
+    public static string GPS = "GPS";
+  }
+}
