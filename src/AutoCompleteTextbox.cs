@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using QuateRio.Mobile.UI;
 
 namespace QuateRio.Mobile.Core
 {

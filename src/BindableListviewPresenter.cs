@@ -6,7 +6,6 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 using System.Data.SqlServerCe;
-using QuateRio.Mobile.Data;
 
 namespace QuateRio.Mobile.Core
 {

@@ -4,13 +4,9 @@ using QuateRio.Mobile.Common.Business;
 
 namespace QuateRio.Mobile.Core
 {
-	public delegate void SelectedIndexChangedHandler();
-	public delegate void SelectedAttachmentChangedHandler();
 	public delegate void ClearListHandler();
 	public delegate void ScreenResizeHandler();
 
-  public delegate void MagnifyAdd(string columnName, string tableName, FindFilter model, ColumnType columnType, FindElementOperator findOperator, string textValue, bool IsIgnoreCase);
-  public delegate void MagnifyRemove(FindFilterCriteria criteria);
 
 	public delegate void GridChanged();
 
@@ -174,18 +170,18 @@ namespace QuateRio.Mobile.Core
     // These are Recordsets in the business assembly that are not generated from
     // the Autogen tool, but are logically child objects.  Only some Products use them.
     // Sync, which the Products don't use - doesn't need to know about them.
-    void GetSpecialTablesInBusinessAssembly(System.Collections.Generic.List<QuateRio.Mobile.Common.Business.Recordset> customLookups,
-                                            System.Collections.Generic.List<QuateRio.Mobile.Common.Business.Recordset> rsetLookups,
-                                            System.Collections.Generic.List<QuateRio.Mobile.Common.Business.Recordset> ratesRsets);
+    void GetSpecialTablesInBusinessAssembly(System.Collections.Generic.List<Recordset> customLookups,
+                                            System.Collections.Generic.List<Recordset> rsetLookups,
+                                            System.Collections.Generic.List<Recordset> ratesRsets);
 
 
-		System.Collections.Generic.List<QuateRio.Mobile.Common.Business .Recordset> GetAllRecordsets();
-    System.Collections.Generic.List<QuateRio.Mobile.Common.Business.Recordset> GetAllEditableRecordsets();
+		System.Collections.Generic.List<Recordset> GetAllRecordsets();
+    System.Collections.Generic.List<Recordset> GetAllEditableRecordsets();
     
     void GetSpatialRecordsets(
-      System.Collections.Generic.List<QuateRio.Mobile.Common.Business .Recordset> pointRsets, 
-      System.Collections.Generic.List<QuateRio.Mobile.Common.Business .Recordset> linearRsets, 
-      System.Collections.Generic.List<QuateRio.Mobile.Common.Business .Recordset> polyRsets);
+      System.Collections.Generic.List<Recordset> pointRsets, 
+      System.Collections.Generic.List<Recordset> linearRsets, 
+      System.Collections.Generic.List<Recordset> polyRsets);
 
     void ClearLists();
 

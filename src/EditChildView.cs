@@ -1,4 +1,3 @@
-using ESRI.ArcGIS.Mobile.Controls;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -6,17 +5,11 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Windows.Forms;
-using CSLA;
-using ESRI.ArcGIS.Mobile.Style;
-using ESRI.ArcGIS.Mobile.Data;
 using OpenNETCF.Drawing.Imaging;
 
 namespace QuateRio.Mobile.Core
 {
     #region "Delegates"
-    public delegate void ButtonClickedEventHandler();
-    public delegate void SelectedAttachmentChangedHandler(string table, int oid);
-    public delegate void ScreenResizeHandler();
     #endregion
 
     /// <summary>

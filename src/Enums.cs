@@ -28,7 +28,7 @@ namespace QuateRio.Mobile.Core
 
   /// <summary>
   /// These numbers differ from FindElementOperator for the same names, for example IsNull is 6 here
-  /// and 7 there. Convert by name, not by casting.
+  /// and 10 there. Convert by name, not by casting.
   /// </summary>
   public enum FilterOperator
   {
@@ -44,21 +44,6 @@ namespace QuateRio.Mobile.Core
     Contains = 9
   }
 
-  public enum FindElementOperator
-  {
-    Equals = 0,
-    GreaterThan = 1,
-    LessThan = 2,
-    GreaterEqual = 3,
-    LessEqual = 4,
-    NotEqual = 5,
-    Is = 6,
-    IsNull = 7,
-    IsNotNull = 8,
-    StartsWith = 9,
-    Contains = 10,
-    None = 11
-  }
 
   public enum FindFieldType
   {

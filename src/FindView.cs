@@ -639,7 +639,7 @@ namespace QuateRio.Mobile.Core {
 
         private void UpdateAndOrCtrl()
         {
-            if (filterRows.Operand == FindConnectorType.And)
+            if (filterRows.Operand == Operand.AND)
                 andOrBtn.Image = imageService.AndOperand;
             else
                 andOrBtn.Image = imageService.OrOperand;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Windows.Forms.Design;
-using OpenNETCF.Windows.Forms;
-using OpenNETCF.ComponentModel;
 
 namespace QuateRio.Mobile.Core
 {
@@ -14,7 +12,6 @@ namespace QuateRio.Mobile.Core
 	/// </summary>
 	public class FlexView : System.Windows.Forms.UserControl
 	{
-		public delegate void BtnClickedEventHandler(string imgName);
 		public event BtnClickedEventHandler BtnClicked;
 
 		/// <summary> 

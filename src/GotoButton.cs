@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Reflection;
-using ESRI.ArcGIS.Mobile.Data;
 
 namespace QuateRio.Mobile.Core
 {

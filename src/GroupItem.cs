@@ -1,5 +1,4 @@
 using System.Drawing;
-using OpenNETCF.Windows.Forms;
 
 namespace QuateRio.Mobile.Core
 {

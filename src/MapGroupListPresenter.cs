@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using QuateRio.Mobile.Core;
-using QuateRio.Mobile.EventArguments;
 
 namespace QuateRio.Mobile.Core
 {

@@ -4,7 +4,6 @@ using System.Drawing;
 using ESRI.ArcGIS.Mobile;
 using ESRI.ArcGIS.Mobile.Geometries;
 using Microsoft.WindowsMobile.Status;
-using QuateRio.Appliance.SmartDevice;
 
 namespace QuateRio.Mobile.Core
 {

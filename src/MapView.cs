@@ -1,16 +1,9 @@
 using ESRI.ArcGIS.Mobile;
-using ESRI.ArcGIS.Mobile.SpatialReferences;
 using System.Windows.Forms;
 using ESRI.ArcGIS.Mobile.MobileServices;
-using OpenNETCF.Drawing;
 
 namespace QuateRio.Mobile.Core
 {
-    /// <summary>
-    /// Parameterless handler shared by the cancel and close buttons across views.
-    /// </summary>
-    public delegate void ButtonClickedEventHandler();
-
     public class MapView : System.Windows.Forms.UserControl, IMapView
     {
 

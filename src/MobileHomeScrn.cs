@@ -5,9 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using Microsoft.WindowsCE.Forms;
-using OpenNETCF.Windows.Forms;
-using OpenNETCF.ComponentModel;
-using OpenNETCF.Drawing;
 using Microsoft.WindowsMobile.Status;
 
 namespace QuateRio.Mobile.Core

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Microsoft.WindowsCE.Forms;
-using Csla.Validation;
 using Csla;
 using QuateRio.Mobile.Core;
 

@@ -7,8 +7,6 @@ namespace QuateRio.Mobile.Core
     /// </summary>
     public delegate void ScreenHandler(String uri);
 
-    public delegate void ScreenResizeHandler();
-
     /// <summary>
     /// This event is raised when a user is selecting a value to update a record.
     /// </summary>

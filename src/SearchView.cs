@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using QuateRio.Mobile.Comp;
 
 namespace QuateRio.Mobile.Core
 {

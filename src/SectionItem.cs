@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Collections.Generic;
 
-using OpenNETCF.Windows.Forms;
 
 namespace QuateRio.Mobile.Core
 {

@@ -2,10 +2,6 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using QuateRio.Mobile.Core;
-using QuateRio.Mobile.Data.Dao;
-using QuateRio.Mobile.Services;
-using QuateRio.WebService.Types;
-using QuateRio.WebService.Util;
 
 namespace QuateRio.Mobile.Core
 {

@@ -1,4 +1,3 @@
-using QuateRio.Mobile.msWebSync.FieldMobility;
 
 
 namespace QuateRio.Mobile.Core

@@ -5,7 +5,6 @@ using System.Drawing;
 
 namespace QuateRio.Mobile.Core
 {
-  public delegate void TimerUpdateHandler();
 
   /// <summary>
   /// Sync progress screen. It raises TimerUpdate every second until it is cancelled or KillTimer is

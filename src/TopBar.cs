@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using Microsoft.WindowsCE.Forms;
-using QuateRio.Mobile.Resources;
 using QuateRio.Mobile.Core;
 
 namespace QuateRio.Mobile.Core

@@ -1,5 +1,4 @@
 using System;
-using QuateRio.Mobile.UI;
 using QuateRio.Mobile.Core;
 
 namespace QuateRio.Mobile.Core

@@ -5,7 +5,7 @@ using Csla;
 
 namespace QuateRio.Mobile.Core
 {			
-	public class VersaEventsSearchInfo : ReadOnlyBase<VersaSearchInfo>
+	public class VersaEventsSearchInfo : ReadOnlyBase<VersaEventsSearchInfo>
 	{
 		int oid;
 		int parentOid;

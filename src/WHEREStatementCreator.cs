@@ -28,7 +28,7 @@ namespace QuateRio.Mobile.Core
                 where += String.Format("{0}{1}", andor, GetExpression(element));
                 // The joiner is set only after the first expression, so the result never starts
                 // with " and " or " or ".
-                andor = (operand == Operand.And) ? " and " : " or ";
+                andor = (operand == Operand.AND) ? " and " : " or ";
             }
 
             return where;

@@ -1,3 +1,4 @@
+using QuateRio.Mobile.Core;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -1,3 +1,4 @@
+using QuateRio.Mobile.Core;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Imaging;
