@@ -1,0 +1,27 @@
+#!/bin/bash
+# ./run.sh start [args]: build the start and run it from the install root (out/); ./run.sh test
+set -euo pipefail
+cd "$(dirname "$0")"
+cmd="${1:-start}"; shift || true
+case "$cmd" in
+start)
+  dotnet build start/QuateRioMobile.csproj -nologo -v q
+  # Install step: the map control's installer registers it (CoreScreenManager.ShowMap checks the key).
+  csharp -e 'Microsoft.Win32.Registry.LocalMachine.CreateSubKey("Software\\ESRI\\Mobile10.0").Close();'
+  cd out/system/bin
+  export MONO_IOMAP=all
+  if [ -z "${DISPLAY:-}" ]; then
+    # No screen: a virtual one the size of the device's (240x320).
+    exec xvfb-run -a -s "-screen 0 240x320x24" mono QuateRioMobile.exe "$@"
+  fi
+  exec mono QuateRioMobile.exe "$@";;
+test)
+  # Builds every project (the tests reference them all) and runs the tests under Mono and Xvfb.
+  dotnet build tests/QuateRio.Mobile.Tests.csproj -nologo -v q
+  runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+  rm -f out/test/results.xml
+  MONO_IOMAP=all xvfb-run -a mono "$runner" out/test/system/bin/QuateRio.Mobile.Tests.dll -noshadow -xml out/test/results.xml || rc=$?
+  python3 -c "import xml.etree.ElementTree as E; a=E.parse('out/test/results.xml').getroot().find('assembly'); print(int(a.get('passed')), 'passed,', int(a.get('failed'))+int(a.get('errors')), 'failed')"
+  exit "${rc:-0}";;
+*) echo "usage: $0 start|test [args]"; exit 2;;
+esac

@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using QuateRio.Mobile.Core;
+using Xunit;
+
+namespace QuateRio.Mobile.Tests
+{
+    /// <summary>The rules that the screens and the sync rest on, through the core's own classes.</summary>
+    public class RulesTests
+    {
+        [Fact]
+        public void UriSplitsPathComponentsAndParameters()
+        {
+            URI uri = new URI("Mobile/Components/Signs/Supports/Search?filter=Main&Oid=7&bad&auto=true");
+            Assert.Equal("Signs", uri.BaseComponent);
+            Assert.Equal("Supports", uri.SubComponent);
+            Assert.Equal("search", uri.GetOperation());
+            string filter = null; int oid = 0; bool auto = false;
+            Assert.True(uri.GetKeyValueString("FILTER", ref filter));
+            Assert.True(uri.GetKeyValueInt("oid", ref oid));
+            Assert.True(uri.GetKeyValueBool("auto", ref auto));
+            Assert.Equal("Main", filter);
+            Assert.Equal(7, oid);
+            Assert.True(auto);
+            Assert.False(uri.GetKeyValueString("bad", ref filter));
+            Assert.Equal("", new URI("Mobile/Home?").ParamString);
+        }
+
+        [Fact]
+        public void WhereStatementQuotesStringsAndJoinsWithTheOperand()
+        {
+            WHEREStatementCreator creator = new WHEREStatementCreator();
+            List<FilterElement> elements = new List<FilterElement>
+            {
+                new FilterElement("_ID", ColumnType.String, FilterOperator.Equals, "O'Brien"),
+                new FilterElement("_Count", ColumnType.Number, FilterOperator.LessThan, "3"),
+                new FilterElement("_Notes", ColumnType.String, FilterOperator.Contains, "x"),
+            };
+            Assert.Equal("(_ID = 'O''Brien') or ((_Count < 3) or (_Count is null)) or (_Notes like '%x%')",
+                creator.BuildWhereStatement(elements, Operand.OR));
+            elements.RemoveAt(2);
+            elements[1] = new FilterElement("_Route", ColumnType.String, FilterOperator.NotEqual, "A");
+            Assert.Equal("(_ID = 'O''Brien') and ((_Route <> 'A') or (_Route is null))",
+                creator.BuildWhereStatement(elements, Operand.AND));
+            Assert.Equal("", creator.BuildWhereStatement(new List<FilterElement>(), Operand.AND));
+        }
+
+        [Fact]
+        public void SyncErrorMapsServerTexts()
+        {
+            SyncError error = new SyncError("SignsRecordset", "Signs", "Sign", 5,
+                "System.Web.Services.Protocols.SoapException: Server was unable to process request. ---> X: Insert would create duplicate values in the index, primary key\nat ...",
+                "", 1, 1, 0);
+            Assert.Equal("New mobile record already exists on the server.  Please use the 'Remove From Device' option.", error.Message);
+            error = new SyncError("r", "c", "n", 1, "Before System.Web.Services.Protocols.SoapException: Server was unable to process request. ---> Word rest of it\r\nmore", "", 1, 1, 0);
+            Assert.Equal("Before  rest of it", error.Message);
+        }
+
+        [Fact]
+        public void QuantitiesParseAndConvertWithinTheirUnitType()
+        {
+            double? quantity = null; string unit = null;
+            QuantityEngine.Parse("12.5 ft", ref quantity, ref unit);
+            Assert.Equal(12.5, quantity);
+            Assert.Equal("ft", unit);
+            UnitTypeManager manager = new UnitTypeManager();
+            Assert.Equal(120.0, manager.ConvertUnit("2 hr", "min").Value, 6);
+            Assert.Equal(3.0, manager.ConvertUnit("3 ft", "lb").Value, 6);
+            Assert.Equal(24.0, QuantityEngine.IncreaseAmount("1 ft", "12 in").Value, 6);
+            Assert.Throws<MobileException>(() => manager.ConvertUnit("3", "m"));
+        }
+    }
+}
