@@ -23,6 +23,12 @@ namespace QuateRio.Mobile.MobileWebService {
             // service.
             this.Url = "http://localhost/QuateRioMobile/MobileService.asmx";
         }
+
+        // Mono's SOAP reader refuses the field ends (char 28, sent as &#x1C;) that .NET's reader
+        // takes, so the response is read with a private-use char in their place (FieldEndResponse).
+        protected override System.Net.WebResponse GetWebResponse(System.Net.WebRequest request) {
+            return new FieldEndResponse(base.GetWebResponse(request));
+        }
         
 		#region StartSync
         /// <summary>
@@ -497,7 +503,7 @@ namespace QuateRio.Mobile.MobileWebService {
                         oids,
                         deviceID,
                         newAction});
-            return ((string[])(results[0]));
+            return FieldEndResponse.Restore((string[])(results[0]));
         }
         
         public System.IAsyncResult BeginDownloadGeoconnectedLinearChanges(System.Data.DataSet ds, int[] oids, string deviceID, string newAction, System.AsyncCallback callback, object asyncState) {
@@ -521,7 +527,7 @@ namespace QuateRio.Mobile.MobileWebService {
                         ds,
                         deviceID,
                         newAction});
-            return ((string[])(results[0]));
+            return FieldEndResponse.Restore((string[])(results[0]));
         }
 
         public System.IAsyncResult BeginDownloadChanges(System.Data.DataSet ds, string deviceID, string newAction, System.AsyncCallback callback, object asyncState) {
@@ -1084,5 +1090,39 @@ namespace QuateRio.Mobile.MobileWebService {
             return ((int)(results[0]));
         }
 		#endregion
+    }
+
+    /// <summary>
+    /// A response whose body has each &amp;#x1C; field end as &amp;#xE01C;, which Mono's reader takes;
+    /// Restore puts char 28 back into the strings read.
+    /// </summary>
+    internal class FieldEndResponse : System.Net.WebResponse {
+        private readonly System.Net.WebResponse inner;
+
+        public FieldEndResponse(System.Net.WebResponse inner) {
+            this.inner = inner;
+        }
+
+        public static string[] Restore(string[] rows) {
+            for (int i = 0; rows != null && i < rows.Length; i++) {
+                rows[i] = rows[i].Replace('\uE01C', (char)28);
+            }
+            return rows;
+        }
+
+        public override System.IO.Stream GetResponseStream() {
+            System.IO.MemoryStream body = new System.IO.MemoryStream();
+            using (System.IO.Stream stream = inner.GetResponseStream()) {
+                stream.CopyTo(body);
+            }
+            string text = System.Text.Encoding.UTF8.GetString(body.ToArray()).Replace("&#x1C;", "&#xE01C;");
+            return new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(text));
+        }
+
+        public override string ContentType { get { return inner.ContentType; } set { } }
+        public override long ContentLength { get { return -1; } set { } }
+        public override System.Net.WebHeaderCollection Headers { get { return inner.Headers; } }
+        public override System.Uri ResponseUri { get { return inner.ResponseUri; } }
+        public override void Close() { inner.Close(); }
     }
 }
