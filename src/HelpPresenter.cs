@@ -1,0 +1,14 @@
+// Presenter of the Help screen, written from NavigationService.ShowHelp: NavigationService shows
+// the form's browser pane instead of the view for a presenter whose ScreenName is "Help".
+namespace QuateRio.Mobile.Core
+{
+    public class HelpPresenter : PresenterBase, IPresenter
+    {
+        public HelpPresenter(IHelpView view, string uri, IServiceMgr serviceMgr)
+            : base(uri)
+        {
+            // NavigationService compares this name to switch the browser pane on and off.
+            screen = "Help";
+        }
+    }
+}
