@@ -1,0 +1,25 @@
+// FindScreenService: the program's own IFindScreenService (Delegates.cs), written from its caller
+// FindPresenter: the Find screen's saved filter rows and its field list.
+namespace QuateRio.Mobile.Core
+{
+    /// <summary>
+    /// The filter rows are kept in filters\&lt;pagename&gt;.xml; the fields come from the recordset.
+    /// </summary>
+    public class FindScreenService : IFindScreenService
+    {
+        public FindElementInfoList GetFindElementInfoList(string pagename)
+        {
+            return FindElementInfoList.GetList(pagename);
+        }
+
+        public void SaveElementInfoList(FindElementInfoList infoList, string pagename)
+        {
+            infoList.WriteToFile(pagename);
+        }
+
+        public FindFieldInfoList GetFindFieldInfoList(Recordset recordset)
+        {
+            return FindFieldInfoList.GetList(recordset);
+        }
+    }
+}
