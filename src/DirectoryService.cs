@@ -15,8 +15,8 @@ namespace QuateRio.Mobile.Core
             {
                 // Taking \system\bin off the assembly folder gives the install root; for example
                 // "\Program Files\App\system\bin" becomes "\Program Files\App".
-                string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-                path = DeletePartOfPath(path, "\\system\\bin");
+                string path = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                path = DeletePartOfPath(path, Sep("\\system\\bin"));
                 if (IsTestDir())
                 {
                     // A CodeBase containing a "file:\" prefix marks a test run; the prefix is
@@ -25,6 +25,14 @@ namespace QuateRio.Mobile.Core
                 }
                 return path;
             }
+        }
+
+        /// <summary>
+        /// Gives a folder with the platform's separator (new Bitmap(...) is not covered by MONO_IOMAP).
+        /// </summary>
+        private static string Sep(string folder)
+        {
+            return folder.Replace('\\', Path.DirectorySeparatorChar);
         }
 
         /// <summary>
@@ -51,7 +59,7 @@ namespace QuateRio.Mobile.Core
         {
             get
             {
-                return BaseDir + "\\";
+                return BaseDir + Sep("\\");
             }
         }
 
@@ -63,9 +71,9 @@ namespace QuateRio.Mobile.Core
                 // from subfolders.
                 if (IsTestDir())
                 {
-                    return BaseDir + "\\";    
+                    return BaseDir + Sep("\\");    
                 }
-                return BaseDir + "\\data\\";    
+                return BaseDir + Sep("\\data\\");    
             }
         }
 
@@ -73,7 +81,7 @@ namespace QuateRio.Mobile.Core
         {
             get
             {
-                return BaseDir + "\\filters\\";
+                return BaseDir + Sep("\\filters\\");
             }
         }
 
@@ -83,9 +91,9 @@ namespace QuateRio.Mobile.Core
             {
                 if (IsTestDir())
                 {
-                    return BaseDir + "\\"; ;
+                    return BaseDir + Sep("\\"); ;
                 }
-                return BaseDir + "\\screens\\";
+                return BaseDir + Sep("\\screens\\");
             }
         }
         
@@ -93,7 +101,7 @@ namespace QuateRio.Mobile.Core
         {
             get
             {
-                return BaseDir + "\\system\\docs\\content\\mobile\\";
+                return BaseDir + Sep("\\system\\docs\\content\\mobile\\");
             }
         }
 
@@ -101,14 +109,14 @@ namespace QuateRio.Mobile.Core
         {
             get
             {
-                return BaseDir + "\\system\\images\\";
+                return BaseDir + Sep("\\system\\images\\");
             }
         }
         public static string MutcdDir
         {
             get
             {
-                return BaseDir + "\\system\\mutcd\\";
+                return BaseDir + Sep("\\system\\mutcd\\");
             }
         }
         
@@ -116,7 +124,7 @@ namespace QuateRio.Mobile.Core
         {
             get
             {
-                return BaseDir + "\\system\\bin\\";
+                return BaseDir + Sep("\\system\\bin\\");
             }
         }
 
@@ -124,7 +132,7 @@ namespace QuateRio.Mobile.Core
         {
             get
             {
-                return BaseDir + "\\system\\bin\\Pending\\";
+                return BaseDir + Sep("\\system\\bin\\Pending\\");
             }
         }
 
@@ -137,7 +145,7 @@ namespace QuateRio.Mobile.Core
                 string path = Settings.GetSetting("AttachmentsPath");
                 if (string.IsNullOrEmpty(path))
                 {
-                    path = BaseDir + "\\Attachments\\";
+                    path = BaseDir + Sep("\\Attachments\\");
                 }
                 return path;
             }
@@ -152,7 +160,7 @@ namespace QuateRio.Mobile.Core
                 string path = Settings.GetSetting("BaseMapPath");
                 if (string.IsNullOrEmpty(path))
                 {
-                    path = BaseDir + "\\Basemap\\";
+                    path = BaseDir + Sep("\\Basemap\\");
                 }
                 return path;
             }
@@ -164,7 +172,7 @@ namespace QuateRio.Mobile.Core
             {
                 string path = String.Empty;
                 
-                path = BaseDir + "\\TempBasemap\\";
+                path = BaseDir + Sep("\\TempBasemap\\");
                 
                 return path;
             }

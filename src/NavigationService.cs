@@ -359,9 +359,9 @@ namespace QuateRio.Mobile.Core
 
 		public void UpdateUI(EventHandler handler, EventArgs args)
 		{
-			object[] invokeArgs = new object[] { args };
-
-			mainWnd.Invoke(handler, invokeArgs);
+			// The handlers read the args from sender, as .NET passes a single Invoke argument;
+			// Mono's Invoke(EventHandler, object[]) throws, so the call is made here.
+			mainWnd.Invoke((MethodInvoker)delegate { handler(args, EventArgs.Empty); });
 		}
 
 		public object GetParameter()

@@ -1,0 +1,16 @@
+// AccelerationUnits: written from its caller UnitManager.GetUnitList; names from UnitManager.ConversionFactor (ft/s²) and the base m/s².
+namespace QuateRio.Mobile.Core
+{
+    public class AccelerationUnits : UnitCategory
+    {
+        private AccelerationUnits() { }
+
+        public static AccelerationUnits GetList()
+        {
+            AccelerationUnits units = new AccelerationUnits();
+            units.list.Add("ft/s²");
+            units.list.Add("m/s²");
+            return units;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+// ForceUnits: written from its caller UnitManager.GetUnitList; names from ForceType.
+namespace QuateRio.Mobile.Core
+{
+    public class ForceUnits : UnitCategory
+    {
+        private ForceUnits() { }
+
+        public static ForceUnits GetList()
+        {
+            ForceUnits units = new ForceUnits();
+            units.list.Add("N");
+            units.list.Add("dyn");
+            units.list.Add("kip");
+            units.list.Add("lbf");
+            return units;
+        }
+    }
+}

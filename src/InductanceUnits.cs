@@ -1,0 +1,16 @@
+// InductanceUnits: written from its caller UnitManager.GetUnitList; names from InductanceType.
+namespace QuateRio.Mobile.Core
+{
+    public class InductanceUnits : UnitCategory
+    {
+        private InductanceUnits() { }
+
+        public static InductanceUnits GetList()
+        {
+            InductanceUnits units = new InductanceUnits();
+            units.list.Add("H");
+            units.list.Add("mH");
+            return units;
+        }
+    }
+}
