@@ -126,7 +126,7 @@ namespace QuateRio.Mobile.Core
         }
 
         /// <summary>
-        /// Shows the page's text: the head, scripts and tags are dropped, block tags start new lines.
+        /// Shows the page's text: the head, scripts and tags are dropped, blocks start new lines.
         /// </summary>
         public void SetWebBrowserURL(Uri url)
         {
@@ -142,7 +142,9 @@ namespace QuateRio.Mobile.Core
             }
             text = Regex.Replace(text, @"<(head|script|style)\b.*?</\1\s*>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
             text = Regex.Replace(text, @"\s+", " ");
-            text = Regex.Replace(text, @"<(br|p|div|h\d|li|tr)\b[^>]*>", "\r\n", RegexOptions.IgnoreCase);
+            text = Regex.Replace(text, @"<(p|h\d)\b[^>]*>", "\r\n\r\n", RegexOptions.IgnoreCase);
+            text = Regex.Replace(text, @"<(br|div|tr)\b[^>]*>", "\r\n", RegexOptions.IgnoreCase);
+            text = Regex.Replace(text, @"<li\b[^>]*>", "\r\n- ", RegexOptions.IgnoreCase);
             text = WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", ""));
             text = Regex.Replace(text, @" *\r\n *", "\r\n");
             helpPane.Text = Regex.Replace(text, @"(\r\n){3,}", "\r\n\r\n").Trim();

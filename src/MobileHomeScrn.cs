@@ -305,6 +305,9 @@ namespace QuateRio.Mobile.Core
 
 		private void MobileHomeScrn_Paint(object sender, PaintEventArgs e)
 		{
+			// Mono still paints the screen after it was removed and its images unloaded.
+			if (imageSmall == null)
+				return;
 			Graphics g = e.Graphics;
 
 			// Let's draw the items to the screen.

@@ -1,0 +1,137 @@
+// The program's start: installs pending product modules, creates the device database when it is
+// missing, builds the main window and every service the core asks for, loads the products and shows
+// the Home screen (the order follows the dependencies in src/, notes/ui_startup.md 1.4).
+using System;
+using System.Collections.Generic;
+using System.Data.SqlServerCe;
+using System.Globalization;
+using System.IO;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using QuateRio.Mobile.Core;
+
+namespace QuateRio.Mobile.Start
+{
+    public static class Program
+    {
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            // The SQL text holds numbers and dates in the current culture's format, the sync thread's too.
+            CultureInfo culture = CultureInfo.GetCultureInfo("en-US");
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = culture;
+            Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = culture;
+
+            InstallPendingModules();
+            CreateDatabase();
+
+            MobileApp.SetScreenType(false);
+            MainForm form = new MainForm();
+            MobileApp.SetMainWnd(form);
+            IServiceMgr services = MobileApp.GetServiceMgr();
+
+            NavigationService navigationService = new NavigationService(form, form.GetVisibleHeight());
+            services.AddService<INavigationService>(navigationService);
+            ImageService imageService = new ImageService();
+            services.AddService<IImageService>(imageService);
+            TopBar topBar = new TopBar(navigationService, imageService);
+            form.Controls.Add(topBar);
+            services.AddService<IToolbarService>(topBar);
+
+            // The channel first: the data service, the GPS receiver and the map publish on it.
+            services.AddService<IEventChannel>(new EventChannel());
+            services.AddService<IMessageService>(new MessageService());
+            services.AddService<IReflectionService>(new ReflectionService());
+            IProductsService productsService = new ProductsService();
+            services.AddService<IProductsService>(productsService);
+            services.AddService<IDataService>(new DataService());
+            services.AddService<ISubscriberService>(new SubscriberService());
+            services.AddService<ICoordinateTransformService>(new CoordinateTransformService());
+            // IGPSService goes here: the GPS receiver (stubs/Gps), registered after the channel,
+            // with its StateChanged published on it as MobileEventType.GPS.
+            services.AddService<ISimpleLookupManager>(new SimpleLookupManager());
+            services.AddService<IFindScreenService>(new FindScreenService());
+            services.AddService<IAutoCompleteManager>(new AutoCompleteManager());
+            services.AddService<ICarryoverService>(new CarryoverService());
+            services.AddService<ISpatialEngine>(new SpatialEngine());
+            services.AddService<IUpdateService>(new UpdateService(DirectoryService.PendingDir, DirectoryService.BinDir));
+
+            bool resumeSync = productsService.LoadProducts();
+            // Tables that already match their recordsets keep their data (the list is trimmed in place).
+            DatabaseBuilder.ResetDatabase(new List<Recordset>(productsService.GetAllRecordsets()));
+            FlexViewManager.Reset();
+            new CoreScreenManager(navigationService, imageService, services);
+            navigationService.ShowScreen("Mobile/Home?");
+            if (resumeSync)
+            {
+                // The last run ended for a module update: the sync goes on once the window exists.
+                form.Shown += delegate { navigationService.ShowScreen("Mobile/Sync?skip=true"); };
+            }
+
+            Application.Run(form);
+            DbaseConnManager.CloseConnection();
+        }
+
+        /// <summary>
+        /// Sync leaves updated product modules in system/bin/Pending and asks for a restart: the
+        /// pending set replaces the installed modules.
+        /// </summary>
+        private static void InstallPendingModules()
+        {
+            string pending = DirectoryService.PendingDir;
+            string bin = DirectoryService.BinDir;
+            if (!Directory.Exists(pending) || Directory.GetFiles(pending).Length == 0)
+            {
+                return;
+            }
+            foreach (string file in Directory.GetFiles(bin))
+            {
+                if (file.EndsWith(".Business.dll", StringComparison.OrdinalIgnoreCase))
+                {
+                    File.Delete(file);
+                }
+            }
+            foreach (string file in Directory.GetFiles(pending))
+            {
+                File.Move(file, bin + Path.GetFileName(file));
+            }
+        }
+
+        /// <summary>
+        /// Creates data/QuateRioMobile.sdf with the fixed tables of schema.sql when it is missing.
+        /// </summary>
+        private static void CreateDatabase()
+        {
+            string file = DirectoryService.DataDir + "QuateRioMobile.sdf";
+            if (File.Exists(file))
+            {
+                return;
+            }
+            Directory.CreateDirectory(DirectoryService.DataDir);
+            File.Create(file).Close();
+            try
+            {
+                SqlCeConnection connection = DbaseConnManager.GetConnection();
+                string schema = Regex.Replace(File.ReadAllText(DirectoryService.BinDir + "schema.sql"), "--.*", "");
+                foreach (string sql in schema.Split(';'))
+                {
+                    if (sql.Trim().Length > 0)
+                    {
+                        using (SqlCeCommand command = new SqlCeCommand(sql, connection))
+                        {
+                            command.ExecuteNonQuery();
+                        }
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                // No half-made database is left for the next start to take as complete.
+                DbaseConnManager.CloseConnection();
+                File.Delete(file);
+                throw;
+            }
+        }
+    }
+}
