@@ -8,13 +8,19 @@ start)
   dotnet build start/QuateRioMobile.csproj -nologo -v q
   # Install step: the map control's installer registers it (CoreScreenManager.ShowMap checks the key).
   csharp -e 'Microsoft.Win32.Registry.LocalMachine.CreateSubKey("Software\\ESRI\\Mobile10.0").Close();'
+  # The replacement sync server on a free loopback port, stopped when the program ends.
+  port=$(python3 -c 'import socket; s=socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')
+  mono stubs/MobileServer/bin/Debug/net48/MobileServer.exe --port "$port" --data out/server \
+    --modules stubs/Signs/bin/Debug/net48 --forms stubs/Signs/screens &
+  trap 'kill $! 2>/dev/null' EXIT
+  set -- --server "http://127.0.0.1:$port/MobileService.asmx" "$@"
   cd out/system/bin
   export MONO_IOMAP=all
   if [ -z "${DISPLAY:-}" ]; then
     # No screen: a virtual one the size of the device's (240x320).
-    exec xvfb-run -a -s "-screen 0 240x320x24" mono QuateRioMobile.exe "$@"
+    xvfb-run -a -s "-screen 0 240x320x24" mono QuateRioMobile.exe "$@"; exit
   fi
-  exec mono QuateRioMobile.exe "$@";;
+  mono QuateRioMobile.exe "$@";;
 test)
   # Builds every project (the tests reference them all) and runs the tests under Mono and Xvfb.
   dotnet build tests/QuateRio.Mobile.Tests.csproj -nologo -v q

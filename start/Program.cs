@@ -15,8 +15,35 @@ namespace QuateRio.Mobile.Start
 {
     public static class Program
     {
+        /// <summary>
+        /// Command line: [--server URL] [track file]. The server address becomes the MobileServer
+        /// setting when that is empty; the track file feeds the GPS receiver (default track.nmea).
+        /// </summary>
         [STAThread]
         public static void Main(string[] args)
+        {
+            List<string> rest = new List<string>(args);
+            string server = null;
+            int at = rest.IndexOf("--server");
+            if (at >= 0 && at + 1 < rest.Count)
+            {
+                server = rest[at + 1];
+                rest.RemoveRange(at, 2);
+            }
+            string track = rest.Count > 0 ? Path.GetFullPath(rest[0]) : DirectoryService.BinDir + "track.nmea";
+            MainForm form = Start(new MessageService(), track);
+            if (!string.IsNullOrEmpty(server) && string.IsNullOrEmpty(Settings.GetSetting("MobileServer")))
+            {
+                Settings.SetSetting("MobileServer", server);
+            }
+            Application.Run(form);
+            DbaseConnManager.CloseConnection();
+        }
+
+        /// <summary>
+        /// Builds the program up to its Home screen: everything Main does before the message loop.
+        /// </summary>
+        public static MainForm Start(IMessageService messageService, string track)
         {
             // The SQL text holds numbers and dates in the current culture's format, the sync thread's too.
             CultureInfo culture = CultureInfo.GetCultureInfo("en-US");
@@ -41,15 +68,18 @@ namespace QuateRio.Mobile.Start
 
             // The channel first: the data service, the GPS receiver and the map publish on it.
             services.AddService<IEventChannel>(new EventChannel());
-            services.AddService<IMessageService>(new MessageService());
+            services.AddService<IMessageService>(messageService);
             services.AddService<IReflectionService>(new ReflectionService());
             IProductsService productsService = new ProductsService();
             services.AddService<IProductsService>(productsService);
             services.AddService<IDataService>(new DataService());
             services.AddService<ISubscriberService>(new SubscriberService());
             services.AddService<ICoordinateTransformService>(new CoordinateTransformService());
-            // IGPSService goes here: the GPS receiver (stubs/Gps), registered after the channel,
-            // with its StateChanged published on it as MobileEventType.GPS.
+            // The GPS receiver, registered after the channel it publishes its fixes on.
+            Gps.GpsReceiver gps = new Gps.GpsReceiver(track);
+            services.AddService<IGPSService>(gps);
+            services.GetService<IEventChannel>().Publish(MobileEventType.GPS, gps, "StateChanged");
+            gps.Start();
             services.AddService<ISimpleLookupManager>(new SimpleLookupManager());
             services.AddService<IFindScreenService>(new FindScreenService());
             services.AddService<IAutoCompleteManager>(new AutoCompleteManager());
@@ -68,9 +98,7 @@ namespace QuateRio.Mobile.Start
                 // The last run ended for a module update: the sync goes on once the window exists.
                 form.Shown += delegate { navigationService.ShowScreen("Mobile/Sync?skip=true"); };
             }
-
-            Application.Run(form);
-            DbaseConnManager.CloseConnection();
+            return form;
         }
 
         /// <summary>

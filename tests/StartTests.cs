@@ -1,0 +1,19 @@
+using System.Linq;
+using System.Windows.Forms;
+using QuateRio.Mobile.Core;
+using Xunit;
+
+namespace QuateRio.Mobile.Tests
+{
+    /// <summary>The start: the main window on Home, with the product's tables built.</summary>
+    public class StartTests
+    {
+        [Fact]
+        public void StartsOnHomeWithTheProductLoaded()
+        {
+            Assert.IsType<MobileHomeScrn>(TestProgram.Ui(() => TestProgram.View));
+            Assert.True(TestProgram.Services.GetService<IProductsService>().IsProductLoaded("Signs"));
+            Assert.Equal(0, System.Convert.ToInt32(TestProgram.Sql("SELECT COUNT(*) FROM _Signs")));
+        }
+    }
+}
