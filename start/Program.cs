@@ -41,6 +41,11 @@ namespace QuateRio.Mobile.Start
         }
 
         /// <summary>
+        /// The screens' registry, where a customer's own screen is added (AddModScreen).
+        /// </summary>
+        public static CoreScreenManager ScreenManager { get; private set; }
+
+        /// <summary>
         /// Builds the program up to its Home screen: everything Main does before the message loop.
         /// </summary>
         public static MainForm Start(IMessageService messageService, string track)
@@ -91,7 +96,7 @@ namespace QuateRio.Mobile.Start
             // Tables that already match their recordsets keep their data (the list is trimmed in place).
             DatabaseBuilder.ResetDatabase(new List<Recordset>(productsService.GetAllRecordsets()));
             FlexViewManager.Reset();
-            new CoreScreenManager(navigationService, imageService, services);
+            ScreenManager = new CoreScreenManager(navigationService, imageService, services);
             navigationService.ShowScreen("Mobile/Home?");
             if (resumeSync)
             {

@@ -11,6 +11,7 @@ namespace QuateRio.Mobile.Tests
         [Fact]
         public void StartsOnHomeWithTheProductLoaded()
         {
+            TestProgram.Ui(() => TestProgram.Navigation.ResetScreenStack());
             Assert.IsType<MobileHomeScrn>(TestProgram.Ui(() => TestProgram.View));
             Assert.True(TestProgram.Services.GetService<IProductsService>().IsProductLoaded("Signs"));
             Assert.Equal(0, System.Convert.ToInt32(TestProgram.Sql("SELECT COUNT(*) FROM _Signs")));

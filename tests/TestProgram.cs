@@ -23,6 +23,11 @@ namespace QuateRio.Mobile.Tests
         public static readonly TestMessages Messages = new TestMessages();
         private static MainForm form;
 
+        public static MainForm Form
+        {
+            get { Start(); return form; }
+        }
+
         public static IServiceMgr Services
         {
             get { Start(); return MobileApp.GetServiceMgr(); }
