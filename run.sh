@@ -3,11 +3,14 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 cmd="${1:-start}"; shift || true
+# Install step: the map control's installer registers it (CoreScreenManager.ShowMap checks the key).
+install_map() {
+  csharp -e 'Microsoft.Win32.Registry.LocalMachine.CreateSubKey("Software\\ESRI\\Mobile10.0").Close();'
+}
 case "$cmd" in
 start)
   dotnet build start/QuateRioMobile.csproj -nologo -v q
-  # Install step: the map control's installer registers it (CoreScreenManager.ShowMap checks the key).
-  csharp -e 'Microsoft.Win32.Registry.LocalMachine.CreateSubKey("Software\\ESRI\\Mobile10.0").Close();'
+  install_map
   # The replacement sync server on a free loopback port, stopped when the program ends.
   port=$(python3 -c 'import socket; s=socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')
   mono stubs/MobileServer/bin/Debug/net48/MobileServer.exe --port "$port" --data out/server \
@@ -24,6 +27,7 @@ start)
 test)
   # Builds every project (the tests reference them all) and runs the tests under Mono and Xvfb.
   dotnet build tests/QuateRio.Mobile.Tests.csproj -nologo -v q
+  install_map
   runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
   rm -f out/test/results.xml
   MONO_IOMAP=all xvfb-run -a mono "$runner" out/test/system/bin/QuateRio.Mobile.Tests.dll -noshadow -xml out/test/results.xml || rc=$?
