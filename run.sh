@@ -30,7 +30,7 @@ test)
   install_map
   runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
   rm -f out/test/results.xml
-  MONO_IOMAP=all xvfb-run -a mono "$runner" out/test/system/bin/QuateRio.Mobile.Tests.dll -noshadow -xml out/test/results.xml || rc=$?
+  MONO_IOMAP=all xvfb-run -a mono "$runner" out/test/system/bin/QuateRio.Mobile.Tests.dll -noshadow -noappdomain -xml out/test/results.xml || rc=$?
   python3 -c "import xml.etree.ElementTree as E; a=E.parse('out/test/results.xml').getroot().find('assembly'); print(int(a.get('passed')), 'passed,', int(a.get('failed'))+int(a.get('errors')), 'failed')"
   exit "${rc:-0}";;
 *) echo "usage: $0 start|test [args]"; exit 2;;
