@@ -126,6 +126,15 @@ namespace QuateRio.Mobile.Core {
             filterCombos.Add(filterCombo4);
             filterCombos.Add(filterCombo5);
 
+            // The device's combos take only their items (UpdateValues relies on it); the desktop's
+            // default style lets any text be typed.
+            for (int i = 0; i < 5; i++)
+            {
+                fieldCombos[i].DropDownStyle = ComboBoxStyle.DropDownList;
+                operatorCombos[i].DropDownStyle = ComboBoxStyle.DropDownList;
+                filterCombos[i].DropDownStyle = ComboBoxStyle.DropDownList;
+            }
+
             filterTextbox1.BorderStyle = BorderStyle.None;
             filterTextbox2.BorderStyle = BorderStyle.None;
             filterTextbox3.BorderStyle = BorderStyle.None;

@@ -78,6 +78,7 @@ namespace QuateRio.Mobile.Core
             // 
             // filterCombo
             // 
+            this.filterCombo.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.filterCombo.Font = new System.Drawing.Font("Tahoma", 7F, System.Drawing.FontStyle.Regular);
             this.filterCombo.Location = new System.Drawing.Point(127, 2);
             this.filterCombo.Name = "filterCombo";
