@@ -172,15 +172,19 @@ namespace QuateRio.Mobile.Core
                                 GraphicsUnit.Pixel,
                                 ia);
 
-                    //bottom middle
+                    //bottom middle, stretched by a transform: libgdiplus ignores the widths
+                    //when the source and destination heights are equal
+                    g.TranslateTransform(srcMiddle.X, srcMiddle.Y);
+                    g.ScaleTransform((float)srcMiddle.Width / (image.Width - 10), 1);
                      g.DrawImage(image,
-                                srcMiddle,
+                                new Rectangle(0, 0, image.Width - 10, image.Height),
                                 5,
                                 0,
                                 image.Width - 10,
                                 image.Height,
                                 GraphicsUnit.Pixel,
                                 ia);
+                    g.ResetTransform();
 
                     //bottom right
                     g.DrawImage(image,
