@@ -92,6 +92,10 @@ namespace QuateRio.Mobile.Core
 			{
 				StopTimer();
 				ProcessText();
+				// Mono validates (and so writes the binding) before LostFocus, so the completed
+				// text is written here too.
+				if (DataBindings.Count > 0)
+					DataBindings[0].WriteValue();
 			}
 		}
 

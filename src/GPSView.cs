@@ -13,7 +13,7 @@ namespace QuateRio.Mobile.Core
     {
         private const int FixQualityRow = 1, FixTypeRow = 2, XRow = 9, YRow = 10, AccuracyRow = 11;
         private static readonly string[] captions = { "Status:", "Fix Quality:", "Fix Type:", "Satellites in View:",
-            "Satellites in Solution:", "HDOP:", "PDOP:", "Latitude:", "Longitude:", "X:", "Y:", "Est. Accuracy:" };
+            "Sats in Solution:", "HDOP:", "PDOP:", "Latitude:", "Longitude:", "X:", "Y:", "Est. Accuracy:" };
 
         private System.ComponentModel.IContainer components = null;
         private Label[] captionLabels = new Label[captions.Length];

@@ -367,6 +367,7 @@ namespace QuateRio.Mobile.Core
 				if (collecion == null || collecion.Count == 0)
 				{
 					mapTip.Items = null;
+					Map.Invalidate();
 					return;
 				}
 				// One feature in one class shows a tip at the tap; several open the group list.

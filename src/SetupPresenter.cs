@@ -24,6 +24,8 @@ namespace QuateRio.Mobile.Core
         private string lastMobileServer;
         private string lastAttachPath;
         private string lastBasemapPath;
+        // Folder paths end in the platform's separator, as DirectoryService gives them.
+        private static readonly string Sep = Path.DirectorySeparatorChar.ToString();
 
         public SetupPresenter(ISetupView view, string uri, IServiceMgr serviceMgr) : base(uri)
 		{
@@ -96,12 +98,12 @@ namespace QuateRio.Mobile.Core
 
             if (view.AttachmentSavePath.Length > 0)
             {
-                if (!view.AttachmentSavePath.EndsWith(@"\"))
-                    view.AttachmentSavePath = view.AttachmentSavePath + @"\";
+                if (!view.AttachmentSavePath.EndsWith(Sep))
+                    view.AttachmentSavePath = view.AttachmentSavePath + Sep;
 
                 // Only the default attachments folder is created automatically. A folder typed by
                 // the user must already exist.
-                if (view.AttachmentSavePath == DirectoryService.QuateRioDir + @"Attachments\" && !System.IO.Directory.Exists(view.AttachmentSavePath))
+                if (view.AttachmentSavePath == DirectoryService.QuateRioDir + "Attachments" + Sep && !System.IO.Directory.Exists(view.AttachmentSavePath))
                 {
                     try
                     {
@@ -124,7 +126,7 @@ namespace QuateRio.Mobile.Core
                 serviceMgr.GetService<IMessageService>().DisplayMessage("Device Attachment Directory Field should not be empty.", MessageType.Error);
                 // Restores the default into the field so the next Close attempt has a usable
                 // value.
-                view.AttachmentSavePath = DirectoryService.QuateRioDir + @"Attachments\";
+                view.AttachmentSavePath = DirectoryService.QuateRioDir + "Attachments" + Sep;
                 return;
             }
 
@@ -210,16 +212,16 @@ namespace QuateRio.Mobile.Core
             if (view.BaseMapDirPath.Length <= 0)
             {
                 serviceMgr.GetService<IMessageService>().DisplayMessage("Device basemap directory field cannot be empty.", MessageType.Error);
-                view.BaseMapDirPath = DirectoryService.QuateRioDir + @"Basemap\";
+                view.BaseMapDirPath = DirectoryService.QuateRioDir + "Basemap" + Sep;
                 return false;
             }
 
-            if (!view.BaseMapDirPath.EndsWith(@"\"))
+            if (!view.BaseMapDirPath.EndsWith(Sep))
             {
-                view.BaseMapDirPath = view.BaseMapDirPath + @"\";
+                view.BaseMapDirPath = view.BaseMapDirPath + Sep;
             }
 
-            if (view.BaseMapDirPath == DirectoryService.QuateRioDir + @"Basemap\" && !System.IO.Directory.Exists(view.BaseMapDirPath))
+            if (view.BaseMapDirPath == DirectoryService.QuateRioDir + "Basemap" + Sep && !System.IO.Directory.Exists(view.BaseMapDirPath))
             {
                 // Unlike the attachments path, a failure to create this folder is not caught.
                 System.IO.Directory.CreateDirectory(view.BaseMapDirPath);

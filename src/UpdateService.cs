@@ -58,21 +58,21 @@ namespace QuateRio.Mobile.Core
 
         private string[] GetAllBusinessFileNamesFromPendingDir()
         {
-            return fileService.GetFiles(pendingDirectory, "*.Business.Dll");
+            return fileService.GetFiles(pendingDirectory, "*.Business.dll");
         }
 
         public string[] GetAllBusinessFileNamesFromBinDir()
         {
-            return fileService.GetFiles(binDirectory, "*.Business.Dll");
+            return fileService.GetFiles(binDirectory, "*.Business.dll");
         }
 
         /// <summary>
-        /// Keeps only the file name and puts it under dir, which must end in a backslash; for
+        /// Keeps only the file name and puts it under dir, which must end in a separator; for
         /// example "\a\b\X.Business.Dll" with dir "\bin\" gives "\bin\X.Business.Dll".
         /// </summary>
         private static string SwapSourceDirectories(string s, string dir)
         {
-            int index = s.LastIndexOf('\\');
+            int index = s.LastIndexOfAny(new char[] { '\\', '/' });
             if (index < 0)
             {
                 return s;

@@ -57,6 +57,35 @@ namespace QuateRio.Mobile.Tests
                 ui.IsBackground = true;
                 ui.Start();
                 Assert.True(ready.WaitOne(60000), "the program did not start");
+                boxCloser = new System.Threading.Timer(delegate { form.BeginInvoke((MethodInvoker)CloseMessageBoxes); }, null, 200, 200);
+            }
+        }
+
+        private static System.Threading.Timer boxCloser;
+
+        /// <summary>
+        /// Closes the boxes that the code shows with MessageBox.Show itself, as the user would: the
+        /// text goes to Messages, a Yes/No box takes its answer from Messages.Answers (No when none).
+        /// </summary>
+        private static void CloseMessageBoxes()
+        {
+            foreach (Form box in new ArrayList(Application.OpenForms))
+            {
+                if (box.GetType().Name != "MessageBoxForm" || !box.Visible)
+                {
+                    continue;
+                }
+                BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+                string text = (string)box.GetType().GetField("msgbox_text", hidden).GetValue(box);
+                if ((MessageBoxButtons)box.GetType().GetField("msgbox_buttons", hidden).GetValue(box) == MessageBoxButtons.YesNo)
+                {
+                    box.DialogResult = Messages.DisplayYesNoQuestion(text) ? DialogResult.Yes : DialogResult.No;
+                }
+                else
+                {
+                    Messages.DisplayMessage(text, MessageType.Warning);
+                    box.DialogResult = DialogResult.OK;
+                }
             }
         }
 

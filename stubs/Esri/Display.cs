@@ -25,6 +25,17 @@ namespace ESRI.ArcGIS.Mobile
             this.buffer = buffer;
         }
 
+        // A measuring display (the map's full-extent pass): nothing is drawn, the coordinates given to
+        // DrawPolygon and the symbols are kept in Measured, and the extent is unbounded.
+        internal Display(Map map)
+        {
+            OwnerMap = map;
+            Extent = map.GetFullExtent();
+            Measured = new CoordinateCollection();
+        }
+
+        internal CoordinateCollection Measured { get; private set; }
+
         public Map OwnerMap { get; private set; }
         public Graphics Graphics { get; private set; }
         public Envelope Extent { get; private set; }
@@ -40,6 +51,12 @@ namespace ESRI.ArcGIS.Mobile
         // Parts are filled even-odd, so inner rings are holes.
         public void DrawPolygon(Pen pen, Brush brush, Polygon polygon)
         {
+            if (Measured != null)
+            {
+                foreach (CoordinateCollection part in polygon.Parts)
+                    Measured.AddRange(part);
+                return;
+            }
             using (GraphicsPath path = new GraphicsPath(FillMode.Alternate))
             {
                 foreach (CoordinateCollection part in polygon.Parts)
@@ -175,12 +192,18 @@ namespace ESRI.ArcGIS.Mobile
 
         public void DrawPoint(Display display, Coordinate point)
         {
-            paintOperation.Draw(display.Graphics, display.ToClient(point));
+            if (display.Measured != null)
+                display.Measured.Add(point);
+            else
+                paintOperation.Draw(display.Graphics, display.ToClient(point));
         }
 
         public void DrawLine(Display display, Coordinate start, Coordinate end)
         {
-            paintOperation.Draw(display.Graphics, display.ToClient(start, end));
+            if (display.Measured != null)
+                display.Measured.AddRange(new Coordinate[] { start, end });
+            else
+                paintOperation.Draw(display.Graphics, display.ToClient(start, end));
         }
     }
 }

@@ -13,7 +13,8 @@ namespace ESRI.ArcGIS.Mobile
 {
     public class Map : Control
     {
-        private Envelope view, fullExtent;
+        private Envelope view, paintFullExtent;
+        private bool measuring;
         private MapAction currentMapAction;
         private Bitmap buffer;
 
@@ -32,20 +33,7 @@ namespace ESRI.ArcGIS.Mobile
         // Raised on every paint, after the layers are drawn.
         public new event EventHandler<MapPaintEventArgs> Paint;
 
-        // The real control takes it from the basemap; here the host sets it. While it is null the
-        // map is not valid and GetFullExtent gives the current view. Until SetExtent is called the
-        // map shows the full extent.
-        public Envelope FullExtent
-        {
-            get { return fullExtent == null ? null : new Envelope(fullExtent); }
-            set
-            {
-                fullExtent = value == null ? null : new Envelope(value);
-                Invalidate();
-            }
-        }
-
-        public bool IsValid { get { return fullExtent != null; } }
+        public bool IsValid { get { return MeasureFullExtent() != null; } }
 
         public MapAction CurrentMapAction
         {
@@ -66,9 +54,44 @@ namespace ESRI.ArcGIS.Mobile
             }
         }
 
+        // The real control takes the full extent from its basemap. This one has none: the full extent
+        // is where the graphic layers draw. While it is null (nothing drawn) the map is not valid and
+        // GetFullExtent gives the current view.
         public Envelope GetFullExtent()
         {
-            return fullExtent == null ? GetExtent() : new Envelope(fullExtent);
+            Envelope full = MeasureFullExtent();
+            return full == null ? GetExtent() : new Envelope(full);
+        }
+
+        // A measuring pass: each layer draws on a display that records the map coordinates it is
+        // given and whose full extent is unbounded. The union, at least a minimum size (for a single
+        // point: 1/50000 of the coordinates' magnitude, as the units are unknown), is widened by 10 %
+        // on each side. Measured again on every use (once per paint), so it follows the layers as their
+        // features change.
+        private Envelope MeasureFullExtent()
+        {
+            if (measuring)
+                return new Envelope(double.NegativeInfinity, double.NegativeInfinity, double.PositiveInfinity, double.PositiveInfinity);
+            if (paintFullExtent != null)
+                return paintFullExtent;
+            CoordinateCollection drawn;
+            measuring = true;
+            try
+            {
+                Display display = new Display(this);
+                foreach (MapGraphicLayer layer in MapGraphicLayers)
+                    layer.DrawLayer(display);
+                drawn = display.Measured;
+            }
+            finally
+            {
+                measuring = false;
+            }
+            if (drawn.Count == 0)
+                return null;
+            Envelope e = drawn.GetEnvelope();
+            double min = Math.Max(Math.Max(Math.Abs(e.XCenter), Math.Abs(e.YCenter)) / 50000, 1e-6);
+            return new Envelope(e.GetCenter(), Math.Max(e.Width, min) * 1.2, Math.Max(e.Height, min) * 1.2);
         }
 
         // A copy of the view: the requested extent widened to the shape of the client area.
@@ -117,9 +140,15 @@ namespace ESRI.ArcGIS.Mobile
             return new Coordinate(e.XMin + point.X * res, e.YMax - point.Y * res);
         }
 
+        // Until SetExtent is called the map shows the first full extent found.
         private Envelope View
         {
-            get { return new Envelope(view ?? fullExtent ?? new Envelope(0, 0, ViewWidth, ViewHeight)); }
+            get
+            {
+                if (view == null)
+                    view = MeasureFullExtent();
+                return new Envelope(view ?? new Envelope(0, 0, ViewWidth, ViewHeight));
+            }
         }
 
         // Map units per pixel (1 while the view has no size).
@@ -136,7 +165,8 @@ namespace ESRI.ArcGIS.Mobile
         private int ViewWidth { get { return Math.Max(ClientSize.Width, 1); } }
         private int ViewHeight { get { return Math.Max(ClientSize.Height, 1); } }
 
-        // Order: background, basemap layers (nothing to draw), graphic layers, Paint handlers.
+        // Order: background, basemap layers (nothing to draw), graphic layers, Paint handlers. The
+        // full extent is measured once for the whole paint.
         protected override void OnPaint(PaintEventArgs e)
         {
             if (buffer == null || buffer.Size != ClientSize)
@@ -145,14 +175,22 @@ namespace ESRI.ArcGIS.Mobile
                     buffer.Dispose();
                 buffer = new Bitmap(ViewWidth, ViewHeight);
             }
-            using (Graphics g = Graphics.FromImage(buffer))
+            paintFullExtent = MeasureFullExtent();
+            try
             {
-                g.Clear(BackColor);
-                Display display = new Display(this, g, buffer);
-                foreach (MapGraphicLayer layer in MapGraphicLayers)
-                    layer.DrawLayer(display);
-                if (Paint != null)
-                    Paint(this, new MapPaintEventArgs(display));
+                using (Graphics g = Graphics.FromImage(buffer))
+                {
+                    g.Clear(BackColor);
+                    Display display = new Display(this, g, buffer);
+                    foreach (MapGraphicLayer layer in MapGraphicLayers)
+                        layer.DrawLayer(display);
+                    if (Paint != null)
+                        Paint(this, new MapPaintEventArgs(display));
+                }
+            }
+            finally
+            {
+                paintFullExtent = null;
             }
             e.Graphics.DrawImage(buffer, 0, 0, buffer.Width, buffer.Height);
         }

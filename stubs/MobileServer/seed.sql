@@ -73,3 +73,24 @@ INSERT INTO _cgMUTCDCodes (_cgMUTCDCodesOid, _ID, _Description, _Attachment, _He
 INSERT INTO SimpleLookup (ValueOid, LookupType, ValueText) VALUES
     (1, 'cgRoutes', '1ST ST'), (2, 'cgRoutes', 'MAIN ST'), (3, 'cgRoutes', 'OAK AVE'), (4, 'cgRoutes', 'ELM ST'),
     (1, 'cgSignConditions', 'Good'), (2, 'cgSignConditions', 'Fair'), (3, 'cgSignConditions', 'Poor');
+
+-- The map's line and polygon layers (stubs/Signs/Spatial.cs): pavement markings and zones, their
+-- oids apart from the signs' (the recent-records list of the page keeps oids only).
+CREATE TABLE _Markings (_MarkingsOid int PRIMARY KEY, _ID nVarChar(250) NOT NULL, _Description nVarChar(250),
+    inserted int, updated int, saved int);
+CREATE TABLE _Markings_cgCoordinates (_cgCoordinatesOid int PRIMARY KEY, _MarkingsOid int NOT NULL, _OrderedId int,
+    _x float, _y float, _BreakFollows int, inserted int, updated int, saved int);
+CREATE TABLE _Zones (_ZonesOid int PRIMARY KEY, _ID nVarChar(250) NOT NULL, _Description nVarChar(250),
+    inserted int, updated int, saved int);
+CREATE TABLE _Zones_cgPCoordinates (_cgPCoordinatesOid int PRIMARY KEY, _ZonesOid int NOT NULL, _OrderedId int,
+    _x float, _y float, inserted int, updated int, saved int);
+
+INSERT INTO _Markings (_MarkingsOid, _ID, _Description) VALUES
+    (101, 'M1', 'Centre line MAIN ST'), (102, 'M2', 'Crosswalk OAK AVE');
+INSERT INTO _Markings_cgCoordinates (_cgCoordinatesOid, _MarkingsOid, _OrderedId, _x, _y, _BreakFollows) VALUES
+    (1, 101, 1, -93.26620, 44.97700, 0), (2, 101, 2, -93.26500, 44.97735, 0), (3, 101, 3, -93.26370, 44.97785, 0),
+    (4, 102, 1, -93.26425, 44.97790, 0), (5, 102, 2, -93.26395, 44.97750, 0);
+INSERT INTO _Zones (_ZonesOid, _ID, _Description) VALUES (201, 'Z1', 'School zone');
+INSERT INTO _Zones_cgPCoordinates (_cgPCoordinatesOid, _ZonesOid, _OrderedId, _x, _y) VALUES
+    (1, 201, 1, -93.26420, 44.97800), (2, 201, 2, -93.26360, 44.97800), (3, 201, 3, -93.26360, 44.97840),
+    (4, 201, 4, -93.26420, 44.97840);

@@ -74,7 +74,8 @@ namespace QuateRio.Mobile.Signs.Business
                 Field("SizeWidth", "String", "text", "Width"),
                 Field("InstallDate", "String", "date", "Installed"),
                 new FieldDefinition("Condition", "String", "lookup", "Condition", "cgSignConditions"),
-                new FieldDefinition("ReplacesID", "String", "lookup", "Replaces", "cgSigns"),
+                // The ID of another sign: it follows when the server renumbers that sign.
+                new FieldDefinition("ReplacesID", "String", "lookup", "Replaces", "cgSigns") { ReferencedTable = "_Signs", ReferencedField = "_ID" },
                 Field("Notes", "Memo", "text", "Notes"),
                 new FieldDefinition("x", "Double"),
                 new FieldDefinition("y", "Double"),

@@ -49,6 +49,9 @@ namespace QuateRio.Mobile.Signs.Business
         {
             syncPackets.Add(new SyncPacket(true, new List<Recordset> { new SignsRecordset(), new SignsEventsRecordset(),
                 new SignsInspectionsRecordset(), new SignsAttachmentsRecordset(), new SignsCoordinatesRecordset() }));
+            // The map's line and polygon layers (Spatial.cs).
+            syncPackets.Add(new SyncPacket(false, new List<Recordset> { new MarkingsRecordset(), new MarkingsCoordinatesRecordset() }));
+            syncPackets.Add(new SyncPacket(false, new List<Recordset> { new ZonesRecordset(), new ZonesPCoordinatesRecordset() }));
         }
     }
 }
