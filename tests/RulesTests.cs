@@ -56,6 +56,31 @@ namespace QuateRio.Mobile.Tests
         }
 
         [Fact]
+        public void SettingsAndDatabaseUtilitiesWorkOnTheDeviceDatabase()
+        {
+            TestProgram.Ui(delegate
+            {
+                Settings.SetSetting("RulesTestNumber", "12");
+                Settings.SetSetting("RulesTestNumber", "x");
+                Assert.Equal("x", Settings.GetSetting("RulesTestNumber"));
+                Assert.Equal(7, Settings.GetIntegerSetting("RulesTestNumber", 7));
+                Assert.Equal(0, Settings.GetIntegerSetting("RulesTestMissing"));
+                Settings.SetBoolSetting("RulesTestFlag", true);
+                Assert.True(Settings.GetBoolSetting("RulesTestFlag"));
+
+                Assert.True(DatabaseUtilities.DoesTableExist("_signs"));
+                Assert.False(DatabaseUtilities.DoesTableExist("_NoSuchTable"));
+                TestProgram.Sql("INSERT INTO _Signs (_SignsOid, _ID) VALUES (@oid, @id)", "@oid", 880001, "@id", "RULES-1");
+                Assert.Equal("RULES-1", DatabaseUtilities.GetIdFromOid("_Signs", 880001));
+                Assert.True(DatabaseUtilities.Exists("_Signs", "rules-1"));
+                DatabaseUtilities.DeleteRecord((Recordset)TestProgram.Services.GetService<IReflectionService>().CreateInstance("SignsRecordset"), 880001);
+                Assert.Equal("", DatabaseUtilities.GetIdFromOid("_Signs", 880001));
+                Assert.Equal("'O''Neil'", DatabaseUtilities.FormatStringValue("O'Neil"));
+                Assert.Equal("NULL", DatabaseUtilities.FormatStringValue(""));
+            });
+        }
+
+        [Fact]
         public void QuantitiesParseAndConvertWithinTheirUnitType()
         {
             double? quantity = null; string unit = null;
