@@ -539,6 +539,8 @@ namespace QuateRio.Mobile.Tests
             Assert.Equal(7.570823568, units.ConvertUnit("2 gal", "l").Value, 9);
             Assert.Equal(0.4046873, units.ConvertUnit("1 acre", "ha").Value, 9);
             Assert.Equal(2.0, QuantityEngine.DecreaseAmount("12 in", "3 ft").Value, 9);
+            Assert.Equal(3.0, units.ConvertUnit("3 ft", "lb").Value, 9);
+            Assert.Throws<MobileException>(() => units.ConvertUnit("3", "m"));
         }
 
         [Fact]

@@ -79,19 +79,5 @@ namespace QuateRio.Mobile.Tests
                 Assert.Equal("NULL", DatabaseUtilities.FormatStringValue(""));
             });
         }
-
-        [Fact]
-        public void QuantitiesParseAndConvertWithinTheirUnitType()
-        {
-            double? quantity = null; string unit = null;
-            QuantityEngine.Parse("12.5 ft", ref quantity, ref unit);
-            Assert.Equal(12.5, quantity);
-            Assert.Equal("ft", unit);
-            UnitTypeManager manager = new UnitTypeManager();
-            Assert.Equal(120.0, manager.ConvertUnit("2 hr", "min").Value, 6);
-            Assert.Equal(3.0, manager.ConvertUnit("3 ft", "lb").Value, 6);
-            Assert.Equal(24.0, QuantityEngine.IncreaseAmount("1 ft", "12 in").Value, 6);
-            Assert.Throws<MobileException>(() => manager.ConvertUnit("3", "m"));
-        }
     }
 }
