@@ -36,10 +36,7 @@ namespace QuateRio.Mobile.Tests
 
         private static int NewSign(string route, string support)
         {
-            int oid = Oids.Next(3000000, 4000000);
-            TestProgram.Sql("INSERT INTO _Signs (_SignsOid, _ID, _STREETNAME, _SupportID, _x, _y, inserted, updated, saved) VALUES (@oid, @id, @route, @support, 1.5, 2.5, 0, 0, 0)",
-                "@oid", oid, "@id", "ED" + oid, "@route", route, "@support", support);
-            return oid;
+            return TestProgram.NewSign("ED", "_STREETNAME", route, "_SupportID", support, "_x", 1.5, "_y", 2.5);
         }
 
         private static void Edit(int oid)
@@ -259,7 +256,7 @@ namespace QuateRio.Mobile.Tests
                 "@a", Oids.Next(), "@b", route + " BLVD", "@c", Oids.Next(), "@d", route + " AVE");
             string code = "T" + Oids.Next(100000, 999999);
             TestProgram.Sql("INSERT INTO _cgMUTCDCodes (_cgMUTCDCodesOid, _ID, _Description, _Attachment, _Height, _Width) VALUES (@oid, @id, 'Test stop', 'R1-1.bmp', '36 in', '36 in')",
-                "@oid", Oids.Next(3000000, 4000000), "@id", code);
+                "@oid", TestProgram.NewOid(), "@id", code);
             TestProgram.Services.GetService<ISimpleLookupManager>().Reset();
             TestProgram.Services.GetService<IProductsService>().ClearLists();
             TestProgram.Show("Mobile/Child/Add?childname=Signs&classname=Signs");

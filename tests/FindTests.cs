@@ -23,15 +23,12 @@ namespace QuateRio.Mobile.Tests
 
         private static int NewSign(string route, string installed)
         {
-            int oid = Oids.Next(100000, 900000);
-            TestProgram.Sql("INSERT INTO _Signs (_SignsOid, _ID, _STREETNAME, _InstallDate, inserted, updated, saved) VALUES (@oid, @id, @route, @date, 0, 0, 0)",
-                "@oid", oid, "@id", "F" + oid, "@route", route, "@date", installed);
-            return oid;
+            return TestProgram.NewSign("F", "_STREETNAME", route, "_InstallDate", installed);
         }
 
         private static int NewChild(string table, int sign, string columns, params object[] values)
         {
-            int oid = Oids.Next(100000, 900000);
+            int oid = TestProgram.NewOid();
             TestProgram.Sql("INSERT INTO _Signs_cg" + table + " (_cg" + table + "Oid, _SignsOid, " + columns + ") VALUES (@oid, @sign, @a, @b, @c)",
                 "@oid", oid, "@sign", sign, "@a", values[0], "@b", values[1], "@c", values[2]);
             return oid;

@@ -44,16 +44,10 @@ namespace QuateRio.Mobile.Tests
             }
         }
 
-        private static int NewOid()
-        {
-            return Random.Next(3000000, 4000000);
-        }
-
         /// <summary>A sign at x, y, announced as the edit screen announces a saved record.</summary>
         private static int Sign(double x, double y)
         {
-            int oid = NewOid();
-            TestProgram.Sql("INSERT INTO _Signs (_SignsOid, _ID, _x, _y, inserted, updated, saved) VALUES (@o, @id, @x, @y, 0, 0, 0)", "@o", oid, "@id", "MAP" + oid, "@x", x, "@y", y);
+            int oid = TestProgram.NewSign("MAP", "_x", x, "_y", y);
             Announce("_Signs", oid);
             return oid;
         }
@@ -61,7 +55,7 @@ namespace QuateRio.Mobile.Tests
         /// <summary>A marking (a line) with vertices given as x, y, break-follows triples.</summary>
         private static int Marking(params double[] v)
         {
-            int oid = NewOid();
+            int oid = TestProgram.NewOid();
             TestProgram.Sql("INSERT INTO _Markings (_MarkingsOid, _ID, _Description) VALUES (@o, @id, 'Test line')", "@o", oid, "@id", "M" + oid);
             for (int i = 0; i < v.Length / 3; i++)
             {
@@ -75,7 +69,7 @@ namespace QuateRio.Mobile.Tests
         /// <summary>A zone (a polygon) with its ring given as x, y pairs.</summary>
         private static int Zone(params double[] v)
         {
-            int oid = NewOid();
+            int oid = TestProgram.NewOid();
             TestProgram.Sql("INSERT INTO _Zones (_ZonesOid, _ID, _Description) VALUES (@o, @id, 'Test zone')", "@o", oid, "@id", "Z" + oid);
             for (int i = 0; i < v.Length / 2; i++)
             {
@@ -205,7 +199,7 @@ namespace QuateRio.Mobile.Tests
             TestProgram.Ui(() => TestProgram.Services.GetService<IDataService>().RaiseAfterDelete("_Signs", sign));
             Assert.Empty(Hits(Layer(map, "_Signs"), bx - 10, by - 10, bx + 10, by + 10));
 
-            int synced = NewOid();
+            int synced = TestProgram.NewOid();
             TestProgram.Sql("INSERT INTO _Signs (_SignsOid, _ID, _x, _y) VALUES (@o, @id, @x, @y)", "@o", synced, "@id", "SYNCED" + synced, "@x", bx, "@y", by);
             TestProgram.Ui(() => TestProgram.Services.GetService<IDataService>().RaiseSyncComplete());
             Assert.Equal(new[] { synced }, Hits(Layer(map, "_Signs"), bx - 10, by - 10, bx + 10, by + 10));

@@ -39,15 +39,6 @@ namespace QuateRio.Mobile.Tests
             });
         }
 
-        private static readonly Random Oids = new Random();
-
-        private static int NewSign(string id)
-        {
-            int oid = Oids.Next(2000000, 3000000);
-            TestProgram.Sql("INSERT INTO _Signs (_SignsOid, _ID, inserted, updated, saved) VALUES (@oid, @id, 0, 0, 0)", "@oid", oid, "@id", id + oid);
-            return oid;
-        }
-
         [Fact]
         public void HomeListsThePagesThenMapTwoToARowAndATapOpensThePage()
         {
@@ -101,7 +92,7 @@ namespace QuateRio.Mobile.Tests
         [Fact]
         public void ARecordOpenedForEditShowsInTheRecentListATapOpensItAndClearEmptiesIt()
         {
-            int oid = NewSign("PH-");
+            int oid = TestProgram.NewSign("PH-");
             TestProgram.Show("Mobile/PageHome?pagename=Signs");
             TestProgram.Show("Mobile/Child/Edit?childname=Signs&classname=Signs&oid=" + oid);
             TestProgram.Ui(() => TestProgram.Navigation.Back());
@@ -123,7 +114,7 @@ namespace QuateRio.Mobile.Tests
         [Fact]
         public void RecentListKeepsEachRecordOnceNewestFirstAndLeavesOutMissingOnes()
         {
-            int a = NewSign("A-"), b = NewSign("B-");
+            int a = TestProgram.NewSign("A-"), b = TestProgram.NewSign("B-");
             int gone = -a;
             MRUInfoList.ClearList("Signs");
             MRUInfoList.Add("Signs", a);

@@ -150,6 +150,34 @@ namespace QuateRio.Mobile.Tests
             return (T)found[0];
         }
 
+        private static int lastOid = 5000000;
+
+        /// <summary>An oid for a test's own row, new in this run.</summary>
+        public static int NewOid()
+        {
+            return Interlocked.Increment(ref lastOid);
+        }
+
+        /// <summary>
+        /// A sign row as a sync leaves it (not inserted, updated or saved) with the ID prefix + oid
+        /// and the other columns given as name, value pairs; returns its oid.
+        /// </summary>
+        public static int NewSign(string idPrefix, params object[] columnValues)
+        {
+            int oid = NewOid();
+            string columns = "_SignsOid, _ID, inserted, updated, saved", values = "@oid, @id, 0, 0, 0";
+            List<object> parameters = new List<object> { "@oid", oid, "@id", idPrefix + oid };
+            for (int i = 0; i + 1 < columnValues.Length; i += 2)
+            {
+                columns += ", " + columnValues[i];
+                values += ", @p" + i;
+                parameters.Add("@p" + i);
+                parameters.Add(columnValues[i + 1]);
+            }
+            Sql("INSERT INTO _Signs (" + columns + ") VALUES (" + values + ")", parameters.ToArray());
+            return oid;
+        }
+
         /// <summary>Runs SQL on the device database (test data and checks).</summary>
         public static object Sql(string sql, params object[] nameValues)
         {
