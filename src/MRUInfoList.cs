@@ -22,16 +22,11 @@ namespace QuateRio.Mobile.Core
         }
 
         /// <summary>
-        /// Puts the record at the top of its page's list. The page is the P of the class's
-        /// namespace QuateRio.Mobile.P.Business.
+        /// Puts the record at the top of its page's list: a page's records are of the top-level
+        /// class named as the page, the class that GetList reads them as.
         /// </summary>
-        public static void Add(string className, int oid)
+        public static void Add(string pageName, int oid)
         {
-            string pageName = className;
-            Type type = MobileApp.GetServiceMgr().GetService<IProductsService>().FindType(className);
-            if (type != null && type.Namespace != null)
-                pageName = StringUtils.GetRSetUIDFromNamespace(type.Namespace);
-
             List<int> oids = GetOids(pageName);
             oids.Remove(oid);
             oids.Insert(0, oid);
