@@ -11,8 +11,28 @@ case "$cmd" in
 start)
   dotnet build start/QuateRioMobile.csproj -nologo -v q
   install_map
-  # The replacement sync server on a free loopback port, stopped when the program ends.
-  port=$(python3 -c 'import socket; s=socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])')
+  # The replacement sync server, stopped when the program ends, on the port kept in out/server/port,
+  # so that the saved MobileServer setting reaches it again; a new free port only when that one is
+  # taken, and then a setting that held the old address follows (an address typed in Tools stays).
+  mkdir -p out/server
+  port=$(python3 - <<'EOF'
+import os, socket, sqlite3
+old = open("out/server/port").read().strip() if os.path.exists("out/server/port") else ""
+s = socket.socket()
+s.setsockopt(socket.SOL_SOCKET, socket.SO_REUSEADDR, 1)
+try:
+    s.bind(("127.0.0.1", int(old or 0)))
+except OSError:
+    s.bind(("127.0.0.1", 0))
+port = str(s.getsockname()[1])
+url = "http://127.0.0.1:%s/MobileService.asmx"
+if old and port != old and os.path.exists("out/data/QuateRioMobile.sdf"):
+    with sqlite3.connect("out/data/QuateRioMobile.sdf") as db:
+        db.execute("UPDATE Settings SET Value = ? WHERE Setting = 'MobileServer' AND Value = ?", (url % port, url % old))
+open("out/server/port", "w").write(port)
+print(port)
+EOF
+)
   mono stubs/MobileServer/bin/Debug/net48/MobileServer.exe --port "$port" --data out/server \
     --modules stubs/Signs/bin/Debug/net48 --forms stubs/Signs/screens &
   trap 'kill $! 2>/dev/null' EXIT
