@@ -157,6 +157,7 @@ namespace QuateRio.Mobile.Tests
             TestProgram.Ui(ResetDeviceDatabaseService.CleanDatabase);
             TestProgram.Sql("INSERT INTO _Signs (_SignsOid, _ID, _STREETNAME, inserted) VALUES (7101, 'UP-7101', 'ELM ST', 1)");
             TestProgram.Sql("INSERT INTO _Signs_cgInspections (_cgInspectionsOid, _SignsOid, _Rating, inserted) VALUES (7101, 7101, 'Good', 1)");
+            File.Delete(DirectoryService.ScreensDir + "_Signs.xml");
             SyncView view = Sync();
             Assert.Equal("Sync completed successfully", LastMessage);
             Assert.IsType<MobileHomeScrn>(View);
@@ -168,7 +169,7 @@ namespace QuateRio.Mobile.Tests
             Assert.Equal("S3", Device("SELECT _ID FROM _Signs WHERE _SignsOid=3"));
             Assert.Equal("Straighten post", Device("SELECT _Activity FROM _Signs_cgEvents WHERE _cgEventsOid=2"));
             Assert.Equal("OAK AVE", Device("SELECT ValueText FROM SimpleLookup WHERE LookupType='cgRoutes' AND ValueOid=3"));
-            Assert.True(File.Exists(DirectoryService.ScreensDir + "_Signs.xml"));
+            Assert.Contains("<TabControl Name=\"Markings\">", File.ReadAllText(DirectoryService.ScreensDir + "_Signs.xml"));
             // The module is the installed one: nothing is left to install.
             Assert.Empty(Directory.Exists(DirectoryService.PendingDir) ? Directory.GetFiles(DirectoryService.PendingDir) : new string[0]);
         }

@@ -193,7 +193,9 @@ namespace QuateRio.MobileServer
 
         /// <summary>
         /// The page's forms: every Class.xml of the forms folder whose class belongs to the page
-        /// (starts with the page name, and with no longer page name), merged into one MobileForm.
+        /// (starts with the page name, and with no longer page name; a top-level class of the
+        /// module that starts with no page name, such as Markings, goes with it), merged into one
+        /// MobileForm.
         /// </summary>
         public byte[] GetXMLFile(string device, string recordset)
         {
@@ -215,7 +217,7 @@ namespace QuateRio.MobileServer
                             owner = p;
                         }
                     }
-                    if (owner == page)
+                    if (owner == page || owner.Length == 0)
                     {
                         files.Add(file);
                     }
