@@ -1,4 +1,3 @@
-// AccelerationType: written from its caller UnitTypeManager; the only factor in src/ is ft/s² = 0.3048 m/s².
 namespace QuateRio.Mobile.Core
 {
     /// <summary>
@@ -16,8 +15,6 @@ namespace QuateRio.Mobile.Core
         {
             foreach (string name in AccelerationUnits.GetList())
             {
-                if (Contains(name))
-                    continue;
                 Unit unit = new Unit();
                 unit.Name = name;
                 unit.IsBase = (name == "m/s²");

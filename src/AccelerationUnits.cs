@@ -1,4 +1,3 @@
-// AccelerationUnits: written from its caller UnitManager.GetUnitList; names from UnitManager.ConversionFactor (ft/s²) and the base m/s².
 namespace QuateRio.Mobile.Core
 {
     public class AccelerationUnits : UnitCategory

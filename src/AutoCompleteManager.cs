@@ -1,6 +1,3 @@
-// AutoCompleteManager: the program's own IAutoCompleteManager (Delegates.cs), written from its
-// callers in src/ (FlexViewCtrlFactory, ThruLookupBinding, FindView): the products' auto-complete
-// lists, registered by namespace and lookup name with the static methods that build and clear them.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -1,5 +1,3 @@
-// BindableListviewControl: written from its callers in src/ (BindableListviewPresenter.cs,
-// InfoListviewPresenter.cs, ChildListviewPresenter.cs, SearchView.cs) and IBindableListviewControl.
 using System;
 using System.Collections;
 using System.Collections.Generic;

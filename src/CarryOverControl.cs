@@ -1,4 +1,3 @@
-// CarryOverControl: written from its callers in src/ (FlexViewCtrlFactory.CreateCarryOverCtrl, FlexView.StoreCarryOvers).
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -1,5 +1,3 @@
-// CascadeUpdateEngine: written from its caller SyncService.UpdateChangedRecords and the references that
-// the product's recordsets declare (FieldDefinition.ReferencedTable/ReferencedField, child parent links).
 using System;
 using System.Collections.Generic;
 using System.Data.SqlServerCe;

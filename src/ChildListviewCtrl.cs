@@ -1,5 +1,3 @@
-// ChildListviewCtrl: written from its callers in src/ (FlexViewCtrlFactory.CreateGridControl,
-// ChildListviewPresenter.cs, EditChildView.cs) and IChildListviewControl.
 namespace QuateRio.Mobile.Core
 {
     /// <summary>

@@ -1,6 +1,3 @@
-// CoordinateTransformService: the program's own ICoordinateTransformService (Delegates.cs), written
-// from its callers in src/ (GPSPresenter, MapToolBar, EditChildPresenter) and the CoordTrans*
-// settings that sync stores (SyncService.cs GetCoordinateTransformationSettings).
 using System;
 
 namespace QuateRio.Mobile.Core

@@ -1,5 +1,3 @@
-// DataService: the program's own IDataService (Delegates.cs), written from its callers in src/:
-// it announces saved, deleted and synced data, and its events are published on the event channel.
 using System;
 
 namespace QuateRio.Mobile.Core

@@ -1,4 +1,3 @@
-// EnergyUnits: written from its caller UnitManager.GetUnitList; names from EnergyType.
 namespace QuateRio.Mobile.Core
 {
     public class EnergyUnits : UnitCategory

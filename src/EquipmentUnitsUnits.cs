@@ -1,4 +1,3 @@
-// EquipmentUnitsUnits: written from its caller UnitManager.GetUnitList; nothing in src/ names its units, so the list is empty.
 namespace QuateRio.Mobile.Core
 {
     public class EquipmentUnitsUnits : UnitCategory

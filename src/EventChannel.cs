@@ -1,5 +1,3 @@
-// EventChannel: the program's own IEventChannel (Delegates.cs), written from its callers in src/:
-// services publish their .NET events under a MobileEventType name, screens subscribe by that name.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

@@ -1,4 +1,3 @@
-// FilterElement: written from its callers in src/ (FindElementInfoList.cs, WHEREStatementCreator.cs).
 namespace QuateRio.Mobile.Core
 {
     /// <summary>

@@ -1,5 +1,3 @@
-// FindScreenService: the program's own IFindScreenService (Delegates.cs), written from its caller
-// FindPresenter: the Find screen's saved filter rows and its field list.
 namespace QuateRio.Mobile.Core
 {
     /// <summary>

@@ -1,4 +1,3 @@
-// ForceUnits: written from its caller UnitManager.GetUnitList; names from ForceType.
 namespace QuateRio.Mobile.Core
 {
     public class ForceUnits : UnitCategory

@@ -1,5 +1,3 @@
-// The GPS status screen (Mobile/GPS), written from GPSPresenter and IGPSView: update count,
-// fix quality and type, satellites, DOPs, latitude/longitude, projected x/y, accuracy.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -91,19 +89,13 @@ namespace QuateRio.Mobile.Core
             ShowEstimatedAccuracy(false);
         }
 
-        /// <summary>
-        /// An empty (or null) value leaves that field as it was.
-        /// </summary>
         public void Update(string status, string fixQuality, string fixType, string satView, string satSolution,
             string hDOP, string pDOP, string lat, string lon, string x, string y, string accuracy)
         {
             string[] values = { status, fixQuality, fixType, satView, satSolution, hDOP, pDOP, lat, lon, x, y, accuracy };
             for (int i = 0; i < values.Length; i++)
             {
-                if (!string.IsNullOrEmpty(values[i]))
-                {
-                    valueLabels[i].Text = values[i];
-                }
+                valueLabels[i].Text = values[i];
             }
         }
 

@@ -1,5 +1,3 @@
-// GroupListControl: written from its callers in src/ (GroupListView.cs, MapGroupListPresenter.cs) and the
-// items it shows (GroupItem.cs, SectionItem.cs, RowItem, ListViewEventArgs.cs).
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;

@@ -1,5 +1,3 @@
-// Presenter of the Help screen, written from NavigationService.ShowHelp: NavigationService shows
-// the form's browser pane instead of the view for a presenter whose ScreenName is "Help".
 namespace QuateRio.Mobile.Core
 {
     public class HelpPresenter : PresenterBase, IPresenter

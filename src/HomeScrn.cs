@@ -1,6 +1,3 @@
-// The per-page home screen (Mobile/PageHome), written from PageHomeScrnPresenter and IHomeScrn:
-// Add, Find, two filter buttons, Clear and the recent-records list. Not MobileHomeScrn (the
-// products menu).
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,5 +1,3 @@
-// The help view's interface, written from HelpView.cs (which implements it) and HelpPresenter;
-// no caller uses a member, so it is a marker.
 namespace QuateRio.Mobile.Core
 {
     /// <summary>

@@ -1,4 +1,3 @@
-// InductanceUnits: written from its caller UnitManager.GetUnitList; names from InductanceType.
 namespace QuateRio.Mobile.Core
 {
     public class InductanceUnits : UnitCategory

@@ -1,5 +1,3 @@
-// The lookup pick list (Mobile/LookupSearch), written from LookupSearchPresenter and
-// ILookupSearchView: a filter box, Show All, the list, the record count, OK and Cancel.
 using System;
 using System.Drawing;
 using System.Windows.Forms;

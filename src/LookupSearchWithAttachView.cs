@@ -1,5 +1,3 @@
-// The lookup pick list with a picture (Mobile/LookupSearchWithAttach, e.g. MUTCD codes with the
-// sign image), written from LookupSearchWithAttachPresenter and ILookupSearchWithAttachView.
 using System;
 using System.Drawing;
 using System.IO;
@@ -46,16 +44,10 @@ namespace QuateRio.Mobile.Core
                 return;
             }
 
-            try
+            // Loaded from a copy so the file is not kept open.
+            using (Bitmap file = new Bitmap(imagePath))
             {
-                // Loaded from a copy so the file is not kept open.
-                using (Bitmap file = new Bitmap(imagePath))
-                {
-                    attachmentPictureBox.Image = new Bitmap(file);
-                }
-            }
-            catch (Exception)
-            {
+                attachmentPictureBox.Image = new Bitmap(file);
             }
         }
     }

@@ -1,5 +1,3 @@
-// MRUInfoList: written from its callers in src/ (EditChildPresenter.cs, QuateRio/Mobile/PageHomeScrnPresenter.cs)
-// and ResetDeviceDatabaseService.ResetMRULists, which deletes the Settings rows named "Recent...".
 using System;
 using System.Collections.Generic;
 
@@ -51,22 +49,15 @@ namespace QuateRio.Mobile.Core
             list.IsReadOnly = false;
             foreach (int oid in GetOids(pageName))
             {
-                try
-                {
-                    if (!reflector.Exists(pageName, oid))
-                        continue;
-                    object record = reflector.Get(pageName, oid);
-                    string entry = oid.ToString();
-                    if (reflector.DoesPropertyExist(record, "ID"))
-                        entry = Convert.ToString(reflector.GetProperty(record, "ID"));
-                    else if (reflector.DoesPropertyExist(record, "WorksheetID"))
-                        entry = Convert.ToString(reflector.GetProperty(record, "WorksheetID"));
-                    list.Add(new MRUInfo(oid, entry));
-                }
-                catch (Exception)
-                {
-                    // A record that cannot be read is left out, like one that no longer exists.
-                }
+                if (!reflector.Exists(pageName, oid))
+                    continue;
+                object record = reflector.Get(pageName, oid);
+                string entry = oid.ToString();
+                if (reflector.DoesPropertyExist(record, "ID"))
+                    entry = Convert.ToString(reflector.GetProperty(record, "ID"));
+                else if (reflector.DoesPropertyExist(record, "WorksheetID"))
+                    entry = Convert.ToString(reflector.GetProperty(record, "WorksheetID"));
+                list.Add(new MRUInfo(oid, entry));
             }
             list.IsReadOnly = true;
             return list;

@@ -1,6 +1,3 @@
-// The program's main window, written from its callers in src/ (NavigationService, MobileApp,
-// MobileTextbox, MobileTimeCtrl): it hosts the top bar, the screens, a menu for the screens that
-// nothing else opens, and a text pane for the help page (Mono has no HTML engine here).
 using System;
 using System.Drawing;
 using System.IO;

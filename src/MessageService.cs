@@ -1,5 +1,3 @@
-// MessageService: the program's own IMessageService (Delegates.cs), written from its callers in
-// src/: message boxes with the program's caption.
 using System;
 using System.Windows.Forms;
 

@@ -1,4 +1,3 @@
-// MobileBinding: written from its callers in src/ (FlexViewCtrlFactory.cs, FlexView.cs).
 using System.Windows.Forms;
 
 namespace QuateRio.Mobile.Core

@@ -1,4 +1,3 @@
-// MoneyRateType: written from its caller UnitTypeManager; names from MoneyRateUnits (BindableListviewPresenter.cs).
 namespace QuateRio.Mobile.Core
 {
     /// <summary>
@@ -16,8 +15,6 @@ namespace QuateRio.Mobile.Core
         {
             foreach (string name in MoneyRateUnits.GetList())
             {
-                if (Contains(name))
-                    continue;
                 Unit unit = new Unit();
                 unit.Name = name;
                 unit.IsBase = (name == "$/day");

@@ -1,6 +1,3 @@
-// ProductsService: the program's own IProductsService (Delegates.cs), written from its callers in
-// src/: loads the product modules QuateRio.Mobile.<Page>.Business from system\bin and answers for
-// their sync packets, recordsets and types.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -82,17 +79,10 @@ namespace QuateRio.Mobile.Core
             foreach (IModule module in loaded)
                 module.FinishLoad();
 
-            try
-            {
-                if (!Settings.GetBoolSetting(ResumeSyncSetting))
-                    return false;
-                Settings.SetSetting(ResumeSyncSetting, "");
-                return true;
-            }
-            catch (Exception)
-            {
+            if (!Settings.GetBoolSetting(ResumeSyncSetting))
                 return false;
-            }
+            Settings.SetSetting(ResumeSyncSetting, "");
+            return true;
         }
 
         public void UnloadProducts()

@@ -1,6 +1,3 @@
-// ReflectionService: the program's own IReflectionService (Delegates.cs), written from its callers
-// in src/: product and core classes reached by their simple name, and the business-object
-// conventions (static New<C>, Get<C>, Delete<C>, Exists; instance Save) called by name.
 using System;
 using System.ComponentModel;
 using System.Globalization;

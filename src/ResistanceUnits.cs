@@ -1,4 +1,3 @@
-// ResistanceUnits: written from its caller UnitManager.GetUnitList; names from ResistanceType.
 namespace QuateRio.Mobile.Core
 {
     public class ResistanceUnits : UnitCategory

@@ -1,4 +1,3 @@
-// RowItem: written from its callers in src/ (SectionItem.cs, MapRowItem.cs, MapGroupListPresenter.cs).
 namespace QuateRio.Mobile.Core
 {
     /// <summary>

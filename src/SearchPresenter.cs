@@ -1,6 +1,3 @@
-// Presenter of the search list (Mobile/SearchList), written from SearchView, InfoListviewPresenter
-// and the callers: PageHomeScrnPresenter (?pagename=P[&class=Inspections|Events]&screentype=Search),
-// FindPresenter and EditChildPresenter (?pagename=P&class= with a where clause as the parameter).
 using System.Windows.Forms;
 
 namespace QuateRio.Mobile.Core

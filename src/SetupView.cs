@@ -1,5 +1,3 @@
-// The Tools screen (Mobile/Tools), written from SetupPresenter and ISetupView: server address,
-// attachments and basemap folders, forms-only sync, the time list settings, Clean and Clear.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -170,28 +168,20 @@ namespace QuateRio.Mobile.Core
 
         public int TimeCtrlInterval
         {
-            get { return intervalCombo.SelectedIndex < 0 ? 2 : intervalCombo.SelectedIndex; }
-            set { SetIndex(intervalCombo, value); }
+            get { return intervalCombo.SelectedIndex; }
+            set { intervalCombo.SelectedIndex = value; }
         }
 
         public int TimeCtrlStart
         {
             get { return Math.Max(startCombo.SelectedIndex, 0); }
-            set { SetIndex(startCombo, value); }
+            set { startCombo.SelectedIndex = value; }
         }
 
         public int TimeCtrlEnd
         {
             get { return Math.Max(endCombo.SelectedIndex, 0); }
-            set { SetIndex(endCombo, value); }
-        }
-
-        /// <summary>
-        /// Out-of-range stored values are clamped into the list.
-        /// </summary>
-        private static void SetIndex(ComboBox combo, int value)
-        {
-            combo.SelectedIndex = Math.Min(Math.Max(value, 0), combo.Items.Count - 1);
+            set { endCombo.SelectedIndex = value; }
         }
 
         private void OnCloseBtnClick(object sender, EventArgs e)

@@ -1,6 +1,3 @@
-// SimpleLookupManager: the program's own ISimpleLookupManager (ISimpleLookupManager.cs), written
-// from its callers in src/ (SimpleLookup, SyncService, ResetDeviceDatabaseService): the simple
-// lookups that products register, with their values read from the SimpleLookup table.
 using System;
 using System.Collections.Generic;
 using System.Data.SqlServerCe;

@@ -1,5 +1,3 @@
-// SubscriberService: the program's own ISubscriberService (ISubscriberService.cs), written from its
-// callers in src/: the hub through which one screen hands a result to the screen that opened it.
 namespace QuateRio.Mobile.Core
 {
     /// <summary>

@@ -1,6 +1,3 @@
-// Presenter of the support search screen (Mobile/Components/<Page>/Supports/Search?filter=<route>),
-// written from CoreScreenManager, EditChildPresenter (which opens it and consumes SupportSelected)
-// and ISupportSearchView.
 using System;
 using System.Collections;
 using System.Collections.Generic;

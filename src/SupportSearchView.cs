@@ -1,6 +1,3 @@
-// The support search screen (Mobile/Components/Signs/Supports/Search), written from
-// ISupportSearchView and SupportSearchPresenter: a route box with an exact-match toggle, the
-// list of supports (support id, route, number of signs), Select and Close.
 using System;
 using System.Collections;
 using System.Drawing;

@@ -1,4 +1,3 @@
-// TemperatureUnits: written from its caller UnitManager.GetUnitList; names from TemperatureType.
 namespace QuateRio.Mobile.Core
 {
     public class TemperatureUnits : UnitCategory

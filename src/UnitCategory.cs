@@ -1,4 +1,3 @@
-// UnitCategory: written from its callers in src/ (the *Units classes, UnitControl.cs, UnitManager.cs).
 using System.Collections;
 using System.Collections.Generic;
 

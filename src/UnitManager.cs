@@ -18,8 +18,7 @@ namespace QuateRio.Mobile.Core
             double? factor = 1.0;
 
             // Keys are matched exactly and are case sensitive: "L" is a volume, "l/..." belongs to
-            // apply rates, and "C" differs from "cm". Some keys here use "2" where the category
-            // lists use "²", and those spellings are not interchangeable.
+            // apply rates, and "C" differs from "cm".
             switch (unit)
             {
                 case "ft/s²":
@@ -33,37 +32,37 @@ namespace QuateRio.Mobile.Core
                     // degrees.
                     factor = 57.295779513;
                     break;
-                case "cup/ft2":
+                case "cup/ft²":
                     factor = 2.54660184063;
                     break;
-                case "cup/in2":
+                case "cup/in²":
                     factor = 366.710428217365;
                     break;
-                case "cup/km2":
+                case "cup/km²":
                     factor = 0.000000236588;
                     break;
-                case "cup/m2":
+                case "cup/m²":
                     factor = 0.236588;
                     break;
-                case "cup/mi2":
+                case "cup/mi²":
                     factor = 0.0000000913467721;
                     break;
-                case "cup/yd2":
+                case "cup/yd²":
                     factor = 0.28295576108522;
                     break;
-                case "gal/ft2":
+                case "gal/ft²":
                     factor = 40.74565097781;
                     break;
-                case "gal/in2":
+                case "gal/in²":
                     factor = 5867.369951469628;
                     break;
-                case "gal/km2":
+                case "gal/km²":
                     factor = 0.00000378541;
                     break;
-                case "gal/m2":
+                case "gal/m²":
                     factor = 3.78541;
                     break;
-                case "gal/mi2":
+                case "gal/mi²":
                     factor = 0.000001461549125934;
                     break;
                 case "gal/yd²":
@@ -75,7 +74,7 @@ namespace QuateRio.Mobile.Core
                 case "l/in²":
                     factor = 1549.99589251;
                     break;
-                case "l/km2":
+                case "l/km²":
                     factor = 0.000001;
                     break;
                 case "l/mi²":
@@ -572,11 +571,8 @@ namespace QuateRio.Mobile.Core
         public static ApplyRateUnits GetList()
         {
             ApplyRateUnits units = new ApplyRateUnits();
-            // These keys use "²", while several ConversionFactor keys use "2", so those units fall
-            // through to a factor of 1.0. "cup/km²" is added twice, so the list holds a duplicate.
             units.list.Add("cup/ft²");
             units.list.Add("cup/in²");
-            units.list.Add("cup/km²");
             units.list.Add("cup/km²");
             units.list.Add("cup/m²");
             units.list.Add("cup/mi²");

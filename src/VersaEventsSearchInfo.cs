@@ -5,7 +5,7 @@ using Csla;
 
 namespace QuateRio.Mobile.Core
 {			
-	public class VersaEventsSearchInfo : ReadOnlyBase<VersaEventsSearchInfo>
+	public class VersaEventsSearchInfo : ReadOnlyBase<VersaSearchInfo>
 	{
 		int oid;
 		int parentOid;

@@ -1,5 +1,3 @@
-// VersaInspectionsSearchInfoList: written from its caller InfoListviewPresenter.cs (the "Versa" fallback
-// for class "Inspections") after VersaEventsSearchInfoList.cs, over VersaInspectionsSearchInfo.cs.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

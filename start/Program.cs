@@ -1,6 +1,6 @@
 // The program's start: installs pending product modules, creates the device database when it is
 // missing, builds the main window and every service the core asks for, loads the products and shows
-// the Home screen (the order follows the dependencies in src/, notes/ui_startup.md 1.4).
+// the Home screen (in the order of the dependencies in src/).
 using System;
 using System.Collections.Generic;
 using System.Data.SqlServerCe;

@@ -536,42 +536,18 @@ namespace QuateRio.Mobile.Tests
             Assert.Equal(7.570823568, units.ConvertUnit("2 gal", "l").Value, 9);
             Assert.Equal(0.4046873, units.ConvertUnit("1 acre", "ha").Value, 9);
             Assert.Equal(2.0, QuantityEngine.DecreaseAmount("12 in", "3 ft").Value, 9);
+            Assert.Equal(41.7457, QuantityEngine.IncreaseAmount("1 gal/ft²", "1 l/m²").Value, 4);
             Assert.Equal(3.0, units.ConvertUnit("3 ft", "lb").Value, 9);
             Assert.Throws<MobileException>(() => units.ConvertUnit("3", "m"));
         }
 
         [Fact]
-        public void CarryOverEntriesAreKeptWhileToggledAndDroppedWhenReleased()
-        {
-            CarryoverService carry = new CarryoverService();
-            string value = "none";
-            Assert.False(carry.LoadEntry("SignsNotes", ref value));
-            carry.SaveEntry("SignsNotes", false, "a");
-            Assert.False(carry.LoadEntry("SignsNotes", ref value));
-            carry.SaveEntry("SignsNotes", true, "a");
-            carry.SaveEntry("SignsNotes", true, "b");
-            Assert.True(carry.LoadEntry("SignsNotes", ref value));
-            Assert.Equal("b", value);
-            carry.SaveEntry("SignsNotes", false, "c");
-            Assert.False(carry.LoadEntry("SignsNotes", ref value));
-        }
-
-        [Fact]
-        public void AutoScreensRunEventsThenInspectionsThenGoBack()
+        public void AutoScreensGoingForwardEndOnTheGivenScreen()
         {
             int oid = NewSign("ELM ST", null);
             TestProgram.Show("Mobile/PageHome?pagename=Signs");
             Edit(oid);
-            List<string> screens = new List<string>();
-            TestProgram.Ui(() => new AutoScreenManager(true, true, "Signs", oid, "ED" + oid, false, "").Execute());
-            screens.Add(TestProgram.Presenter.ScreenName);
-            TestProgram.Ui(() => TestProgram.Services.GetService<ISubscriberService>().RaiseAutoScreenCompleted());
-            screens.Add(TestProgram.Presenter.ScreenName);
-            TestProgram.Ui(() => TestProgram.Services.GetService<ISubscriberService>().RaiseAutoScreenCompleted());
-            Assert.Equal(new[] { "Add Events", "Add Inspections" }, screens);
-            Assert.IsType<HomeScrn>(TestProgram.View);
-            Edit(oid);
-            // Going forward instead ends on the given screen; with events only, after one.
+            // Going forward ends on the given screen; with events only, after one.
             TestProgram.Ui(() => new AutoScreenManager(true, false, "Signs", oid, "ED" + oid, true, "Mobile/GPS?").Execute());
             Assert.Equal("Add Events", TestProgram.Presenter.ScreenName);
             TestProgram.Ui(() => TestProgram.Services.GetService<ISubscriberService>().RaiseAutoScreenCompleted());

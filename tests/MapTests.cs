@@ -38,9 +38,10 @@ namespace QuateRio.Mobile.Tests
                 TestProgram.Services.GetService<IEventChannel>().Publish(MobileEventType.GPS, this, "Fixed");
             }
 
-            public void Send(double lat, double lon, string fixType)
+            public void Send(double lat, double lon, string fixType, bool dops = true)
             {
-                TestProgram.Ui(() => Fixed(this, new GPSEventArgs(lat, lon, "9", "7", "1.1", "2.0", "GPS", fixType, "", "05/14/2024 15:30:00", "Test receiver")));
+                TestProgram.Ui(() => Fixed(this, dops ? new GPSEventArgs(lat, lon, "9", "7", "1.1", "2.0", "GPS", fixType, "", "05/14/2024 15:30:00", "Test receiver")
+                    : new GPSEventArgs(lat, lon, "", "", "", "", "GPS", fixType, "", "05/14/2024 15:30:00", "Test receiver")));
             }
         }
 
@@ -348,6 +349,9 @@ namespace QuateRio.Mobile.Tests
                 receiver.Send(44.9778, -93.2646, "3D");
                 Assert.Equal(ux + " m", Shown("X:"));
                 Assert.Equal(uy + " m", Shown("Y:"));
+                // A fix without satellites or DOPs shows them empty, not the last fix's.
+                receiver.Send(44.9778, -93.2646, "3D", false);
+                Assert.Equal(new[] { "", "", "", "" }, new[] { "Satellites in View:", "Sats in Solution:", "HDOP:", "PDOP:" }.Select(Shown));
                 select();
                 Assert.Equal(new[] { ux, uy }, selected.Last().Take(2).Cast<double>());
             }

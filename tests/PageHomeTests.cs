@@ -155,10 +155,11 @@ namespace QuateRio.Mobile.Tests
             }
         }
 
-        /// <summary>What the start does before its screens: the pending modules, then the products.</summary>
+        /// <summary>What the start does before its screens: the pending modules, the database, then the products.</summary>
         private static void InstallAndLoad()
         {
-            typeof(Program).GetMethod("InstallPendingModules", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            foreach (string step in new[] { "InstallPendingModules", "CreateDatabase" })
+                typeof(Program).GetMethod(step, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
             MobileApp.GetServiceMgr().AddService<ISimpleLookupManager>(new SimpleLookupManager());
             MobileApp.GetServiceMgr().AddService<IAutoCompleteManager>(new AutoCompleteManager());
             ProductsService products = new ProductsService();

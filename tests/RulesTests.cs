@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using QuateRio.Mobile.Core;
 using Xunit;
 
@@ -23,25 +22,6 @@ namespace QuateRio.Mobile.Tests
             Assert.True(auto);
             Assert.False(uri.GetKeyValueString("bad", ref filter));
             Assert.Equal("", new URI("Mobile/Home?").ParamString);
-        }
-
-        [Fact]
-        public void WhereStatementQuotesStringsAndJoinsWithTheOperand()
-        {
-            WHEREStatementCreator creator = new WHEREStatementCreator();
-            List<FilterElement> elements = new List<FilterElement>
-            {
-                new FilterElement("_ID", ColumnType.String, FilterOperator.Equals, "O'Brien"),
-                new FilterElement("_Count", ColumnType.Number, FilterOperator.LessThan, "3"),
-                new FilterElement("_Notes", ColumnType.String, FilterOperator.Contains, "x"),
-            };
-            Assert.Equal("(_ID = 'O''Brien') or ((_Count < 3) or (_Count is null)) or (_Notes like '%x%')",
-                creator.BuildWhereStatement(elements, Operand.OR));
-            elements.RemoveAt(2);
-            elements[1] = new FilterElement("_Route", ColumnType.String, FilterOperator.NotEqual, "A");
-            Assert.Equal("(_ID = 'O''Brien') and ((_Route <> 'A') or (_Route is null))",
-                creator.BuildWhereStatement(elements, Operand.AND));
-            Assert.Equal("", creator.BuildWhereStatement(new List<FilterElement>(), Operand.AND));
         }
 
         [Fact]

@@ -85,7 +85,15 @@ namespace QuateRio.Mobile.Tests
 
             public IPresenter GetPresenter(UserControl view, string uri, IServiceMgr serviceMgr)
             {
-                return new HelpPresenter(null, uri, serviceMgr);
+                return new LocatePresenter(uri);
+            }
+        }
+
+        private class LocatePresenter : PresenterBase
+        {
+            public LocatePresenter(string uri) : base(uri)
+            {
+                screen = "Locate";
             }
         }
 
@@ -94,7 +102,10 @@ namespace QuateRio.Mobile.Tests
         {
             TestProgram.Ui(() => Program.ScreenManager.AddModScreen(new LocateModification()));
             TestProgram.Show("Mobile/Locate?");
-            Assert.Equal("Locate", TestProgram.Ui(() => TestProgram.View.Name));
+            Control view = TestProgram.View;
+            Assert.Equal("Locate", TestProgram.Ui(() => view.Name));
+            Assert.Same(TestProgram.Form, TestProgram.Ui(() => view.Parent));
+            Assert.True(TestProgram.Ui(() => view.Visible));
         }
     }
 }

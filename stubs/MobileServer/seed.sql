@@ -1,6 +1,6 @@
 -- Seed of the sync server replacement's SQLite database, run once when the data folder has none.
 -- Product tables are laid out as the device's DatabaseBuilder makes them (DDLStatementCreator:
--- fields of notes/product_contract.md section 4 in order, first one the key, then the bookkeeping
+-- the fields of stubs/Signs/Recordsets.cs in order, first one the key, then the bookkeeping
 -- columns); the NOT NULL marks are the server's own rules for uploaded rows.
 
 CREATE TABLE _Signs (_SignsOid int PRIMARY KEY, _ID nVarChar(250) NOT NULL, _STREETNAME nVarChar(250),

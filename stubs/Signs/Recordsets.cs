@@ -1,6 +1,6 @@
 // Sample product module (stand-in for the customer's generated Signs business module), written
-// from the core's callers in src/: the recordsets, i.e. the tables (notes/product_contract.md §4;
-// the field order is the download's wire order and the DatabaseBuilder's column order).
+// from the core's callers in src/: the recordsets, i.e. the tables (the field order is the
+// download's wire order and the DatabaseBuilder's column order).
 using System.Collections.Generic;
 using QuateRio.Mobile.Core;
 
