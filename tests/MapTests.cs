@@ -40,8 +40,8 @@ namespace QuateRio.Mobile.Tests
 
             public void Send(double lat, double lon, string fixType, bool dops = true)
             {
-                TestProgram.Ui(() => Fixed(this, dops ? new GPSEventArgs(lat, lon, "9", "7", "1.1", "2.0", "GPS", fixType, "", "05/14/2024 15:30:00", "Test receiver")
-                    : new GPSEventArgs(lat, lon, "", "", "", "", "GPS", fixType, "", "05/14/2024 15:30:00", "Test receiver")));
+                Func<string, string> given = value => dops ? value : "";
+                TestProgram.Ui(() => Fixed(this, new GPSEventArgs(lat, lon, given("9"), given("7"), given("1.1"), given("2.0"), "GPS", fixType, "", "05/14/2024 15:30:00", "Test receiver")));
             }
         }
 
