@@ -26,12 +26,12 @@ namespace QuateRio.Mobile.Core
 
             unit = new Unit();
             unit.Name = "mpg";
-            unit.ConversionFactor = 0.164148903066869;
+            unit.ConversionFactor = 0.425143707430272;
             units.Add(unit);
 
             unit = new Unit();
             unit.Name = "m/l";
-            unit.ConversionFactor = 0.621371192;
+            unit.ConversionFactor = 1.609344;
             units.Add(unit);
         }
     }

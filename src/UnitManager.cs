@@ -178,10 +178,10 @@ namespace QuateRio.Mobile.Core
                     factor = 0.264172052358148;
                     break;
                 case "mpg":
-                    factor = 0.164148903066869;
+                    factor = 0.425143707430272;
                     break;
                 case "m/l":
-                    factor = 0.621371192;
+                    factor = 1.609344;
                     break;
                 case "mH":
                     factor = 0.001;

@@ -65,7 +65,7 @@ namespace QuateRio.Mobile.Core
 
       unit = new Unit();
       unit.Name = "qt";
-      unit.ConversionFactor = .94625;
+      unit.ConversionFactor = .946352946;
       units.Add(unit);
 
       unit = new Unit();

@@ -534,6 +534,11 @@ namespace QuateRio.Mobile.Tests
             Assert.Equal(5280.0, units.ConvertUnit("1 mi", "ft").Value, 6);
             Assert.Equal(1.0, units.ConvertUnit("100 cm", "m").Value, 9);
             Assert.Equal(7.570823568, units.ConvertUnit("2 gal", "l").Value, 9);
+            Assert.Equal(0.946352946, units.ConvertUnit("1 qt", "l").Value, 9);
+            Assert.Equal(212.0, units.ConvertUnit("100 C", "F").Value, 9);
+            Assert.Equal(273.15, units.ConvertUnit("0 C", "K").Value, 9);
+            Assert.Equal(0.425143707, units.ConvertUnit("1 mpg", "km/l").Value, 9);
+            Assert.Equal(1.609344, units.ConvertUnit("1 m/l", "km/l").Value, 9);
             Assert.Equal(0.4046873, units.ConvertUnit("1 acre", "ha").Value, 9);
             Assert.Equal(2.0, QuantityEngine.DecreaseAmount("12 in", "3 ft").Value, 9);
             Assert.Equal(41.7457, QuantityEngine.IncreaseAmount("1 gal/ft²", "1 l/m²").Value, 4);
