@@ -67,6 +67,8 @@ namespace QuateRio.Mobile.Core
 						maxWidth = newWidth;
 					contextMenu1.MenuItems.Add(MenuItem);
 				}
+				g.Dispose();
+				bitmap.Dispose();
 
 				Width = (int)maxWidth;
 			}
