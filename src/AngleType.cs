@@ -21,7 +21,7 @@ namespace QuateRio.Mobile.Core
 
             unit = new Unit();
             unit.Name = @"grad";
-            unit.ConversionFactor = 0.899996375;
+            unit.ConversionFactor = 0.9;
             units.Add(unit);
 
             unit = new Unit();

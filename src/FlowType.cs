@@ -48,7 +48,7 @@ namespace QuateRio.Mobile.Core
 
             unit = new Unit();
             unit.Name = "yd³/m";
-            unit.ConversionFactor = 0.012737180961;
+            unit.ConversionFactor = 0.012742580961;
             this.units.Add(unit);
 
             unit = new Unit();

@@ -25,7 +25,7 @@ namespace QuateRio.Mobile.Core
                     factor = 0.3048;
                     break;
                 case "grad":
-                    factor = 0.899996375;
+                    factor = 0.9;
                     break;
                 case "rad":
                     // Turns radians into degrees, since 1 rad ≈ 57.2958°, so angles are based on
@@ -151,7 +151,7 @@ namespace QuateRio.Mobile.Core
                     factor = 0.0166666666666667;
                     break;
                 case "yd³/m":
-                    factor = 0.012737180961;
+                    factor = 0.012742580961;
                     break;
                 case "yd³/s":
                     factor = 0.76455485766;
