@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
+using System.Globalization;
 
 using System.Data.SqlServerCe;
 using Csla.Data;
@@ -110,9 +111,9 @@ namespace QuateRio.Mobile.Core
         {
             if (value == null)
                 return "NULL";
-            // ToString uses the current culture, so on a device whose culture uses a comma decimal
-            // separator, 1.5 becomes "1,5" in the SQL text.
-            return value.ToString();
+            // Written with the invariant culture, so 1.5 stays "1.5" in the SQL text on a device
+            // whose culture uses a comma decimal separator.
+            return ((double)value).ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -148,7 +149,7 @@ namespace QuateRio.Mobile.Core
         public static string FormatDoubleField(string fieldName, DataRow currentRow)
         {
             if (currentRow[fieldName] != Convert.DBNull)
-                return ((double)currentRow[fieldName]).ToString();
+                return ((double)currentRow[fieldName]).ToString(CultureInfo.InvariantCulture);
             return "NULL";
         }
 
@@ -157,9 +158,9 @@ namespace QuateRio.Mobile.Core
             if (currentRow[fieldName] != Convert.DBNull)
             {
                 DateTime d = (DateTime)currentRow[fieldName];
-                // The date is written in the current culture's format, so the database has to
-                // parse that same format.
-                return "'" + d.ToString() + "'";
+                // The date is written as yyyy-MM-dd HH:mm:ss, which the database reads the same
+                // whatever the device's culture.
+                return "'" + d.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'";
             }
             return "NULL";
         }

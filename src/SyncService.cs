@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -621,7 +622,7 @@ namespace QuateRio.Mobile.Core
         {
             if (CurRow[fieldName] != DBNull.Value)
             {
-                return ((double)CurRow[fieldName]).ToString();
+                return ((double)CurRow[fieldName]).ToString(CultureInfo.InvariantCulture);
             }
 
             return "NULL";
@@ -3960,7 +3961,7 @@ namespace QuateRio.Mobile.Core
                                                 insertRow.SetInt32(i, Convert.ToInt32(field));
                                                 break;
                                             case "Double":
-                                                insertRow.SetDouble(i, Convert.ToDouble(field));
+                                                insertRow.SetDouble(i, Convert.ToDouble(field, CultureInfo.InvariantCulture));
                                                 break;
                                         }
                                     }

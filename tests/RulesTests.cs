@@ -1,3 +1,7 @@
+using System;
+using System.Data;
+using System.Globalization;
+using System.Threading;
 using QuateRio.Mobile.Core;
 using Xunit;
 
@@ -57,6 +61,27 @@ namespace QuateRio.Mobile.Tests
                 Assert.Equal("", DatabaseUtilities.GetIdFromOid("_Signs", 880001));
                 Assert.Equal("'O''Neil'", DatabaseUtilities.FormatStringValue("O'Neil"));
                 Assert.Equal("NULL", DatabaseUtilities.FormatStringValue(""));
+
+                // On a comma-decimal, day-first device the SQL text keeps its numbers and dates.
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    DataTable table = new DataTable();
+                    table.Columns.Add("x", typeof(double));
+                    table.Columns.Add("when", typeof(DateTime));
+                    table.Rows.Add(-93.5, new DateTime(2024, 1, 31, 14, 5, 0));
+                    TestProgram.Sql(string.Format("INSERT INTO _Signs_cgInspections (_cgInspectionsOid, _InspectionDate) VALUES (880002, {0})", DatabaseUtilities.FormatDateField("when", table.Rows[0])));
+                    TestProgram.Sql(string.Format("INSERT INTO _Signs_cgCoordinates (_cgCoordinatesOid, _x, _y) VALUES (880002, {0}, {1})",
+                        DatabaseUtilities.FormatDoubleField("x", table.Rows[0]), DatabaseUtilities.FormatDoubleValue(2.25)));
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
+                Assert.Equal("2024-01-31 14:05:00", TestProgram.Sql("SELECT CONVERT(datetime, _InspectionDate) FROM _Signs_cgInspections WHERE _cgInspectionsOid=880002"));
+                Assert.Equal(-93.5, TestProgram.Sql("SELECT _x FROM _Signs_cgCoordinates WHERE _cgCoordinatesOid=880002"));
+                Assert.Equal(2.25, TestProgram.Sql("SELECT _y FROM _Signs_cgCoordinates WHERE _cgCoordinatesOid=880002"));
             });
         }
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlServerCe;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -79,6 +80,7 @@ namespace QuateRio.Mobile.Tests
 
         public new void PersistStringArray(Recordset recordset, string[] rows) { base.PersistStringArray(recordset, rows); }
         public new void UpdateChangedRecords(DataTable changed) { base.UpdateChangedRecords(changed); }
+        public void UpdateCustomLookups(Recordset recordset, DataTable table) { base.UpdateCustomLookups(recordset, false, table, false); }
     }
 
     /// <summary>Sync from the Sync screen against the replacement server, the sync results, and Tools.</summary>
@@ -275,7 +277,26 @@ namespace QuateRio.Mobile.Tests
             string end = "\x1C";
             string row = string.Join(end, fields) + end;
             SyncSteps sync = new SyncSteps();
-            sync.PersistStringArray(Rset("Signs"), new[] { row, row.Replace("ROW-7301", "DUP-7301"), "7302" + end + "x" + end + "MAIN ST", "bad" + end });
+            // A comma-decimal device reads and writes the sync's numbers as the server writes them.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                sync.PersistStringArray(Rset("Signs"), new[] { row, row.Replace("ROW-7301", "DUP-7301"), "7302" + end + "x" + end + "MAIN ST", "bad" + end });
+                DynamicRecordset coordinates = new DynamicRecordset("_Signs_cgCoordinates", "Coordinates", "_Signs_cgCoordinates", RecordsetType.EditableTable);
+                coordinates.AddField(new FieldDefinition("cgCoordinatesOid", "Integer"));
+                coordinates.AddField(new FieldDefinition("x", "Double"));
+                DataTable lookups = new DataTable();
+                lookups.Columns.Add("_cgCoordinatesOid", typeof(int));
+                lookups.Columns.Add("_x", typeof(double));
+                lookups.Rows.Add(7303, 2.25);
+                sync.UpdateCustomLookups(coordinates, lookups);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal(2.25, Device("SELECT _x FROM _Signs_cgCoordinates WHERE _cgCoordinatesOid=7303"));
 
             Assert.Equal("ROW-7301", Device("SELECT _ID FROM _Signs WHERE _SignsOid=7301"));
             Assert.Null(Device("SELECT _STREETNAME FROM _Signs WHERE _SignsOid=7301"));
