@@ -2265,8 +2265,8 @@ namespace QuateRio.Mobile.Core
 
             string strSQL = string.Format(@"SELECT {0} FROM {1} ORDER BY {0}", oidColumnName, tableName);
 
-            // Errors are swallowed, so a failed query yields an empty or partial list and the
-            // server sees fewer local rows.
+            // A failed query ends the download, so the server never gets an empty or partial
+            // list of the local rows.
             SqlCeConnection conn = null;
             SqlCeCommand cmd = null;
             SafeDataReader dr = null;
@@ -2280,8 +2280,9 @@ namespace QuateRio.Mobile.Core
                     oidList.Add(dr.GetInt32(0));
                 }
             }
-            catch (Exception )
+            catch (Exception ex)
             {
+                throw new MobileException("Unable to read the device's " + tableName + " oids. " + ex.Message);
             }
             finally
             {

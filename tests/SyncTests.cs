@@ -80,6 +80,7 @@ namespace QuateRio.Mobile.Tests
 
         public new void PersistStringArray(Recordset recordset, string[] rows) { base.PersistStringArray(recordset, rows); }
         public new void UpdateChangedRecords(DataTable changed) { base.UpdateChangedRecords(changed); }
+        public new List<int> GetOIDList(string table, string column) { return base.GetOIDList(table, column); }
         public void UpdateCustomLookups(Recordset recordset, DataTable table) { base.UpdateCustomLookups(recordset, false, table, false); }
     }
 
@@ -308,6 +309,8 @@ namespace QuateRio.Mobile.Tests
             Assert.Equal("x", Device("SELECT _ID FROM _Signs WHERE _SignsOid=7302"));
             SyncError error = (SyncError)sync.SyncResults.GetList().Cast<object>().Single();
             Assert.StartsWith("Serious problem updating Signs", error.Message);
+            // A local oid query that fails stops the download instead of sending a short list.
+            Assert.Throws<MobileException>(() => sync.GetOIDList("_Signs", "_NoSuchOid"));
         }
 
         [Fact]
