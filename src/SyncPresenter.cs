@@ -236,6 +236,7 @@ namespace QuateRio.Mobile.Core
             
             string otherUser = "";
             string otherAction = "";
+            bool started = false;
 
             status = "Connecting to mobile server...";
             action = "";
@@ -260,14 +261,20 @@ namespace QuateRio.Mobile.Core
                     }
                     else
                     {
+                        started = true;
                         break;
                     }
                 } while (continueWaiting);
 
                 if (continueWaiting == false)
                 {
-                    // Cancelled while waiting: returns here without running EndSync or saving
-                    // results.
+                    // Cancelled while waiting: nothing has been synced, so no results are saved;
+                    // a StartSync that succeeded as Cancel was pressed has taken the server, so
+                    // that sync is ended.
+                    if (started)
+                    {
+                        syncService.EndSync();
+                    }
                     syncDone = true;
 
                     view.UpdateView();

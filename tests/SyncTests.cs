@@ -265,6 +265,36 @@ namespace QuateRio.Mobile.Tests
             {
                 other.EndSync("truck-7");
             }
+
+            // Cancel pressed while the device's StartSync is on its way, and the server takes it:
+            // the device gives the server back.
+            TcpListener relay = new TcpListener(IPAddress.Loopback, 0);
+            relay.Start();
+            Settings.SetSetting("MobileServer", "http://127.0.0.1:" + ((IPEndPoint)relay.LocalEndpoint).Port + "/MobileService.asmx");
+            new Thread(delegate()
+            {
+                try
+                {
+                    for (bool first = true; ; first = false)
+                    {
+                        TcpClient device = relay.AcceptTcpClient(), to = new TcpClient("127.0.0.1", new Uri(server.Url).Port);
+                        if (first)
+                        {
+                            Click("cancelBtn");
+                        }
+                        device.GetStream().CopyToAsync(to.GetStream());
+                        to.GetStream().CopyToAsync(device.GetStream());
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }) { IsBackground = true }.Start();
+            Sync();
+            relay.Stop();
+            Assert.Equal("Sync cancelled while waiting for other users.", LastMessage);
+            Assert.Equal(1, other.StartSync("truck-7", "", ref serving, ref action));
+            other.EndSync("truck-7");
         }
 
         [Fact]
