@@ -22,8 +22,10 @@ namespace QuateRio.Mobile.Core
                 // writing.
                 fileInfo.Attributes = FileAttributes.Normal;
 
-                currentConnection = new SqlCeConnection(connectString);
-                currentConnection.Open();
+                // Kept only once it is open, so a failed open is tried again on the next call.
+                SqlCeConnection connection = new SqlCeConnection(connectString);
+                connection.Open();
+                currentConnection = connection;
             }
             return currentConnection;
         }

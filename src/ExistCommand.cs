@@ -67,6 +67,7 @@ namespace QuateRio.Mobile.Core
 
                 SqlCeCommand tmpCmd = new SqlCeCommand(cmd.CommandText, conn);
                 int count = (int)tmpCmd.ExecuteScalar();
+                tmpCmd.Dispose();
 
                 // Any count above zero counts as existing, so duplicate keys still return true.
                 if (count > 0)

@@ -168,29 +168,27 @@ namespace QuateRio.Mobile.Core
         private string ImproveErrorMessage(string errorMsg)
         {
                         
-            // The "> 1" test misses a match at index 0 or 1, unlike the "> -1" tests used further
-            // down.
-            if (errorMsg.IndexOf("CONNECTION ERROR") > 1)
+            if (errorMsg.IndexOf("CONNECTION ERROR") > -1)
             {
                 return "Unable to connect to the mobile server.  Usually this means you don't have an active network connection.  You may want to test your network connection with a web browser.  The mobile server could be down.\n\nDetails:\n\n" + errorMsg;
             }
 
-            if (errorMsg.IndexOf("has not been setup in") > 1)
+            if (errorMsg.IndexOf("has not been setup in") > -1)
             { 
                 return "The device named '" + DeviceID.GetDeviceID().ToString() + "' has not been setup in Quaterio Administrator.";
             }
                                                    
             if (
-                (errorMsg.IndexOf("Unable to read data from the transport connection") > 1) ||
-                (errorMsg.IndexOf("Invalid Sync Flow") > 1) ||
-                (errorMsg.IndexOf("An operation was attempted on something that is not a socket") > 1) ||
-                (errorMsg.IndexOf("A socket operation was attempted on") > 1)
+                (errorMsg.IndexOf("Unable to read data from the transport connection") > -1) ||
+                (errorMsg.IndexOf("Invalid Sync Flow") > -1) ||
+                (errorMsg.IndexOf("An operation was attempted on something that is not a socket") > -1) ||
+                (errorMsg.IndexOf("A socket operation was attempted on") > -1)
                 )
             {
                 return "Lost connection with mobile server.";
             }
 
-            if (errorMsg.IndexOf("An existing connection was forcibly closed") > 1)
+            if (errorMsg.IndexOf("An existing connection was forcibly closed") > -1)
             {
                 return "Lost connection with mobile server. The mobile server appears to have been restarted.";
             }
@@ -211,7 +209,7 @@ namespace QuateRio.Mobile.Core
                 }
             }
                                     
-            if (errorMsg.IndexOf("Sync Cancelled") > 1)
+            if (errorMsg.IndexOf("Sync Cancelled") > -1)
             {
                 return "Sync canceled by user.";
             }

@@ -59,9 +59,7 @@ namespace QuateRio.Mobile.Core
             try
             {
                 string filename = DirectoryService.DataDir + "syncresults.xml";
-                // ASCII encoding means characters outside that range in messages are not written
-                // as they were entered.
-                XmlTextWriter xmlWriter = new XmlTextWriter(filename, Encoding.ASCII);
+                XmlTextWriter xmlWriter = new XmlTextWriter(filename, Encoding.UTF8);
 
                 xmlWriter.WriteStartElement("SyncResults");
 

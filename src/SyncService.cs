@@ -336,8 +336,9 @@ namespace QuateRio.Mobile.Core
         /// <param name="newAction">The new action to set.</param>
         public void ChangeAction(string newAction)
         {
-            if (bo != null)
-                bo(newAction);
+            UpdateActionHandler handler = bo;
+            if (handler != null)
+                handler(newAction);
         }
 
         /// <summary>

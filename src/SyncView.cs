@@ -28,6 +28,10 @@ namespace QuateRio.Mobile.Core
 	  {
 		components.Dispose();
 	  }
+	  if( disposing )
+	  {
+		wndTimer.Dispose();
+	  }
 	  base.Dispose( disposing );
 	}
 
