@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -335,8 +336,9 @@ namespace QuateRio.Mobile.Core
         /// <param name="newAction">The new action to set.</param>
         public void ChangeAction(string newAction)
         {
-            if (bo != null)
-                bo(newAction);
+            UpdateActionHandler handler = bo;
+            if (handler != null)
+                handler(newAction);
         }
 
         /// <summary>
@@ -621,7 +623,7 @@ namespace QuateRio.Mobile.Core
         {
             if (CurRow[fieldName] != DBNull.Value)
             {
-                return ((double)CurRow[fieldName]).ToString();
+                return ((double)CurRow[fieldName]).ToString(CultureInfo.InvariantCulture);
             }
 
             return "NULL";
@@ -2264,8 +2266,8 @@ namespace QuateRio.Mobile.Core
 
             string strSQL = string.Format(@"SELECT {0} FROM {1} ORDER BY {0}", oidColumnName, tableName);
 
-            // Errors are swallowed, so a failed query yields an empty or partial list and the
-            // server sees fewer local rows.
+            // A failed query ends the download, so the server never gets an empty or partial
+            // list of the local rows.
             SqlCeConnection conn = null;
             SqlCeCommand cmd = null;
             SafeDataReader dr = null;
@@ -2279,8 +2281,9 @@ namespace QuateRio.Mobile.Core
                     oidList.Add(dr.GetInt32(0));
                 }
             }
-            catch (Exception )
+            catch (Exception ex)
             {
+                throw new MobileException("Unable to read the device's " + tableName + " oids. " + ex.Message);
             }
             finally
             {
@@ -3960,7 +3963,7 @@ namespace QuateRio.Mobile.Core
                                                 insertRow.SetInt32(i, Convert.ToInt32(field));
                                                 break;
                                             case "Double":
-                                                insertRow.SetDouble(i, Convert.ToDouble(field));
+                                                insertRow.SetDouble(i, Convert.ToDouble(field, CultureInfo.InvariantCulture));
                                                 break;
                                         }
                                     }

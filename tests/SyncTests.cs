@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlServerCe;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -79,6 +80,8 @@ namespace QuateRio.Mobile.Tests
 
         public new void PersistStringArray(Recordset recordset, string[] rows) { base.PersistStringArray(recordset, rows); }
         public new void UpdateChangedRecords(DataTable changed) { base.UpdateChangedRecords(changed); }
+        public new List<int> GetOIDList(string table, string column) { return base.GetOIDList(table, column); }
+        public void UpdateCustomLookups(Recordset recordset, DataTable table) { base.UpdateCustomLookups(recordset, false, table, false); }
     }
 
     /// <summary>Sync from the Sync screen against the replacement server, the sync results, and Tools.</summary>
@@ -262,6 +265,36 @@ namespace QuateRio.Mobile.Tests
             {
                 other.EndSync("truck-7");
             }
+
+            // Cancel pressed while the device's StartSync is on its way, and the server takes it:
+            // the device gives the server back.
+            TcpListener relay = new TcpListener(IPAddress.Loopback, 0);
+            relay.Start();
+            Settings.SetSetting("MobileServer", "http://127.0.0.1:" + ((IPEndPoint)relay.LocalEndpoint).Port + "/MobileService.asmx");
+            new Thread(delegate()
+            {
+                try
+                {
+                    for (bool first = true; ; first = false)
+                    {
+                        TcpClient device = relay.AcceptTcpClient(), to = new TcpClient("127.0.0.1", new Uri(server.Url).Port);
+                        if (first)
+                        {
+                            Click("cancelBtn");
+                        }
+                        device.GetStream().CopyToAsync(to.GetStream());
+                        to.GetStream().CopyToAsync(device.GetStream());
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }) { IsBackground = true }.Start();
+            Sync();
+            relay.Stop();
+            Assert.Equal("Sync cancelled while waiting for other users.", LastMessage);
+            Assert.Equal(1, other.StartSync("truck-7", "", ref serving, ref action));
+            other.EndSync("truck-7");
         }
 
         [Fact]
@@ -275,7 +308,26 @@ namespace QuateRio.Mobile.Tests
             string end = "\x1C";
             string row = string.Join(end, fields) + end;
             SyncSteps sync = new SyncSteps();
-            sync.PersistStringArray(Rset("Signs"), new[] { row, row.Replace("ROW-7301", "DUP-7301"), "7302" + end + "x" + end + "MAIN ST", "bad" + end });
+            // A comma-decimal device reads and writes the sync's numbers as the server writes them.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                sync.PersistStringArray(Rset("Signs"), new[] { row, row.Replace("ROW-7301", "DUP-7301"), "7302" + end + "x" + end + "MAIN ST", "bad" + end });
+                DynamicRecordset coordinates = new DynamicRecordset("_Signs_cgCoordinates", "Coordinates", "_Signs_cgCoordinates", RecordsetType.EditableTable);
+                coordinates.AddField(new FieldDefinition("cgCoordinatesOid", "Integer"));
+                coordinates.AddField(new FieldDefinition("x", "Double"));
+                DataTable lookups = new DataTable();
+                lookups.Columns.Add("_cgCoordinatesOid", typeof(int));
+                lookups.Columns.Add("_x", typeof(double));
+                lookups.Rows.Add(7303, 2.25);
+                sync.UpdateCustomLookups(coordinates, lookups);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal(2.25, Device("SELECT _x FROM _Signs_cgCoordinates WHERE _cgCoordinatesOid=7303"));
 
             Assert.Equal("ROW-7301", Device("SELECT _ID FROM _Signs WHERE _SignsOid=7301"));
             Assert.Null(Device("SELECT _STREETNAME FROM _Signs WHERE _SignsOid=7301"));
@@ -287,6 +339,8 @@ namespace QuateRio.Mobile.Tests
             Assert.Equal("x", Device("SELECT _ID FROM _Signs WHERE _SignsOid=7302"));
             SyncError error = (SyncError)sync.SyncResults.GetList().Cast<object>().Single();
             Assert.StartsWith("Serious problem updating Signs", error.Message);
+            // A local oid query that fails stops the download instead of sending a short list.
+            Assert.Throws<MobileException>(() => sync.GetOIDList("_Signs", "_NoSuchOid"));
         }
 
         [Fact]
