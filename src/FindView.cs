@@ -507,9 +507,9 @@ namespace QuateRio.Mobile.Core {
         {
             FindFieldType fieldType = fieldList.GetFieldTypeByFriendlyName(friendlyName);
 
-            // With no operator there is no value to enter, so a disabled plain textbox is shown as
-            // a placeholder.
-            if (oper == FindElementOperator.None)
+            // With no operator, or no field to take a value, there is no value to enter, so a
+            // disabled plain textbox is shown as a placeholder.
+            if (oper == FindElementOperator.None || fieldType == FindFieldType.None)
             {
                 filterCombos[index].Visible = false;
                 filterIntegerTextBoxes[index].Visible = false;

@@ -160,6 +160,13 @@ namespace QuateRio.Mobile.Tests
             Assert.False(TestProgram.Ui(() => TestProgram.Find<Control>("field2").Visible));
             Click("magnify1");
             Assert.Equal("Unable to delete last row", TestProgram.Messages.Shown.Last());
+
+            // A saved row with an operator but no field opens as an empty row.
+            TestProgram.Ui(() => TestProgram.Navigation.ResetScreenStack());
+            File.WriteAllText(DirectoryService.FilterDir + "Signs.xml", "<FilterElements Operand=\"AND\"><FilterLine FieldName=\"\" Operator=\"=\" /></FilterElements>");
+            TestProgram.Show("Mobile/Find?pagename=Signs");
+            Assert.Equal(new[] { "", "" }, new[] { "field1", "oper1" }.Select(name => TestProgram.Ui(() => TestProgram.Find<ComboBox>(name).Text)));
+            Assert.Equal(all, RecordCount);
         }
 
         [Fact]
