@@ -186,10 +186,11 @@ namespace QuateRio.Mobile.Core
       }
       catch (Exception)
       {
-        // After any reflection failure, columnBindings is emptied so that Attach builds the
-        // columns from the info properties instead.
+        // After any reflection failure, columnBindings and sortBindings are emptied so that Attach
+        // builds the columns from the info properties instead, sorted by those bindings.
         ctrl.ClearAll();      // error -- reset back to default 
         columnBindings.Clear();
+        sortBindings.Clear();
       }
     }
 
