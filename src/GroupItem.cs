@@ -51,11 +51,14 @@ namespace QuateRio.Mobile.Core
         {
             // Hidden items draw nothing, matching the zero height given by MeasureItem.
             if (!Visible) return;
-            e.Graphics.FillRectangle(new System.Drawing.SolidBrush(BackGroundColor), e.Rect);
+            using (System.Drawing.SolidBrush backBrush = new System.Drawing.SolidBrush(BackGroundColor))
+                e.Graphics.FillRectangle(backBrush, e.Rect);
             // Text offset from the top of the row: 8 on a high-resolution screen, 3 otherwise, to
             // sit inside the 40 or 20 pixel row.
             int stringY = Core.MobileApp.IsScreenHiRes() ? 8 : 3;
-            e.Graphics.DrawString(Text, new Font("Trebuchet MS", 8f, FontStyle.Regular), new SolidBrush(TextColor), e.Rect.Left + 4, e.Rect.Top + stringY);
+            using (Font font = new Font("Trebuchet MS", 8f, FontStyle.Regular))
+            using (SolidBrush textBrush = new SolidBrush(TextColor))
+                e.Graphics.DrawString(Text, font, textBrush, e.Rect.Left + 4, e.Rect.Top + stringY);
         }
 
         public virtual void MeasureItem(MeasureItemEventArgs e)

@@ -117,7 +117,8 @@ namespace QuateRio.Mobile.Core
                 textColor = Color.White;
             }
 
-            e.Graphics.FillRectangle(new SolidBrush(backGroundColor), e.Rect);
+            using (SolidBrush backBrush = new SolidBrush(backGroundColor))
+                e.Graphics.FillRectangle(backBrush, e.Rect);
 
 
             // At most five columns are drawn, and a row with no columns makes CalculateColumnCells
@@ -135,7 +136,9 @@ namespace QuateRio.Mobile.Core
             // narrow-width case can differ from the column count.
             foreach (Rectangle rect in rectangleList)
             {
-                e.Graphics.DrawString(Columns[index], new Font("Trebuchet MS", 8, FontStyle.Regular), new SolidBrush(textColor), rect);
+                using (Font font = new Font("Trebuchet MS", 8, FontStyle.Regular))
+                using (SolidBrush textBrush = new SolidBrush(textColor))
+                    e.Graphics.DrawString(Columns[index], font, textBrush, rect);
                 ++index;
             }
 

@@ -59,8 +59,11 @@ namespace QuateRio.Mobile.Core
             if (e.State == DrawItemState.Selected)
                 tColor = Color.DarkOrange;
             int stringY = Core.MobileApp.IsScreenHiRes() ? 8 : 3;
-            e.Graphics.FillRectangle(new System.Drawing.SolidBrush(BackGroundColor), newRect);
-            e.Graphics.DrawString(text, new Font("Trebuchet MS", 8f, FontStyle.Regular), new SolidBrush(tColor), e.Rect.Left + 4, e.Rect.Top + stringY);
+            using (System.Drawing.SolidBrush backBrush = new System.Drawing.SolidBrush(BackGroundColor))
+                e.Graphics.FillRectangle(backBrush, newRect);
+            using (Font font = new Font("Trebuchet MS", 8f, FontStyle.Regular))
+            using (SolidBrush textBrush = new SolidBrush(tColor))
+                e.Graphics.DrawString(text, font, textBrush, e.Rect.Left + 4, e.Rect.Top + stringY);
         }
 
         /// <summary>
