@@ -171,6 +171,8 @@ namespace QuateRio.Mobile.Core
     }
     public override void Reload()
     {
+      // back on the screen, its rows may be edited again and are saved again --
+      fileSaved = false;
       view.LoadImages();
       UpdateRecordCount();
     }

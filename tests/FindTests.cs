@@ -150,10 +150,10 @@ namespace QuateRio.Mobile.Tests
             Tap("viewAllBtn");
             Assert.Equal(all, TestProgram.Ui(() => TestProgram.Find<Label>("currentCountLabel").Text));
 
-            // The rows as at the first View (fields and operators, not values) come back on the next visit.
+            // The rows as last left (fields and operators, not values) come back on the next visit.
             TestProgram.Ui(() => TestProgram.Navigation.ResetScreenStack());
             TestProgram.Show("Mobile/Find?pagename=Signs");
-            Assert.Equal(new[] { "Route", "=", "Installed", ">=" },
+            Assert.Equal(new[] { "Route", "=", "Sign ID", "=" },
                 new[] { "field1", "oper1", "field2", "oper2" }.Select(name => TestProgram.Ui(() => TestProgram.Find<ComboBox>(name).Text)));
             Assert.Equal(all, RecordCount);
             Click("magnify2");
