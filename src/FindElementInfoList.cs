@@ -242,44 +242,46 @@ namespace QuateRio.Mobile.Core
                     return;
                 }
 
-                XmlTextReader reader = new XmlTextReader(filename);
-                // With XmlResolver set to null, no external resource named in the file is
-                // resolved.
-                reader.XmlResolver = null;
-                while (reader.Read())
+                using (XmlTextReader reader = new XmlTextReader(filename))
                 {
-                    if ((reader.NodeType == XmlNodeType.Element) &&
-                           (reader.Name == "FilterElements"))
+                    // With XmlResolver set to null, no external resource named in the file is
+                    // resolved.
+                    reader.XmlResolver = null;
+                    while (reader.Read())
                     {
-                        string operand = reader.GetAttribute("Operand");
-                        // Any Operand value other than exactly "AND" is read as OR.
-                        if (operand == "AND")
+                        if ((reader.NodeType == XmlNodeType.Element) &&
+                               (reader.Name == "FilterElements"))
                         {
-                            this.operand = Core.Operand.AND;
+                            string operand = reader.GetAttribute("Operand");
+                            // Any Operand value other than exactly "AND" is read as OR.
+                            if (operand == "AND")
+                            {
+                                this.operand = Core.Operand.AND;
 
+                            }
+                            else
+                            {
+                                this.operand = Core.Operand.OR;
+                            }
                         }
-                        else
+
+                        if ((reader.NodeType == XmlNodeType.Element) &&
+                               (reader.Name == "FilterLine"))
                         {
-                            this.operand = Core.Operand.OR;
+                            string fieldName = reader.GetAttribute("FieldName");
+                            string oper = reader.GetAttribute("Operator");
+                            // Filter values are never saved, so loaded rows always start with an empty
+                            // value.
+                            string value = "";
+
+                            elements.Add(new FindElementInfo(fieldName,
+                                                            FindElementInfo.GetOperatorFromString(oper),
+                                                            value));
                         }
                     }
 
-                    if ((reader.NodeType == XmlNodeType.Element) &&
-                           (reader.Name == "FilterLine"))
-                    {
-                        string fieldName = reader.GetAttribute("FieldName");
-                        string oper = reader.GetAttribute("Operator");
-                        // Filter values are never saved, so loaded rows always start with an empty
-                        // value.
-                        string value = "";
-
-                        elements.Add(new FindElementInfo(fieldName,
-                                                        FindElementInfo.GetOperatorFromString(oper),
-                                                        value));
-                    }
+                    reader.Close();
                 }
-
-                reader.Close();
             }
             catch (Exception ex)
             {

@@ -273,8 +273,9 @@ namespace QuateRio.Mobile.Core
         /// </summary>
         public void SetInitialFocus()
         {
-            // Only List mode hides the filter combo, so every other mode focuses the combo.
-            if (mode == ViewMode.List)
+            // List mode hides the filter combo and InspectionsAll disables it, so those focus the
+            // list; every other mode focuses the combo.
+            if (mode == ViewMode.List || mode == ViewMode.InspectionsAll)
             {
                 eventList.Focus();
             }

@@ -156,7 +156,7 @@ namespace QuateRio.Mobile.Core
 			list[2].Width = 120;
 			
 			list[3].Text = "activity";
-			list[3].Width = 20;			
+			list[3].Width = 90;			
 
 			list[4].Text = "id";
 			list[4].Width = 41;
