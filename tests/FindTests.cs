@@ -150,16 +150,23 @@ namespace QuateRio.Mobile.Tests
             Tap("viewAllBtn");
             Assert.Equal(all, TestProgram.Ui(() => TestProgram.Find<Label>("currentCountLabel").Text));
 
-            // The rows as at the first View (fields and operators, not values) come back on the next visit.
+            // The rows as last left (fields and operators, not values) come back on the next visit.
             TestProgram.Ui(() => TestProgram.Navigation.ResetScreenStack());
             TestProgram.Show("Mobile/Find?pagename=Signs");
-            Assert.Equal(new[] { "Route", "=", "Installed", ">=" },
+            Assert.Equal(new[] { "Route", "=", "Sign ID", "=" },
                 new[] { "field1", "oper1", "field2", "oper2" }.Select(name => TestProgram.Ui(() => TestProgram.Find<ComboBox>(name).Text)));
             Assert.Equal(all, RecordCount);
             Click("magnify2");
             Assert.False(TestProgram.Ui(() => TestProgram.Find<Control>("field2").Visible));
             Click("magnify1");
             Assert.Equal("Unable to delete last row", TestProgram.Messages.Shown.Last());
+
+            // A saved row with an operator but no field opens as an empty row.
+            TestProgram.Ui(() => TestProgram.Navigation.ResetScreenStack());
+            File.WriteAllText(DirectoryService.FilterDir + "Signs.xml", "<FilterElements Operand=\"AND\"><FilterLine FieldName=\"\" Operator=\"=\" /></FilterElements>");
+            TestProgram.Show("Mobile/Find?pagename=Signs");
+            Assert.Equal(new[] { "", "" }, new[] { "field1", "oper1" }.Select(name => TestProgram.Ui(() => TestProgram.Find<ComboBox>(name).Text)));
+            Assert.Equal(all, RecordCount);
         }
 
         [Fact]
