@@ -530,11 +530,12 @@ namespace QuateRio.Mobile.Core
 			else if (featureExtent.Intersects(mapExtent))
 			{
 				// If the feature extent if 0, then this is probably a line
-				// with a single point.  Make it as big as the current view
-				// so that it will center exactly.
+				// with a single point.  Make it as big as the current view,
+				// centred on that point.
 				if (featureExtent.XMin == featureExtent.XMax && featureExtent.YMin == featureExtent.YMax)
 				{
 					Envelope existingMapExtent = Map.GetExtent();
+					existingMapExtent.CenterAt(featureExtent.XCenter, featureExtent.YCenter);
 					featureExtent.XMin = existingMapExtent.XMin; featureExtent.XMax = existingMapExtent.XMax;
 					featureExtent.YMin = existingMapExtent.YMin; featureExtent.YMax = existingMapExtent.YMax;
 				}

@@ -268,6 +268,16 @@ namespace QuateRio.Mobile.Tests
             e = TestProgram.Ui(() => map.GetExtent());
             Assert.Equal(bx, e.XCenter, 6);
             Assert.True(Math.Abs(e.Width - full.Width / 2) < 1e-6 || Math.Abs(e.Height - full.Height / 2) < 1e-6);
+
+            // A line of one vertex: the view keeps its size and moves to centre on it.
+            Sign(bx - 30, by - 30);
+            Sign(bx + 30, by + 30);
+            int dot = Marking(bx + 3, by + 1, 0);
+            TestProgram.Ui(() => map.SetExtent(new Envelope(new Coordinate(bx - 10, by - 10), new Coordinate(bx + 10, by + 10))));
+            TestProgram.Show("Mobile/Map?RsetName=_Markings&Oid=" + dot);
+            e = TestProgram.Ui(() => map.GetExtent());
+            Assert.Equal(bx + 3, e.XCenter, 6);
+            Assert.Equal(by + 1, e.YCenter, 6);
         }
 
         [Fact]
