@@ -336,7 +336,7 @@ namespace QuateRio.Mobile.Core
 
         /// <summary>
         /// Groups rows that are sorted by oid into one feature per oid. It relies on -1 never being
-        /// a real oid. Any exception stops the loading, and the features already built are kept.
+        /// a real oid. Any exception stops the loading and is passed on to the caller.
         /// </summary>
         private void CreateLinearFeature(string sqlStatement, Dictionary<int, LinearFeature> dicLines, string parentOidCol, bool hasBreakFollows, bool glow)
         {
@@ -377,7 +377,7 @@ namespace QuateRio.Mobile.Core
             }
             catch (Exception)
             {
-            
+                throw;
             }
         }
 
@@ -468,7 +468,7 @@ namespace QuateRio.Mobile.Core
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
 
