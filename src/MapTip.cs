@@ -151,8 +151,13 @@ namespace QuateRio.Mobile.Core
                 workString2 = StringUtils.ClipText( workString2.ToUpper(), maxPixelLength_2, display.Graphics, font2 );
             }
 
-            display.Graphics.DrawString(workString1, font1, new SolidBrush(Color.White), textX, textY);
-            display.Graphics.DrawString(workString2, font2, new SolidBrush(Color.White), textX, textY + lineHeight );
+            using ( SolidBrush brush = new SolidBrush( Color.White ) )
+            {
+                display.Graphics.DrawString(workString1, font1, brush, textX, textY);
+                display.Graphics.DrawString(workString2, font2, brush, textX, textY + lineHeight );
+            }
+            font1.Dispose();
+            font2.Dispose();
         }
 
         private string[] GetColumnInfoFromSelected()

@@ -304,6 +304,7 @@ namespace QuateRio.Mobile.Core
             Bitmap b = new Bitmap(width, 50);
             Graphics g = Graphics.FromImage(b);
             g.Clear(color);
+            g.Dispose();
             return b;
         }
 
@@ -342,6 +343,8 @@ namespace QuateRio.Mobile.Core
             Graphics screenImageGraphics = Graphics.FromImage(screenBitmap);
             screenImageAttributes.SetColorKey(transparentColor, transparentColor);
             screenImageGraphics.DrawImage(bitmap, bitmapArea, 0, 0, bitmap.Width, bitmap.Height, System.Drawing.GraphicsUnit.Pixel, screenImageAttributes);
+            screenImageGraphics.Dispose();
+            screenImageAttributes.Dispose();
             MapImage mapImage = new MapImage(screenBitmap);
             display.DrawMapImage(mapImage, x, y, (short)opacity);
 

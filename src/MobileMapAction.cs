@@ -153,9 +153,11 @@ namespace QuateRio.Mobile.Core
 		{
 			if (selectInProgress || selectZoomExtentInProgress)
 			{
+				using (Pen pen = new Pen(Color.Black))
+				using (SolidBrush brush = new SolidBrush(Color.Transparent))
 				e.Display.DrawPolygon(
-				new Pen(Color.Black),
-				new SolidBrush(Color.Transparent),
+				pen,
+				brush,
 				GetSelectionEnvelope());
 			}
 			else if (panInProgress)
@@ -173,6 +175,7 @@ namespace QuateRio.Mobile.Core
 					Bitmap blackImage = new Bitmap(Map.ClientSize.Width, Map.ClientSize.Height);
 					Graphics g = Graphics.FromImage(blackImage);
 					g.Clear(Color.Black);
+					g.Dispose();
 					MapImage mapImage = new MapImage(blackImage);
 					// Blending the black image over the map and capturing the result gives the
 					// darkened copy.

@@ -87,7 +87,8 @@ namespace QuateRio.Mobile.Core
                     if (feature.IsActive)
                         display.DrawPolygon(activePolygon, polygonBrush, poly);
                     else
-                        display.DrawPolygon(new Pen(Color.Blue), polygonBrush, poly);
+                        using (Pen pen = new Pen(Color.Blue))
+                            display.DrawPolygon(pen, polygonBrush, poly);
                 }
             }
         }
