@@ -197,8 +197,11 @@ namespace QuateRio.Mobile.Core
 				}
 				catch(Exception)
 				{
-					// The attach flags stay false on failure, so the next AfterMapLoad tries
-					// again.
+					// A layer already added is taken off again and its flag cleared on failure, so
+					// the next AfterMapLoad tries again.
+					if (sdclayer != null)
+						view.GetMapControl().MapLayers.Remove(sdclayer);
+					sdclayerAttachedToMap = false;
 					sdclayer = null;
 					this.serviceMgr.GetService<IMessageService>().DisplayMessage("Invalid Mobile Basemap", MessageType.Error);
 				}
