@@ -153,9 +153,11 @@ namespace QuateRio.Mobile.Core
 		{
 			if (selectInProgress || selectZoomExtentInProgress)
 			{
+				using (Pen pen = new Pen(Color.Black))
+				using (SolidBrush brush = new SolidBrush(Color.Transparent))
 				e.Display.DrawPolygon(
-				new Pen(Color.Black),
-				new SolidBrush(Color.Transparent),
+				pen,
+				brush,
 				GetSelectionEnvelope());
 			}
 			else if (panInProgress)
@@ -173,6 +175,7 @@ namespace QuateRio.Mobile.Core
 					Bitmap blackImage = new Bitmap(Map.ClientSize.Width, Map.ClientSize.Height);
 					Graphics g = Graphics.FromImage(blackImage);
 					g.Clear(Color.Black);
+					g.Dispose();
 					MapImage mapImage = new MapImage(blackImage);
 					// Blending the black image over the map and capturing the result gives the
 					// darkened copy.
@@ -530,11 +533,12 @@ namespace QuateRio.Mobile.Core
 			else if (featureExtent.Intersects(mapExtent))
 			{
 				// If the feature extent if 0, then this is probably a line
-				// with a single point.  Make it as big as the current view
-				// so that it will center exactly.
+				// with a single point.  Make it as big as the current view,
+				// centred on that point.
 				if (featureExtent.XMin == featureExtent.XMax && featureExtent.YMin == featureExtent.YMax)
 				{
 					Envelope existingMapExtent = Map.GetExtent();
+					existingMapExtent.CenterAt(featureExtent.XCenter, featureExtent.YCenter);
 					featureExtent.XMin = existingMapExtent.XMin; featureExtent.XMax = existingMapExtent.XMax;
 					featureExtent.YMin = existingMapExtent.YMin; featureExtent.YMax = existingMapExtent.YMax;
 				}
