@@ -150,8 +150,6 @@ namespace QuateRio.Mobile.Core
                 Cursor.Current = Cursors.Default;
             }
 
-            // Unlike the server branch, this one does not set resetPressed, so navigation after it
-            // goes Back and does not reset the screen stack.
             if (view.AttachmentSavePath.CompareTo(lastAttachPath) != 0 
                 && !resetPressed 
                 && serviceMgr.GetService<IMessageService>().DisplayYesNoQuestion("Changing the attachments directory usually requires clearing all of the tables on the device. Would you like to reset the device database?"))
@@ -159,6 +157,7 @@ namespace QuateRio.Mobile.Core
                 Cursor.Current = Cursors.WaitCursor;
 
                 ResetDeviceDatabaseService.ClearDatabase();
+                resetPressed = true;
 
                 Cursor.Current = Cursors.Default;
             }
