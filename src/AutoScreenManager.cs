@@ -86,6 +86,8 @@ namespace QuateRio.Mobile.Core
       catch (MobileException)
       {
         MobileApp.GetServiceMgr().GetService<IMessageService>().DisplayMessage("Auto events feature will not function because the event edit screen does not exist on this device.", MessageType.Warning);
+        // The chain goes on without this screen, to the next step or the final navigation.
+        Execute();
       }
     }
 
@@ -100,6 +102,7 @@ namespace QuateRio.Mobile.Core
       catch (MobileException)
       {
         MobileApp.GetServiceMgr().GetService<IMessageService>().DisplayMessage("Auto inspection feature will not function because the inspection edit screen does not exist on this device.", MessageType.Warning);
+        Execute();
       }
     }
   }

@@ -552,6 +552,9 @@ namespace QuateRio.Mobile.Tests
             Assert.Equal("Add Events", TestProgram.Presenter.ScreenName);
             TestProgram.Ui(() => TestProgram.Services.GetService<ISubscriberService>().RaiseAutoScreenCompleted());
             Assert.IsType<GPSView>(TestProgram.View);
+            // A class with no event or inspection screen: the chain still ends on the given screen.
+            TestProgram.Ui(() => new AutoScreenManager(true, true, "NoSuch", oid, "ED" + oid, true, "Mobile/Tools?").Execute());
+            Assert.IsType<SetupView>(TestProgram.View);
         }
 
         [Fact]
