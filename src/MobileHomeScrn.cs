@@ -225,6 +225,9 @@ namespace QuateRio.Mobile.Core
                 }
                 catch(Exception)
                 {
+                    // The set counts as not loaded, so paint and unload skip it and the next
+                    // load tries again.
+                    imageSmall = null;
                 }
             }
         }
@@ -435,6 +438,12 @@ namespace QuateRio.Mobile.Core
                     j++;
 			}
 
+			font.Dispose();
+			font1.Dispose();
+			brush.Dispose();
+			lft.Dispose();
+			rt.Dispose();
+
 			// The up/down hot spots depend on the current picture box size, so they are
 			// recalculated on every paint.
 			CalculateUpDownRectangles();
@@ -517,6 +526,8 @@ namespace QuateRio.Mobile.Core
 				{
 					components.Dispose();
 				}
+				UnloadImages();
+				sip.EnabledChanged -= new EventHandler(KeyboardChanged);
 			}
 			base.Dispose( disposing );
 		}

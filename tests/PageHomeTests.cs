@@ -55,6 +55,21 @@ namespace QuateRio.Mobile.Tests
             });
             Assert.IsType<HomeScrn>(TestProgram.View);
             Assert.Equal("Signs Home", TestProgram.Presenter.ScreenName);
+
+            // A Home built while one of its images is missing unloads without a crash.
+            string portrait = DirectoryService.ImagesDir + (MobileApp.IsScreenHiRes() ? "mobilehomehresportrait.png" : "mobilehomeportrait.png");
+            File.Move(portrait, portrait + ".gone");
+            MobileHomeScrn broken;
+            try
+            {
+                broken = TestProgram.Ui(() => new MobileHomeScrn(TestProgram.Navigation, TestProgram.Services.GetService<IImageService>()));
+            }
+            finally
+            {
+                File.Move(portrait + ".gone", portrait);
+            }
+            TestProgram.Ui(() => broken.UnloadImages());
+            TestProgram.Ui(() => broken.Dispose());
         }
 
         [Fact]
