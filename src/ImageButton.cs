@@ -89,10 +89,10 @@ namespace QuateRio.Mobile.Core
                 return Color.FromArgb(255,0,255);
             }
 
-            Bitmap bit = new Bitmap(image);
-            Color color = bit.GetPixel(0, 0);
-          
-            return color;
+            using (Bitmap bit = new Bitmap(image))
+            {
+                return bit.GetPixel(0, 0);
+            }
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -107,10 +107,12 @@ namespace QuateRio.Mobile.Core
                 }
             }
 
-            // The offscreen bitmap is created once, sized to the client area at the first paint,
-            // and is not recreated afterwards.
-            if (offscreenBitmap == null)
+            // The offscreen bitmap is sized to the client area, and made again when that size
+            // changes.
+            if (offscreenBitmap == null || offscreenBitmap.Size != this.ClientSize)
             {
+                if (offscreenBitmap != null)
+                    offscreenBitmap.Dispose();
                 offscreenBitmap = new Bitmap(this.ClientSize.Width, this.ClientSize.Height);
             }
 
@@ -140,6 +142,7 @@ namespace QuateRio.Mobile.Core
                 backbrush = new System.Drawing.SolidBrush(Color.LightGray);
             }
             g.FillRectangle(backbrush, this.ClientRectangle);
+            backbrush.Dispose();
 
             if (image != null)
             {
@@ -217,12 +220,15 @@ namespace QuateRio.Mobile.Core
                                 GraphicsUnit.Pixel,
                                 ia);
                 }
+                ia.Dispose();
             }
             else
             {
                 //fill with blue in case the client didn't provide an image
-                g.FillRectangle(new System.Drawing.SolidBrush(Color.Blue), 0,0, this.Width, this.Height);
+                using (Brush blue = new System.Drawing.SolidBrush(Color.Blue))
+                    g.FillRectangle(blue, 0,0, this.Width, this.Height);
             }
+            g.Dispose();
 
             //write off screen bitamp to the UI
             e.Graphics.DrawImage(offscreenBitmap, 0, 0);
@@ -281,6 +287,8 @@ namespace QuateRio.Mobile.Core
             SizeF size = e.Graphics.MeasureString(this.Text, font);
             // The text is centred, then shifted 1 pixel right and half a pixel up.
             e.Graphics.DrawString(this.Text, font, brush, (this.Width - size.Width) / 2 + 1, (this.Height - size.Height) / 2 - .5f);
+            font.Dispose();
+            brush.Dispose();
 
             base.OnPaint(e);
         }
