@@ -229,6 +229,7 @@ namespace QuateRio.Mobile.Core
                 MessageBox.Show("This device does not have a map control installed. Please contact the GIS Administrator for installation.", "Quaterio");
                 return;
             }
+            installKey.Close();
 
              DisplayESRIMapView(uri);          
         }

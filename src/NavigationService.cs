@@ -217,10 +217,11 @@ namespace QuateRio.Mobile.Core
 			presenterStack.Add(presenter);
 
 			// History holds at most 11 entries; the oldest above the bottom one is dropped, so
-			// index 0 (the first screen pushed) survives. The dropped presenter is not unloaded
-			// here.
+			// index 0 (the first screen pushed) survives. The dropped presenter is unloaded, as
+			// Back() unloads a closing one.
 			if (viewStack.Count > 11)
 			{
+				((IPresenter)presenterStack[1]).Unload();
 				viewStack.RemoveAt(1);
 				presenterStack.RemoveAt(1);
 			}

@@ -196,11 +196,12 @@ namespace QuateRio.Mobile.Core
             UpdateRectangles();
             FixScreenName(g);
 
-            g.DrawString(
-                screenName,
-                topBarFont,
-                new SolidBrush(Color.White),
-                2.0f, 2.0f);
+            using (SolidBrush brush = new SolidBrush(Color.White))
+                g.DrawString(
+                    screenName,
+                    topBarFont,
+                    brush,
+                    2.0f, 2.0f);
         }
 
 		private void UpdateRectangles()

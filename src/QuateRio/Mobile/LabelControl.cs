@@ -13,7 +13,8 @@ namespace QuateRio.Mobile
         protected override void OnPaint( PaintEventArgs paintEvent )
 		{			
 			// Draws at the client origin with no wrapping or clipping beyond the control bounds.
-			paintEvent.Graphics.DrawString( Text, Font, new System.Drawing.SolidBrush( ForeColor ), (float) ClientRectangle.X, (float) ClientRectangle.Y);            
+			using (SolidBrush brush = new System.Drawing.SolidBrush( ForeColor ))
+				paintEvent.Graphics.DrawString( Text, Font, brush, (float) ClientRectangle.X, (float) ClientRectangle.Y);            
             base.OnPaint (paintEvent);
 		}
     }

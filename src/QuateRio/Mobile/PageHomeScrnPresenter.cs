@@ -149,14 +149,17 @@ namespace QuateRio.Mobile
                 try
                 {
                     // A recent entry can point at a record that no longer exists in the local
-                    // database. Such entries, and any error during the lookup or navigation, are
-                    // ignored, so nothing happens.
+                    // database. Such entries are ignored, so nothing happens; an error during the
+                    // lookup or navigation is shown.
                     if (serviceMgr.GetService<IReflectionService>().Exists(pagename, oid))
                     {
                         serviceMgr.GetService<INavigationService>().ShowScreen("Mobile/Child/Edit?childname=" + pagename + "&classname=" + pagename + "&oid=" + oid.ToString());
                     }
                 }
-                catch (Exception) { }
+                catch (Exception e)
+                {
+                    serviceMgr.GetService<IMessageService>().DisplayException(e);
+                }
             }
         }
 
