@@ -37,8 +37,8 @@ namespace QuateRio.Mobile
         /// </summary>
         private Color BackgroundImageColor(Image image)
         {
-            Bitmap imageBitmap = new Bitmap(image);
-            return imageBitmap.GetPixel(0, 0);
+            using (Bitmap imageBitmap = new Bitmap(image))
+                return imageBitmap.GetPixel(0, 0);
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -54,6 +54,7 @@ namespace QuateRio.Mobile
             // Fills with the parent's color so the control blends into its container.
             SolidBrush parentBackgroundBrush = new SolidBrush(this.Parent.BackColor);
             g.FillRectangle(parentBackgroundBrush, ClientRectangle);
+            parentBackgroundBrush.Dispose();
 
             if (satelliteImage != null)
             {
@@ -66,27 +67,39 @@ namespace QuateRio.Mobile
                 // through.
                 ia.SetColorKey(BackgroundImageColor(satelliteImage), BackgroundImageColor(satelliteImage));
                 g.DrawImage(satelliteImage, r, 0, 0, satelliteImage.Width, satelliteImage.Height, GraphicsUnit.Pixel, ia);
+                ia.Dispose();
 
                 // The GPS image is drawn only inside the satellite-image branch, so it needs
-                // satelliteImage set as well.
-                left = Width - gpsImage.Width;
-                r = new System.Drawing.Rectangle(left, top, gpsImage.Width, gpsImage.Height);
-                ia = new ImageAttributes();
-                ia.SetColorKey(BackgroundImageColor(gpsImage), BackgroundImageColor(gpsImage));
-                g.DrawImage(gpsImage, r, 0, 0, gpsImage.Width, gpsImage.Height, GraphicsUnit.Pixel, ia);
+                // satelliteImage set as well; without a GPS image the right edge stays empty.
+                if (gpsImage != null)
+                {
+                    left = Width - gpsImage.Width;
+                    r = new System.Drawing.Rectangle(left, top, gpsImage.Width, gpsImage.Height);
+                    ia = new ImageAttributes();
+                    ia.SetColorKey(BackgroundImageColor(gpsImage), BackgroundImageColor(gpsImage));
+                    g.DrawImage(gpsImage, r, 0, 0, gpsImage.Width, gpsImage.Height, GraphicsUnit.Pixel, ia);
+                    ia.Dispose();
+                }
                 // The text is drawn on top of the copied bitmap directly, after the buffer is
                 // blitted.
                 e.Graphics.DrawImage(offscreenBitmap, 0, 0);
 
                 Font f = new Font("Tahoma", 7, FontStyle.Bold);
                 SizeF textSize = e.Graphics.MeasureString(Text, f);
+                SolidBrush textBrush = new SolidBrush(Color.Black);
 
                 // Single-character text is shifted 2 pixels right to sit visually centred.
                 if (Text.Length > 1)
-                    e.Graphics.DrawString(Text, f, new SolidBrush(Color.Black), satelliteImage.Width + 0, ((Height - textSize.Height) / 2) - 0.5f );
+                    e.Graphics.DrawString(Text, f, textBrush, satelliteImage.Width + 0, ((Height - textSize.Height) / 2) - 0.5f );
                 else
-                    e.Graphics.DrawString(Text, f, new SolidBrush(Color.Black), satelliteImage.Width + 2, ((Height - textSize.Height) / 2) - 0.5f);
+                    e.Graphics.DrawString(Text, f, textBrush, satelliteImage.Width + 2, ((Height - textSize.Height) / 2) - 0.5f);
+                textBrush.Dispose();
+                f.Dispose();
             }
+            else
+                // Without a satellite image the buffer holds just the parent's color.
+                e.Graphics.DrawImage(offscreenBitmap, 0, 0);
+            g.Dispose();
 
             base.OnPaint (e);
         }
