@@ -60,14 +60,17 @@ namespace QuateRio.Mobile.Core
                     xmlReader.Name.CompareTo("MobileForm") != 0)
                 {
                     FlexControl ctrl = new FlexControl(xmlReader.Name);
+                    // A self-closing container has no children and no end tag to wait for. This is
+                    // read before the attributes: on an attribute, IsEmptyElement is false.
+                    bool isEmptyElement = xmlReader.IsEmptyElement;
                     // Attributes must be read before recursing, because moving the reader into the
                     // children loses the element's attributes.
                     AddAttributes(ctrl);
-                    if (ctrl.ControlType.CompareTo("TabControl") == 0
+                    if (!isEmptyElement && (ctrl.ControlType.CompareTo("TabControl") == 0
                         || ctrl.ControlType.CompareTo("TabItem") == 0
                         || ctrl.ControlType.CompareTo("GridControl") == 0
                         || ctrl.ControlType.CompareTo("GridSettings") == 0
-                        )
+                        ))
                     {
                         ReadControls(ctrl.Controls, ctrl.ControlType);
                     }

@@ -483,17 +483,19 @@ namespace QuateRio.Mobile.Tests
         {
             string file = Path.GetTempFileName();
             File.WriteAllText(file, "<MobileForm><TabControl Name='A'><TabItem Header='One'><TextBox Binding='X' Location='1,2'><Inner ID='i'/></TextBox>"
-                + "<GridControl RecordSetName='C'><GridSettings><Column Header='H' UserID='U' Width='9'/></GridSettings></GridControl></TabItem></TabControl>"
+                + "<GridControl RecordSetName='E'/><GridControl RecordSetName='C'><GridSettings><Column Header='H' UserID='U' Width='9'/></GridSettings></GridControl></TabItem></TabControl>"
                 + "<Label Caption='after'/></MobileForm>");
             List<FlexControl> read = new FlexViewFileParser().LoadFile(file);
             File.Delete(file);
             Assert.Equal(new[] { "TabControl", "Label" }, read.Select(c => c.ControlType));
             FlexControl page = read[0].Controls.Single();
             Assert.Equal("One", page.GetAttribute("Header"));
-            // A plain element's children are flattened beside it; containers keep theirs.
-            Assert.Equal(new[] { "TextBox", "Inner", "GridControl" }, page.Controls.Select(c => c.ControlType));
+            // A plain element's children are flattened beside it; containers keep theirs, and a
+            // self-closing one has none.
+            Assert.Equal(new[] { "TextBox", "Inner", "GridControl", "GridControl" }, page.Controls.Select(c => c.ControlType));
             Assert.Equal("1,2", page.Controls[0].GetAttribute("Location"));
-            Assert.Equal("U", page.Controls[2].Controls[0].Controls[0].GetAttribute("UserID"));
+            Assert.Empty(page.Controls[2].Controls);
+            Assert.Equal("U", page.Controls[3].Controls[0].Controls[0].GetAttribute("UserID"));
             Assert.Empty(new FlexViewFileParser().LoadFile(file));
             Assert.Equal("Signs", FlexViewManager.GetControls("Signs").Single().GetAttribute("Name"));
             Assert.Null(FlexViewManager.GetControls("signs"));
