@@ -372,7 +372,7 @@ namespace QuateRio.Mobile.Tests
             Type("txtAttachFilename", name);
             // The camera stand-in asks for a picture file: the user types its name and opens it.
             Control view = TestProgram.View;
-            TestProgram.Ui(() => view.BeginInvoke((MethodInvoker)(() => Tap(TestProgram.Find<Control>("btnCapture", view)))));
+            IAsyncResult tapped = TestProgram.Ui(() => view.BeginInvoke((MethodInvoker)(() => Tap(TestProgram.Find<Control>("btnCapture", view)))));
             Form dialog = null;
             for (int i = 0; i < 100 && dialog == null; i++)
             {
@@ -385,7 +385,8 @@ namespace QuateRio.Mobile.Tests
                 dialog.ActiveControl.Text = picture;
                 All<Button>(dialog).First(b => b.Text.Replace("&", "") == "Open").PerformClick();
             });
-            for (int i = 0; i < 100 && TestProgram.Ui(() => Application.OpenForms.Cast<Form>().Contains(dialog)); i++)
+            // The tap ends once the capture has taken the closed dialog's picture.
+            for (int i = 0; i < 100 && !tapped.IsCompleted; i++)
                 Thread.Sleep(100);
             Assert.Equal(name + ".jpg", TestProgram.Ui(() => TestProgram.Find<Control>("txtAttachFilename").Text));
             Assert.NotNull(TestProgram.Ui(() => TestProgram.Find<PictureBox>("picAttachThumbnail").Image));
