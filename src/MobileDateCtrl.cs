@@ -136,7 +136,8 @@ namespace QuateRio.Mobile.Core
 			{
 				try
 				{
-					dateCtrl.Value = DateTime.Parse(dateEdit.Text);
+					// The text is written month first whatever the device's culture.
+					dateCtrl.Value = DateTime.Parse(dateEdit.Text, System.Globalization.CultureInfo.InvariantCulture);
 				}
 				catch (Exception)
 				{
@@ -163,7 +164,7 @@ namespace QuateRio.Mobile.Core
 		private void DateChanged(object sender, EventArgs e)
 		{
 			string text = "";
-			// Time mode has no case here, so in that mode the text is set to empty.
+			// Each mode writes the format that DateTextBox normalizes its text to.
 			switch (mode)
 			{
 				case DateTimeMode.DateTime:
@@ -172,6 +173,9 @@ namespace QuateRio.Mobile.Core
 					break;
 				case DateTimeMode.Date:
 					text = dateCtrl.Value.ToString("MM'/'dd'/'yy");
+					break;
+				case DateTimeMode.Time:
+					text = dateCtrl.Value.ToString("hh:mm tt");
 					break;
 			}
 			dateEdit.Text = text;
