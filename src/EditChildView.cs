@@ -525,7 +525,8 @@ namespace QuateRio.Mobile.Core
             }            
             
             // Draw a black rectangle around the preview area
-            g.DrawRectangle(new Pen(Color.Black), 0, 0, ctrl.Width - 1, ctrl.Height - 1);
+            using (Pen pen = new Pen(Color.Black))
+                g.DrawRectangle(pen, 0, 0, ctrl.Width - 1, ctrl.Height - 1);
             
             // Get the area that the string takes up in the preview
             SizeF stringSize = g.MeasureString(previewMessage, font);
@@ -537,7 +538,10 @@ namespace QuateRio.Mobile.Core
             int y = (int)((ctrl.Height - stringSize.Height) / 2);
 
             // Draw the string in the center of the preview
-            g.DrawString(previewMessage, font, new SolidBrush(Color.Black), x, y);
+            using (SolidBrush brush = new SolidBrush(Color.Black))
+                g.DrawString(previewMessage, font, brush, x, y);
+            font.Dispose();
+            g.Dispose();
 
             return bitmap;
         }
@@ -569,7 +573,8 @@ namespace QuateRio.Mobile.Core
             }
 
             // Draw a black rectangle around the preview area
-            g.DrawRectangle(new Pen(Color.Black), 0, 0, ctrl.Width - 1, ctrl.Height - 1);
+            using (Pen pen = new Pen(Color.Black))
+                g.DrawRectangle(pen, 0, 0, ctrl.Width - 1, ctrl.Height - 1);
 
             // Get the area that the string takes up in the preview
             SizeF stringSize = g.MeasureString(previewMessage, font);
@@ -584,7 +589,8 @@ namespace QuateRio.Mobile.Core
             y = y - (int) stringSize.Height;
             
             // Draw the string in the center of the preview
-            g.DrawString(previewMessage, font, new SolidBrush(Color.Black), x, y);
+            SolidBrush brush = new SolidBrush(Color.Black);
+            g.DrawString(previewMessage, font, brush, x, y);
 
             previewMessage = "Memory";
             stringSize = g.MeasureString(previewMessage, font);
@@ -597,7 +603,7 @@ namespace QuateRio.Mobile.Core
             y = y + (int)stringSize.Height;
 
             // Draw the string in the center of the preview
-            g.DrawString(previewMessage, font, new SolidBrush(Color.Black), x, y);
+            g.DrawString(previewMessage, font, brush, x, y);
 
             previewMessage = "Low";
             stringSize = g.MeasureString(previewMessage, font);
@@ -608,7 +614,10 @@ namespace QuateRio.Mobile.Core
             y = y + (int)stringSize.Height;
             
             // Draw the string in the center of the preview
-            g.DrawString(previewMessage, font, new SolidBrush(Color.Black), x, y);
+            g.DrawString(previewMessage, font, brush, x, y);
+            brush.Dispose();
+            font.Dispose();
+            g.Dispose();
 
             return bitmap;
         }
@@ -626,6 +635,15 @@ namespace QuateRio.Mobile.Core
                 {
                     Cursor.Current = Cursors.Default;
                     return;
+                }
+
+                // The picture shown so far was made here for this box alone, so it is released
+                // before the next one is made.
+                Image previous = attachmentPictureBox.Image;
+                attachmentPictureBox.Image = null;
+                if (previous != null)
+                {
+                    previous.Dispose();
                 }
 
                 if (string.IsNullOrEmpty(imagePath))
