@@ -658,9 +658,9 @@ namespace QuateRio.Mobile.Core
 			{
 				this.serviceMgr.GetService<ICoordinateTransformService>().Transform(ref latitude, ref longitude);
 
-				// The transformed latitude and longitude go into the x and y parameters, in that
-				// order. gpsDate, positionType and accuracy fill the accuracy, gpsDate and
-				// correctionType slots.
+				// GetPosition fills its outputs in its own order (latitude, longitude, ..., correctionType,
+				// accuracy, gpsDate), so the locals named latitude, longitude, gpsDate, positionType and
+				// accuracy hold the longitude (x), latitude (y), accuracy, GPS date and correction type.
 				HandleCapture(latitude, longitude, gpsDate, positionType, accuracy, receiverType, hDOP, pDOP); 
 			}
 			else
