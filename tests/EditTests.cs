@@ -372,7 +372,7 @@ namespace QuateRio.Mobile.Tests
             Type("txtAttachFilename", name);
             // The camera stand-in asks for a picture file: the user types its name and opens it.
             Control view = TestProgram.View;
-            TestProgram.Ui(() => view.BeginInvoke((MethodInvoker)(() => Tap(TestProgram.Find<Control>("btnCapture", view)))));
+            IAsyncResult tapped = TestProgram.Ui(() => view.BeginInvoke((MethodInvoker)(() => Tap(TestProgram.Find<Control>("btnCapture", view)))));
             Form dialog = null;
             for (int i = 0; i < 100 && dialog == null; i++)
             {
@@ -385,7 +385,8 @@ namespace QuateRio.Mobile.Tests
                 dialog.ActiveControl.Text = picture;
                 All<Button>(dialog).First(b => b.Text.Replace("&", "") == "Open").PerformClick();
             });
-            for (int i = 0; i < 100 && TestProgram.Ui(() => Application.OpenForms.Cast<Form>().Contains(dialog)); i++)
+            // The tap ends once the capture has taken the closed dialog's picture.
+            for (int i = 0; i < 100 && !tapped.IsCompleted; i++)
                 Thread.Sleep(100);
             Assert.Equal(name + ".jpg", TestProgram.Ui(() => TestProgram.Find<Control>("txtAttachFilename").Text));
             Assert.NotNull(TestProgram.Ui(() => TestProgram.Find<PictureBox>("picAttachThumbnail").Image));
@@ -483,17 +484,19 @@ namespace QuateRio.Mobile.Tests
         {
             string file = Path.GetTempFileName();
             File.WriteAllText(file, "<MobileForm><TabControl Name='A'><TabItem Header='One'><TextBox Binding='X' Location='1,2'><Inner ID='i'/></TextBox>"
-                + "<GridControl RecordSetName='C'><GridSettings><Column Header='H' UserID='U' Width='9'/></GridSettings></GridControl></TabItem></TabControl>"
+                + "<GridControl RecordSetName='E'/><GridControl RecordSetName='C'><GridSettings><Column Header='H' UserID='U' Width='9'/></GridSettings></GridControl></TabItem></TabControl>"
                 + "<Label Caption='after'/></MobileForm>");
             List<FlexControl> read = new FlexViewFileParser().LoadFile(file);
             File.Delete(file);
             Assert.Equal(new[] { "TabControl", "Label" }, read.Select(c => c.ControlType));
             FlexControl page = read[0].Controls.Single();
             Assert.Equal("One", page.GetAttribute("Header"));
-            // A plain element's children are flattened beside it; containers keep theirs.
-            Assert.Equal(new[] { "TextBox", "Inner", "GridControl" }, page.Controls.Select(c => c.ControlType));
+            // A plain element's children are flattened beside it; containers keep theirs, and a
+            // self-closing one has none.
+            Assert.Equal(new[] { "TextBox", "Inner", "GridControl", "GridControl" }, page.Controls.Select(c => c.ControlType));
             Assert.Equal("1,2", page.Controls[0].GetAttribute("Location"));
-            Assert.Equal("U", page.Controls[2].Controls[0].Controls[0].GetAttribute("UserID"));
+            Assert.Empty(page.Controls[2].Controls);
+            Assert.Equal("U", page.Controls[3].Controls[0].Controls[0].GetAttribute("UserID"));
             Assert.Empty(new FlexViewFileParser().LoadFile(file));
             Assert.Equal("Signs", FlexViewManager.GetControls("Signs").Single().GetAttribute("Name"));
             Assert.Null(FlexViewManager.GetControls("signs"));
