@@ -134,11 +134,11 @@ namespace QuateRio.Mobile.Core
 
             // The number of drawn strings follows the rectangles returned, which in the
             // narrow-width case can differ from the column count.
+            using (Font font = new Font("Trebuchet MS", 8, FontStyle.Regular))
+            using (SolidBrush textBrush = new SolidBrush(textColor))
             foreach (Rectangle rect in rectangleList)
             {
-                using (Font font = new Font("Trebuchet MS", 8, FontStyle.Regular))
-                using (SolidBrush textBrush = new SolidBrush(textColor))
-                    e.Graphics.DrawString(Columns[index], font, textBrush, rect);
+                e.Graphics.DrawString(Columns[index], font, textBrush, rect);
                 ++index;
             }
 
