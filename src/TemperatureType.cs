@@ -21,7 +21,7 @@ namespace QuateRio.Mobile.Core
         private void FillUnitList()
         {
             // F is the base unit with factor 1.0 and is added first. The other entries carry the
-            // size of their degree in F; Offset gives where their zero lies.
+            // size of their degree in F and, as Offset, the F value of their zero.
             Unit unit = new Unit();
 
             //base unit is fahrenheit
@@ -33,21 +33,14 @@ namespace QuateRio.Mobile.Core
             unit = new Unit();
             unit.Name = "C";
             unit.ConversionFactor = 1.8;
+            unit.Offset = 32;
             this.units.Add(unit);
 
             unit = new Unit();
             unit.Name = "K";
             unit.ConversionFactor = 1.8;
+            unit.Offset = -459.67;
             this.units.Add(unit);
-        }
-
-        /// <summary>
-        /// The F value of the unit's zero (32 for C, -459.67 for K), added after the factor on the
-        /// way to F and taken off before it on the way back; 0 for every other unit.
-        /// </summary>
-        public static double Offset(string name)
-        {
-            return name == "C" ? 32 : (name == "K" ? -459.67 : 0);
         }
     }
 }

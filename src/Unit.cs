@@ -12,6 +12,12 @@ namespace QuateRio.Mobile.Core
         /// </summary>
         private double? conversionFactor = 1;
         private bool isBase = false;
+        /// <summary>
+        /// The base unit's value at this unit's zero, added after the factor on the way to the
+        /// base unit and taken off before it on the way back; 0 for units that share the base
+        /// unit's zero.
+        /// </summary>
+        private double offset = 0;
 
         public string Name
         {
@@ -46,6 +52,18 @@ namespace QuateRio.Mobile.Core
             set
             {
                 this.isBase = value;
+            }
+        }
+
+        public double Offset
+        {
+            get
+            {
+                return this.offset;
+            }
+            set
+            {
+                this.offset = value;
             }
         }
     }

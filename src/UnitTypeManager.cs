@@ -76,10 +76,10 @@ namespace QuateRio.Mobile.Core
 
             // Start by converting to base unit, if required.
             if (!u1.IsBase)
-                radixValue = radixValue * u1.ConversionFactor + TemperatureType.Offset(radixUnit);
+                radixValue = radixValue * u1.ConversionFactor + u1.Offset;
 
             // Now convert to new unit.
-            radixValue = (radixValue - TemperatureType.Offset(convertToUnit)) / u2.ConversionFactor;
+            radixValue = (radixValue - u2.Offset) / u2.ConversionFactor;
 
             return radixValue;
         }
