@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using QuateRio.Mobile.Core;
 using QuateRio.Mobile.Start;
@@ -39,21 +38,6 @@ namespace QuateRio.Mobile.Tests
             TestProgram.Ui(() => TestProgram.Navigation.ResetScreenStack());
             Assert.IsType<MobileHomeScrn>(TestProgram.View);
             Assert.False(TestProgram.Ui(() => pane.Visible));
-
-            // Tools' OK after the clear that a new attachments folder asks for returns Home, not to GPS.
-            string attachments = Settings.GetSetting("AttachmentsPath");
-            ClickMenu("GPS");
-            ClickMenu("Tools");
-            SetupView tools = Assert.IsType<SetupView>(TestProgram.View);
-            TestProgram.Messages.Answers.Enqueue(true);
-            TestProgram.Ui(delegate
-            {
-                tools.AttachmentSavePath = DirectoryService.DataDir;
-                BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Instance;
-                typeof(Control).GetMethod("OnClick", hidden).Invoke(typeof(SetupView).GetField("closeBtn", hidden).GetValue(tools), new object[] { EventArgs.Empty });
-            });
-            Settings.SetSetting("AttachmentsPath", attachments);
-            Assert.IsType<MobileHomeScrn>(TestProgram.View);
         }
 
         public class Sender

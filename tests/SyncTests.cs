@@ -433,6 +433,17 @@ namespace QuateRio.Mobile.Tests
             Assert.Equal(1, Convert.ToInt32(TestProgram.Sql("SELECT COUNT(*) FROM _cgMUTCDCodes WHERE _cgMUTCDCodesOid=7601")));
             Assert.Equal("http://127.0.0.1:1/MobileService.asmx", Settings.GetSetting("MobileServer"));
             Assert.IsType<MobileHomeScrn>(View);
+
+            // OK after the clear that a new attachments folder asks for returns Home, not to GPS.
+            string attachments = Settings.GetSetting("AttachmentsPath");
+            TestProgram.Show("Mobile/GPS?");
+            TestProgram.Show("Mobile/Tools?");
+            tools = Assert.IsType<SetupView>(View);
+            TestProgram.Ui(delegate { tools.AttachmentSavePath = DirectoryService.DataDir; });
+            TestProgram.Messages.Answers.Enqueue(true);
+            Click("closeBtn");
+            Settings.SetSetting("AttachmentsPath", attachments);
+            Assert.IsType<MobileHomeScrn>(View);
         }
     }
 }
