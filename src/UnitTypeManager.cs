@@ -48,40 +48,40 @@ namespace QuateRio.Mobile.Core
         public double? ConvertUnit(string convertFromQuantity, string convertToUnit)
         {
             // For example, "2 hr" to "min": 2 × 3600 = 7200 sec, then 7200 / 60 = 120 min.
-            double? radixValue = 0.0;
-            string radixUnit = string.Empty;
+            double? value = 0.0;
+            string convertFromUnit = string.Empty;
 
             // Parse the first string into a value and its unit.
-            QuantityEngine.Parse(convertFromQuantity, ref radixValue, ref radixUnit);
+            QuantityEngine.Parse(convertFromQuantity, ref value, ref convertFromUnit);
 
-            // radixValue is null, something's wrong
-            if (radixValue == null || string.IsNullOrEmpty(radixUnit) || string.IsNullOrEmpty(convertToUnit))
+            // value is null, something's wrong
+            if (value == null || string.IsNullOrEmpty(convertFromUnit) || string.IsNullOrEmpty(convertToUnit))
                 throw new MobileException("Invalid Quantity");
 
             // Check to see if we're wasting our breath trying to convert the same units.
-            if (convertToUnit.CompareTo(radixUnit) == 0)
-                return radixValue;
+            if (convertToUnit.CompareTo(convertFromUnit) == 0)
+                return value;
 
             // Not the same, but are they within the same unit type?
-            if (!SameUnitType(radixUnit, convertToUnit))
-                return radixValue;
+            if (!SameUnitType(convertFromUnit, convertToUnit))
+                return value;
 
             // Find the unit objects for each unit.
-            Unit u1 = GetUnit(radixUnit);
-            if (u1 == null)
+            Unit fromUnit = GetUnit(convertFromUnit);
+            if (fromUnit == null)
                 throw new MobileException("Could not find unit");
-            Unit u2 = GetUnit(convertToUnit);
-            if (u2 == null)
+            Unit toUnit = GetUnit(convertToUnit);
+            if (toUnit == null)
                 throw new MobileException("Could not find unit");
 
             // Start by converting to base unit, if required.
-            if (!u1.IsBase)
-                radixValue = radixValue * u1.ConversionFactor + u1.Offset;
+            if (!fromUnit.IsBase)
+                value = value * fromUnit.ConversionFactor + fromUnit.Offset;
 
             // Now convert to new unit.
-            radixValue = (radixValue - u2.Offset) / u2.ConversionFactor;
+            value = (value - toUnit.Offset) / toUnit.ConversionFactor;
 
-            return radixValue;
+            return value;
         }
 
         /// <summary>
