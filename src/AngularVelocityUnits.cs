@@ -10,9 +10,9 @@ namespace QuateRio.Mobile.Core
 		/// </summary>
 		public static AngularVelocityUnits GetList()
 		{
-			AngularVelocityUnits value = new AngularVelocityUnits();
-			value.list.Add("rpm");
-			return value;
+			AngularVelocityUnits units = new AngularVelocityUnits();
+			units.list.Add("rpm");
+			return units;
 		}
 
 	}

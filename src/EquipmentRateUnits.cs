@@ -14,15 +14,15 @@ namespace QuateRio.Mobile.Core
 
         public static EquipmentRateUnits GetList()
         {
-            EquipmentRateUnits curItem = new EquipmentRateUnits();
+            EquipmentRateUnits units = new EquipmentRateUnits();
 
-            curItem.list.Add(@"$/day");
-            curItem.list.Add(@"$/hr");
-            curItem.list.Add(@"$/km");
-            curItem.list.Add(@"$/mi");
-            curItem.list.Add(@"$/yr");
+            units.list.Add(@"$/day");
+            units.list.Add(@"$/hr");
+            units.list.Add(@"$/km");
+            units.list.Add(@"$/mi");
+            units.list.Add(@"$/yr");
 
-            return curItem;
+            return units;
         }
     }
 }

@@ -13,22 +13,22 @@ namespace QuateRio.Mobile.Core
 
         public static VolumeUnits GetList()
         {
-            VolumeUnits curItem = new VolumeUnits();
+            VolumeUnits units = new VolumeUnits();
 
             // Names are plain strings with no conversion factors attached here.
-            curItem.list.Add(@"bbl");
-            curItem.list.Add(@"cm³");
-            curItem.list.Add(@"fl oz");
-            curItem.list.Add(@"ft³");
-            curItem.list.Add(@"gal");
-            curItem.list.Add(@"in³");
-            curItem.list.Add(@"l");
-            curItem.list.Add(@"m³");
-            curItem.list.Add(@"pint");
-            curItem.list.Add(@"qt");
-            curItem.list.Add(@"yd³");
+            units.list.Add(@"bbl");
+            units.list.Add(@"cm³");
+            units.list.Add(@"fl oz");
+            units.list.Add(@"ft³");
+            units.list.Add(@"gal");
+            units.list.Add(@"in³");
+            units.list.Add(@"l");
+            units.list.Add(@"m³");
+            units.list.Add(@"pint");
+            units.list.Add(@"qt");
+            units.list.Add(@"yd³");
 
-            return curItem;
+            return units;
         }
     }
 }
