@@ -46,7 +46,7 @@ namespace QuateRio.Mobile.Core
 				// Widen the control to fit the widest unit
 				
 				contextMenu1 = new ContextMenu();
-				MenuItem MenuItem;
+				MenuItem menuItem;
 				// The scratch bitmap only supplies a Graphics for measuring text.
 				Bitmap bitmap = new Bitmap(100, 100);
 				Graphics g = Graphics.FromImage(bitmap);
@@ -56,16 +56,16 @@ namespace QuateRio.Mobile.Core
 
 				foreach (string unit in units)
 				{
-					MenuItem = new MenuItem();
-					MenuItem.Text = unit;
-					MenuItem.Click += new EventHandler(this.ItemClick);
+					menuItem = new MenuItem();
+					menuItem.Text = unit;
+					menuItem.Click += new EventHandler(this.ItemClick);
 					size = g.MeasureString(unit, font);
 					// Width is the widest unit text plus 8 pixels, never below 18; for example a
 					// 25.3-pixel unit gives 33.
 					newWidth = size.Width + 8;
 					if (newWidth > maxWidth)
 						maxWidth = newWidth;
-					contextMenu1.MenuItems.Add(MenuItem);
+					contextMenu1.MenuItems.Add(menuItem);
 				}
 				g.Dispose();
 				bitmap.Dispose();
