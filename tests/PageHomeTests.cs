@@ -1,4 +1,4 @@
-// Tests of the product pages (issue 4): Home, a page's home with its recent list, and how the
+// Tests of the product pages: Home, a page's home with its recent list, and how the
 // product modules are installed and loaded.
 using System;
 using System.Collections.Generic;
