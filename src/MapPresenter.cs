@@ -38,7 +38,7 @@ namespace QuateRio.Mobile.Core
 			view.CloseBtnPressed += new ButtonClickedEventHandler(CloseBtnPressed);
 			view.CancelBtnPressed += new ButtonClickedEventHandler(CancelBtnPressed);
 
-			MobileApp.GetServiceMgr().GetService<IEventChannel>().Subscribe(MobileEventType.AfterMapLoap, AfterMapLoad);
+			MobileApp.GetServiceMgr().GetService<IEventChannel>().Subscribe(MobileEventType.AfterMapLoad, AfterMapLoad);
 			MobileApp.GetServiceMgr().GetService<IEventChannel>().Subscribe(MobileEventType.UnloadMapLayers, UnloadMapLayers);
 			// Edits only mark the map stale; the refresh happens on the next Load.
 			MobileApp.GetServiceMgr().GetService<IEventChannel>().Subscribe(MobileEventType.AfterInsert, UpdateMap);

@@ -10,10 +10,7 @@ namespace QuateRio.Mobile.Core
     public static string AfterDelete = "AfterDelete";
     public static string UnloadMapLayers = "UnloadMapLayers";
     public static string SyncComplete = "SyncComplete";
-    /// <summary>
-    /// The field name and its string value differ. Subscribers must match the value "AfterMapLoad".
-    /// </summary>
-    public static string AfterMapLoap = "AfterMapLoad";
+    public static string AfterMapLoad = "AfterMapLoad";
     public static string MapRefresh = "MapRefresh";
     public static string GPS = "GPS";
   }

@@ -32,7 +32,7 @@ namespace QuateRio.Mobile.Core
         public Workspace()
         {
             //register publishing for AfterMapLoad Event
-            MobileApp.GetServiceMgr().GetService<IEventChannel>().Publish(MobileEventType.AfterMapLoap,
+            MobileApp.GetServiceMgr().GetService<IEventChannel>().Publish(MobileEventType.AfterMapLoad,
                                                      this,
                                                      "AfterMapLoadEvent");
 
