@@ -136,12 +136,12 @@ namespace QuateRio.Mobile.Core
 		}
 		public bool GetKeyValueBool(string key, ref bool value)
 		{
-			string stremp = string.Empty;
-			if (GetKeyValueString(key, ref stremp))
+			string valueText = string.Empty;
+			if (GetKeyValueString(key, ref valueText))
 			{
 				// Convert throws FormatException on text it cannot parse; the key is known to
 				// exist by then.
-				value = Convert.ToBoolean(stremp);
+				value = Convert.ToBoolean(valueText);
 				return true;
 			}
 			return false;
@@ -149,20 +149,20 @@ namespace QuateRio.Mobile.Core
 
 		public bool GetKeyValueInt(string key, ref int value)
 		{
-			string stremp = string.Empty;
-			if (GetKeyValueString(key, ref stremp))
+			string valueText = string.Empty;
+			if (GetKeyValueString(key, ref valueText))
 			{
-				value = Convert.ToInt32( stremp);
+				value = Convert.ToInt32( valueText);
 				return true;
 			}
 			return false;
 		}
 		public bool GetKeyValueDouble(string key, ref double value)
 		{
-			string stremp = string.Empty;
-			if (GetKeyValueString(key, ref stremp))
+			string valueText = string.Empty;
+			if (GetKeyValueString(key, ref valueText))
 			{
-				value = Convert.ToDouble(stremp);
+				value = Convert.ToDouble(valueText);
 				return true;
 			}
 			return false;
