@@ -94,16 +94,16 @@ namespace QuateRio.Mobile.Core
                     // The fields are used by position: field 1 holds the user-facing ID and field
                     // 0 the OID. At least two fields are required.
                     List<FieldDefinition> fields = recordset.GetFields();
-                    int idInt = 0;
+                    int oid = 0;
                     DatabaseUtilities.GetOidFromID(recordset.GetRsetName(),
                                                     fields[1].CGFieldUID,
                                                     id,
                                                     fields[0].CGFieldUID,
-                                                    ref idInt);
+                                                    ref oid);
 
                     // load
                     MobileApp.GetServiceMgr().GetService<INavigationService>().ShowScreen("Mobile/Child/Edit?childname="+rsetUID+"&classname="+rsetUID+"&oid="+
-                                                     idInt.ToString());
+                                                     oid.ToString());
 
                     Cursor.Current = Cursors.Default;
                 }
