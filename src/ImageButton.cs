@@ -155,19 +155,18 @@ namespace QuateRio.Mobile.Core
                 // When the control is wider than the image (and over 10 pixels), the image is
                 // split into a 5 pixel left edge, a stretched middle and a 5 pixel right edge. For
                 // example, a 100 pixel control with a 40 pixel image keeps both 5 pixel edges and
-                // stretches the middle 30 pixels to 90. The rectangles named src* are the
-                // destinations.
+                // stretches the middle 30 pixels to 90.
                 if (Width > image.Width && Width > 10)
                 {
                     int x = 0;
                     int y = (Height - image.Height) / 2;
-                    Rectangle srcLeft = new Rectangle(x, y, 5, image.Height);
-                    Rectangle srcMiddle = new Rectangle(x + 5, y, Width - 10, image.Height);
-                    Rectangle srcRight = new Rectangle(Width - 5, y, 5, image.Height);
+                    Rectangle destLeft = new Rectangle(x, y, 5, image.Height);
+                    Rectangle destMiddle = new Rectangle(x + 5, y, Width - 10, image.Height);
+                    Rectangle destRight = new Rectangle(Width - 5, y, 5, image.Height);
 
                     //bottom left
                     g.DrawImage(image,
-                                srcLeft,
+                                destLeft,
                                 0,
                                 0,
                                 5,
@@ -177,8 +176,8 @@ namespace QuateRio.Mobile.Core
 
                     //bottom middle, stretched by a transform: libgdiplus ignores the widths
                     //when the source and destination heights are equal
-                    g.TranslateTransform(srcMiddle.X, srcMiddle.Y);
-                    g.ScaleTransform((float)srcMiddle.Width / (image.Width - 10), 1);
+                    g.TranslateTransform(destMiddle.X, destMiddle.Y);
+                    g.ScaleTransform((float)destMiddle.Width / (image.Width - 10), 1);
                      g.DrawImage(image,
                                 new Rectangle(0, 0, image.Width - 10, image.Height),
                                 5,
@@ -191,7 +190,7 @@ namespace QuateRio.Mobile.Core
 
                     //bottom right
                     g.DrawImage(image,
-                                srcRight,
+                                destRight,
                                 image.Width - 5,
                                 0,
                                 5,
