@@ -14,7 +14,7 @@ namespace QuateRio.Mobile
 		{			
 			// Draws at the client origin with no wrapping or clipping beyond the control bounds.
 			using (SolidBrush brush = new System.Drawing.SolidBrush( ForeColor ))
-				paintEvent.Graphics.DrawString( Text, Font, brush, (float) ClientRectangle.X, (float) ClientRectangle.Y);            
+				paintEvent.Graphics.DrawString( Text, Font, brush, ClientRectangle.X, ClientRectangle.Y);            
             base.OnPaint (paintEvent);
 		}
     }
