@@ -94,9 +94,9 @@ namespace QuateRio.Mobile.Core
             Resize += new EventHandler(MobileHomeScrn_Resize);
 		}
 
-        private int ComparePageRecordsets(Recordset obj1, Recordset obj2)
+        private int ComparePageRecordsets(Recordset page1, Recordset page2)
         {
-            return obj1.GetConceptualName().CompareTo(obj2.GetConceptualName());
+            return page1.GetConceptualName().CompareTo(page2.GetConceptualName());
         }
 
         /// <summary>
