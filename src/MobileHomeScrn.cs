@@ -350,8 +350,8 @@ namespace QuateRio.Mobile.Core
                 // In portrait, a screen height equal to the short side (240, or 480 on hi-res) is
                 // treated as landscape, and so is an enabled input panel. Both use the small image
                 // set.
-                int height = MobileApp.IsScreenHiRes() ? 480 : 240;
-                if (sip.Enabled || System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height == height)		// Landscape mode
+                int landscapeHeight = MobileApp.IsScreenHiRes() ? 480 : 240;
+                if (sip.Enabled || System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height == landscapeHeight)		// Landscape mode
                 {
                     if (linkList.Count / 2 > TotalVisibleRows() ||
                         (linkList.Count % 2 == 1 && linkList.Count / 2 == TotalVisibleRows()))
