@@ -89,7 +89,7 @@ namespace QuateRio.Mobile.Core
         /// <summary>
         /// Update callback to allow forms can update names on the screen.
         /// </summary>
-        private UpdateActionHandler bo;
+        private UpdateActionHandler updateActionHandler;
 
         private bool attachmentErrors;
 
@@ -165,12 +165,12 @@ namespace QuateRio.Mobile.Core
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                bo += value;	// register the event
+                updateActionHandler += value;	// register the event
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                bo -= value;	// unregister the event
+                updateActionHandler -= value;	// unregister the event
             }
         }
 
@@ -336,7 +336,7 @@ namespace QuateRio.Mobile.Core
         /// <param name="newAction">The new action to set.</param>
         public void ChangeAction(string newAction)
         {
-            UpdateActionHandler handler = bo;
+            UpdateActionHandler handler = updateActionHandler;
             if (handler != null)
                 handler(newAction);
         }
