@@ -666,7 +666,7 @@ namespace QuateRio.Mobile.Core
             string[] editableRsets = rSetList.Split(',');
 
             bool moduleChanges = false;
-            bool area51 = false;
+            bool modulesAvailable = false;
             // Sized for the worst case of one entry per rset.
             string[] suffixPages = new string[editableRsets.Length];
             int suffixPageIndex = 0;
@@ -696,7 +696,7 @@ namespace QuateRio.Mobile.Core
                 // touching modules.
                 if (syncFormsOnly)
                 {
-                    area51 = true;
+                    modulesAvailable = true;
                     GetXMLFile(rSetUID, rSetConceptualName);
                 }
                 else
@@ -733,7 +733,7 @@ namespace QuateRio.Mobile.Core
                         {
                             writer.Write(productBytes);
                         }
-                        area51 = true;
+                        modulesAvailable = true;
 
                         //check for module changes
                         string comparisonSuffixPath = DirectoryService.BinDir + "Quaterio.Mobile." + pageName + ".Business.dll";
@@ -770,9 +770,9 @@ namespace QuateRio.Mobile.Core
 
             FlexViewManager.Reset();
 
-            // area51 is false only when no rset produced a module or form, including an empty rset
+            // modulesAvailable is false only when no rset produced a module or form, including an empty rset
             // list.
-            if (!area51)
+            if (!modulesAvailable)
             {
                 nowServing = "Error - no modules were available for download.";
                 ChangeAction(nowServing);
