@@ -979,7 +979,7 @@ namespace QuateRio.Mobile.Core
         protected void DeleteRecordsByOIDs(Recordset recordset, List<int> oids)
         {
             string tableName = recordset.GetRsetName();
-            string oidFaieldName = recordset.GetFields()[0].CGFieldUID;
+            string oidFieldName = recordset.GetFields()[0].CGFieldUID;
             while (oids.Count > 0)
             {
                 StringBuilder delStr = new StringBuilder();
@@ -1008,7 +1008,7 @@ namespace QuateRio.Mobile.Core
                 // Rows flagged saved=1 failed to upload and keep their local edits, so they are
                 // not deleted.
                 string strSQL = string.Format(
-                "DELETE {0} WHERE {1} IN ({2}) AND saved is null", tableName, oidFaieldName, delStr);
+                "DELETE {0} WHERE {1} IN ({2}) AND saved is null", tableName, oidFieldName, delStr);
                 using (SqlCeCommand cmdDelete = new SqlCeCommand(strSQL, conn))
                 {
                     cmdDelete.ExecuteNonQuery();
@@ -1179,12 +1179,12 @@ namespace QuateRio.Mobile.Core
 
                 int readErrorCount = 0;
                 DataSet ds = dataSetx.Copy();
-                bool hasMorRows = false;
+                bool hasMoreRows = false;
 
                 do
                 {
                     CheckIfSyncCancelled();
-                    hasMorRows = BreakupRecords(ds, dataSetx);
+                    hasMoreRows = BreakupRecords(ds, dataSetx);
                     // The rename runs on every batch because BreakupRecords refills the table
                     // through ItemArray, which leaves the columns as renamed on the first pass.
                     RenameColumns(ds.Tables[0], recordset);
@@ -1197,7 +1197,7 @@ namespace QuateRio.Mobile.Core
                     }
                     readErrorCount += results.Tables["Errors"].Rows.Count;
                     AddErrors(results.Tables["Errors"], recordset, "Uploading a new " + recordset.GetConceptualName());
-                } while (hasMorRows);
+                } while (hasMoreRows);
 
 
                 if (readErrorCount > 0)
@@ -1306,18 +1306,18 @@ namespace QuateRio.Mobile.Core
 
                 int readErrorCount = 0;
                 DataSet ds = dataSetx.Copy();
-                bool hasMorRows = false;
+                bool hasMoreRows = false;
 
                 do
                 {
                     CheckIfSyncCancelled();
-                    hasMorRows = BreakupRecords(ds, dataSetx);
+                    hasMoreRows = BreakupRecords(ds, dataSetx);
 
                     RenameColumns(ds.Tables[0], recordset);
                     DataSet results = remoteService.UpdateData(ds, DeviceID.GetDeviceID(), nowServing);
                     readErrorCount += results.Tables["Errors"].Rows.Count;
                     AddErrors(results.Tables["Errors"], recordset, "Uploading an edited " + recordset.GetConceptualName());
-                } while (hasMorRows);
+                } while (hasMoreRows);
 
                 if (readErrorCount > 0)
                 {
@@ -1782,15 +1782,15 @@ namespace QuateRio.Mobile.Core
         protected void GetBasemap()
         {
             CheckIfSyncCancelled();
-            BaseMapInfo mybBaseMapInfo = ReadBasemapInfo();
+            BaseMapInfo localBaseMapInfo = ReadBasemapInfo();
             ChangeAction("Checking Mobile Basemap");
 
             remoteService.Timeout = 30000;
             BaseMapInfo serverBaseMapInfo = remoteService.GetBasemapInfo(
                 DeviceID.GetDeviceID(),
-                mybBaseMapInfo.baseMapFilename,
-                mybBaseMapInfo.baseMapFilesize,
-                mybBaseMapInfo.baseMapFileDateTime);
+                localBaseMapInfo.baseMapFilename,
+                localBaseMapInfo.baseMapFilesize,
+                localBaseMapInfo.baseMapFileDateTime);
 
             // 0 means current. 1 means the local basemap is cleared and the info is rewritten. 2
             // means download. 3 means the server has no basemap, so the local one is cleared and
