@@ -3215,14 +3215,14 @@ namespace QuateRio.Mobile.Core
                 dt.Columns.Add("STREETNAME", GetFieldType("String"));
                 ds.Tables.Add(dt);
 
-                // getAllData is true when rows already exist. It keeps the saved filter and makes
+                // hasRecords is true when rows already exist. It keeps the saved filter and makes
                 // each chunk replace existing oids. With no rows, the filter is cleared for a full
                 // download.
-                bool getAllData = CheckIfSimpleLookupRecordsExists("cgRoutes");
+                bool hasRecords = CheckIfSimpleLookupRecordsExists("cgRoutes");
 
                 string newFilter = Settings.GetSetting("LastRouteSync");
                 //if the table is empty, make sure we get a fresh copy of this lookup
-                if (!getAllData)
+                if (!hasRecords)
                 {
                     newFilter = "";
                 }
@@ -3249,7 +3249,7 @@ namespace QuateRio.Mobile.Core
                     }
                     ChangeAction(updatingMsg);
 					CheckIfSyncCancelled();
-                    PersistStringArrayToSimpleLookupTable("cgRoutes", results, getAllData);
+                    PersistStringArrayToSimpleLookupTable("cgRoutes", results, hasRecords);
                 }
 
                 Settings.SetSetting("LastRouteSync", newFilter);
@@ -3282,11 +3282,11 @@ namespace QuateRio.Mobile.Core
                 }
                 ds.Tables.Add(dt);
 
-                bool getAllData = CheckIfRecordsExistInTable(customLookups[i].GetRsetName());
+                bool hasRecords = CheckIfRecordsExistInTable(customLookups[i].GetRsetName());
 
                 string newFilter = Settings.GetSetting("Last" + customLookups[i].GetRsetName() + "Sync");
                 //if the table is empty, make sure we get a fresh copy of this lookup
-                if (!getAllData)
+                if (!hasRecords)
                 {
                     newFilter = "";
                 }
@@ -3314,7 +3314,7 @@ namespace QuateRio.Mobile.Core
 					CheckIfSyncCancelled();
                     // When we update a user defined lookup, we need to make sure we delete all the old records first
                     // so that there are no stray records that we have to look for and cause problems.
-                    if (getAllData)
+                    if (hasRecords)
                     {
                         List<int> oidlist = new List<int>();
                         foreach (string result in results)
@@ -3346,11 +3346,11 @@ namespace QuateRio.Mobile.Core
                 dt.Columns.Add(lookup.fieldName, GetFieldType("String"));
                 ds.Tables.Add(dt);
 
-                bool getAllData = CheckIfSimpleLookupRecordsExists(tableName);
+                bool hasRecords = CheckIfSimpleLookupRecordsExists(tableName);
 
                 string newFilter = Settings.GetSetting("Last" + tableName + "Sync");
                 //if the table is empty, make sure we get a fresh copy of this lookup
-                if (!getAllData)
+                if (!hasRecords)
                 {
                     newFilter = "";
                 }
@@ -3376,7 +3376,7 @@ namespace QuateRio.Mobile.Core
                     ChangeAction(updatingMsg);
 					
 					CheckIfSyncCancelled();
-                    PersistStringArrayToSimpleLookupTable(tableName, results, getAllData);
+                    PersistStringArrayToSimpleLookupTable(tableName, results, hasRecords);
                 }
 
                 Settings.SetSetting("Last" + tableName + "Sync", newFilter);
