@@ -3413,28 +3413,28 @@ namespace QuateRio.Mobile.Core
 
             // Get all of the EditableRsetLookupTables
             List<Recordset> recordsetsWithInserts2;
-            List<string> loadedShareNames = new List<string>();
+            List<string> seenRsetNames = new List<string>();
             List<Recordset> sharedRecordsets = new List<Recordset>();
-            List<string> loadedLoadedShareNames = new List<string>();
+            List<string> sharedRsetNames = new List<string>();
 
             foreach (SyncPacket packet in syncPackets)
             {
                 foreach (Recordset recordset in packet.Recordsets)
                 {
-                    string shareName = recordset.GetRsetName();
-                    if (loadedShareNames.Contains(shareName))
+                    string rsetName = recordset.GetRsetName();
+                    if (seenRsetNames.Contains(rsetName))
                     {
                         // Collects every rset name that appears in more than one packet, each
                         // added once, so its deletions can be deferred.
-                        if (!(loadedLoadedShareNames.Contains(shareName)))
+                        if (!(sharedRsetNames.Contains(rsetName)))
                         {
-                            loadedLoadedShareNames.Add(shareName);
+                            sharedRsetNames.Add(rsetName);
                             sharedRecordsets.Add(recordset);
                         }
                     }
                     else
                     {
-                        loadedShareNames.Add(shareName);
+                        seenRsetNames.Add(rsetName);
                     }
                 }
             }
