@@ -4237,7 +4237,7 @@ namespace QuateRio.Mobile.Core
             CreateReferenceDataDataSet(emptyTables, populatedTables);
             
             string lastSyncDate = Settings.GetSetting("LastSync");
-            string lastSyncDateEmptyTables = "";
+            string newLastSync = "";
 
             if (populatedTables.Tables.Count > 0)
             {
@@ -4245,7 +4245,7 @@ namespace QuateRio.Mobile.Core
                 // Populated tables ask for changes since the last sync. The date the server
                 // returns is preferred for the new LastSync.
                 ProcessReferenceData(populatedTables, ref tableDateStamp);
-                lastSyncDateEmptyTables = tableDateStamp;
+                newLastSync = tableDateStamp;
             }
 
             if (emptyTables.Tables.Count > 0)
@@ -4253,10 +4253,10 @@ namespace QuateRio.Mobile.Core
                 string tableDateStamp = "";
                 ProcessReferenceData(emptyTables, ref tableDateStamp);
                 // The empty tables' date is used only when no populated table returned one.
-                lastSyncDateEmptyTables = lastSyncDateEmptyTables.Length == 0 ? tableDateStamp : lastSyncDateEmptyTables;
+                newLastSync = newLastSync.Length == 0 ? tableDateStamp : newLastSync;
             }
 
-            Settings.SetSetting("LastSync", lastSyncDateEmptyTables);
+            Settings.SetSetting("LastSync", newLastSync);
         }
 
         public void ProcessReferenceData(DataSet dataset, ref string lastSyncDate)
