@@ -56,14 +56,14 @@ namespace QuateRio.Mobile.Core
                 // dropped.
                 errorMessage = errorMessage.Substring(soapErrorFormat.Length);
 
-                int soapData = errorMessage.IndexOf(" ");
+                int spacePos = errorMessage.IndexOf(" ");
 
-                if (soapData > -1)
-                    errorMessage = errorMessage.Substring(soapData);
+                if (spacePos > -1)
+                    errorMessage = errorMessage.Substring(spacePos);
 
-                int fixedErrorMsg = errorMessage.IndexOf("\n");
-                if (fixedErrorMsg > -1)
-                    errorMessage = errorMessage.Substring(0, fixedErrorMsg);
+                int newlinePos = errorMessage.IndexOf("\n");
+                if (newlinePos > -1)
+                    errorMessage = errorMessage.Substring(0, newlinePos);
 
                 errorMessage = extraMessage + errorMessage;
             }
