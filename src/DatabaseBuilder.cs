@@ -70,29 +70,29 @@ namespace QuateRio.Mobile.Core
     private static bool IsTableStructureTheSame(Recordset recordset)
     {
       List<TableEntry> entries = GetExistingTableStructure(recordset.GetRsetName());
-      List<FieldDefinition> features = recordset.GetFields();
+      List<FieldDefinition> fields = recordset.GetFields();
       // Every table has 3 columns beyond its defined fields, and attachment tables have 6, so a
       // table with 10 fields needs 13 or 16 columns.
       if (recordset.GetRsetName().EndsWith("_cgAttachments"))
       {
-        if (entries.Count != features.Count + 6)
+        if (entries.Count != fields.Count + 6)
         {
           return false;
         }
       }
-      else if (entries.Count != features.Count + 3)
+      else if (entries.Count != fields.Count + 3)
       {
         return false;
       }
       // Fields must match the leading columns in ordinal order by name and type, so a reordered
       // definition forces a rebuild.
-      for (int cnt = 0; cnt < features.Count; cnt++)
+      for (int cnt = 0; cnt < fields.Count; cnt++)
       {
-        if (entries[cnt].name != features[cnt].CGFieldUID)
+        if (entries[cnt].name != fields[cnt].CGFieldUID)
         {
           return false;
         }
-        if (entries[cnt].type != GetDBType(features[cnt].MobileType))
+        if (entries[cnt].type != GetDBType(fields[cnt].MobileType))
         {
           return false;
         }
