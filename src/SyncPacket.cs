@@ -19,7 +19,7 @@ namespace QuateRio.Mobile.Core
         public Recordset TopLevelRset
         {
             // The first recordset is taken as the top level; an empty list throws here.
-            get { return recordsets[0] as Recordset; }            
+            get { return recordsets[0]; }            
         }
 
         public bool IsPage
