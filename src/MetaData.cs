@@ -74,8 +74,7 @@ namespace QuateRio.Mobile.Core
 			nameSpace = nameSpace.Replace(".dll", "");
 			// Yields null when no type named "<path without .dll>.<className>" exists; the type
 			// needs a public parameterless constructor.
-			Object obj = asm.CreateInstance(nameSpace + "." + className);
-			return obj;
+			return asm.CreateInstance(nameSpace + "." + className);
 		}
 
 		/// <summary>
@@ -84,8 +83,7 @@ namespace QuateRio.Mobile.Core
 		/// </summary>
 		public static bool IsCoordinatesRecordSet(string recordsetName)
 		{
-			bool returnVal = recordsetName.EndsWith("_cgCoordinates") || recordsetName.EndsWith("_cgPCoordinates");
-			return returnVal;
+			return recordsetName.EndsWith("_cgCoordinates") || recordsetName.EndsWith("_cgPCoordinates");
 		}
 
 
