@@ -286,9 +286,9 @@ namespace QuateRio.Mobile.Core
             // The names and the oid are placed straight into the statement text; only the oid is
             // numeric.
             string cmdText = String.Format("DELETE {0} WHERE {1}={2}", tableName, oidName, oid);
-            using (SqlCeCommand cmd1 = new SqlCeCommand(cmdText, conn))
+            using (SqlCeCommand cmd = new SqlCeCommand(cmdText, conn))
             {
-                cmd1.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
             }
         }
 
