@@ -1120,7 +1120,7 @@ namespace QuateRio.Mobile.Core
             }
 
             CheckIfSyncCancelled();
-            DataSet dataSetx = new DataSet();
+            DataSet rowsToUpload = new DataSet();
 
             try
             {
@@ -1150,10 +1150,10 @@ namespace QuateRio.Mobile.Core
 
                 using (SqlCeDataAdapter cmdInsert = new SqlCeDataAdapter(strSQL, conn))
                 {
-                    cmdInsert.Fill(dataSetx, recordset.GetRsetName());
+                    cmdInsert.Fill(rowsToUpload, recordset.GetRsetName());
                 }
 
-                if (dataSetx.Tables[recordset.GetRsetName()].Rows.Count < 1)
+                if (rowsToUpload.Tables[recordset.GetRsetName()].Rows.Count < 1)
                 {
                     return;
                 }
@@ -1163,7 +1163,7 @@ namespace QuateRio.Mobile.Core
                 // save off the setup and use it again.
                 if (recordset.GetRecordsetType() == RecordsetType.EditableRsetLookupTable)
                 {
-                    dataSetx.Tables[0].TableName = recordset.GetShareName();
+                    rowsToUpload.Tables[0].TableName = recordset.GetShareName();
                 }
             }
             catch (System.Exception ex)
@@ -1173,18 +1173,18 @@ namespace QuateRio.Mobile.Core
 
             try
             {
-                remoteService.Timeout = CalcInsertUpdateTimeout(dataSetx.Tables[0].Rows.Count);
-                string nowServing = "Inserting " + dataSetx.Tables[0].Rows.Count + " " + recordset.GetConceptualName();
+                remoteService.Timeout = CalcInsertUpdateTimeout(rowsToUpload.Tables[0].Rows.Count);
+                string nowServing = "Inserting " + rowsToUpload.Tables[0].Rows.Count + " " + recordset.GetConceptualName();
                 ChangeAction(nowServing);
 
                 int readErrorCount = 0;
-                DataSet ds = dataSetx.Copy();
+                DataSet ds = rowsToUpload.Copy();
                 bool hasMoreRows = false;
 
                 do
                 {
                     CheckIfSyncCancelled();
-                    hasMoreRows = BreakupRecords(ds, dataSetx);
+                    hasMoreRows = BreakupRecords(ds, rowsToUpload);
                     // The rename runs on every batch because BreakupRecords refills the table
                     // through ItemArray, which leaves the columns as renamed on the first pass.
                     RenameColumns(ds.Tables[0], recordset);
@@ -1270,17 +1270,17 @@ namespace QuateRio.Mobile.Core
                 strSQL += string.Format(@" ORDER BY {0}Oid, _OrderedId", baseName);
             }
 
-            DataSet dataSetx = new DataSet();
+            DataSet rowsToUpload = new DataSet();
 
             try
             {
                 SqlCeConnection conn = DbaseConnManager.GetConnection();
                 using (SqlCeDataAdapter cmdUpdate = new SqlCeDataAdapter(strSQL, conn))
                 {
-                    cmdUpdate.Fill(dataSetx, recordset.GetRsetName());
+                    cmdUpdate.Fill(rowsToUpload, recordset.GetRsetName());
                 }
 
-                if (dataSetx.Tables[recordset.GetRsetName()].Rows.Count < 1)
+                if (rowsToUpload.Tables[recordset.GetRsetName()].Rows.Count < 1)
                 {
                     return;
                 }
@@ -1290,7 +1290,7 @@ namespace QuateRio.Mobile.Core
                 // save off the setup and use it again.
                 if (recordset.GetRecordsetType() == RecordsetType.EditableRsetLookupTable)
                 {
-                    dataSetx.Tables[0].TableName = recordset.GetShareName();
+                    rowsToUpload.Tables[0].TableName = recordset.GetShareName();
                 }
             }
             catch (System.Exception ex)
@@ -1300,18 +1300,18 @@ namespace QuateRio.Mobile.Core
 
             try
             {
-                remoteService.Timeout = CalcInsertUpdateTimeout(dataSetx.Tables[0].Rows.Count);
-                string nowServing = "Updating " + dataSetx.Tables[0].Rows.Count + " " + recordset.GetConceptualName();
+                remoteService.Timeout = CalcInsertUpdateTimeout(rowsToUpload.Tables[0].Rows.Count);
+                string nowServing = "Updating " + rowsToUpload.Tables[0].Rows.Count + " " + recordset.GetConceptualName();
                 ChangeAction(nowServing);
 
                 int readErrorCount = 0;
-                DataSet ds = dataSetx.Copy();
+                DataSet ds = rowsToUpload.Copy();
                 bool hasMoreRows = false;
 
                 do
                 {
                     CheckIfSyncCancelled();
-                    hasMoreRows = BreakupRecords(ds, dataSetx);
+                    hasMoreRows = BreakupRecords(ds, rowsToUpload);
 
                     RenameColumns(ds.Tables[0], recordset);
                     DataSet results = remoteService.UpdateData(ds, DeviceID.GetDeviceID(), nowServing);
@@ -1359,17 +1359,17 @@ namespace QuateRio.Mobile.Core
                 strSQL += string.Format(@" ORDER BY {0}Oid, _OrderedId", baseName);
             }
 
-            DataSet dataSetx = new DataSet();
+            DataSet rowsToUpload = new DataSet();
 
             try
             {
                 SqlCeConnection conn = DbaseConnManager.GetConnection();
                 using (SqlCeDataAdapter cmdUpdate = new SqlCeDataAdapter(strSQL, conn))
                 {
-                    cmdUpdate.Fill(dataSetx, recordset.GetRsetName());
+                    cmdUpdate.Fill(rowsToUpload, recordset.GetRsetName());
                 }
 
-                if (dataSetx.Tables[recordset.GetRsetName()].Rows.Count < 1)
+                if (rowsToUpload.Tables[recordset.GetRsetName()].Rows.Count < 1)
                 {
                     return;
                 }
@@ -1381,12 +1381,12 @@ namespace QuateRio.Mobile.Core
 
             try
             {
-                remoteService.Timeout = CalcInsertUpdateTimeout(dataSetx.Tables[recordset.GetRsetName()].Rows.Count);
-                string nowServing = "Updating " + dataSetx.Tables[recordset.GetRsetName()].Rows.Count + " " + recordset.GetConceptualName();
+                remoteService.Timeout = CalcInsertUpdateTimeout(rowsToUpload.Tables[recordset.GetRsetName()].Rows.Count);
+                string nowServing = "Updating " + rowsToUpload.Tables[recordset.GetRsetName()].Rows.Count + " " + recordset.GetConceptualName();
                 ChangeAction(nowServing);
 
-                RenameColumns(dataSetx.Tables[0], recordset);
-                DataSet results = remoteService.UpdateData(dataSetx, DeviceID.GetDeviceID(), nowServing);
+                RenameColumns(rowsToUpload.Tables[0], recordset);
+                DataSet results = remoteService.UpdateData(rowsToUpload, DeviceID.GetDeviceID(), nowServing);
 
                 if (results.Tables["Errors"].Rows.Count > 0)
                 {
