@@ -185,17 +185,17 @@ namespace QuateRio.Mobile.Core
       errorList.Items.Clear();
       SyncError e;
       int cnt = 1;
-      string[] rows;
+      string[] columns;
 
       foreach (object obj in list)
       {
         // Every item must be a SyncError or the cast throws.
         e = (SyncError)obj;
-        rows = new string[2];
+        columns = new string[2];
         // The number column is 1-based, while SelectedRow is 0-based.
-        rows[0] = cnt.ToString();
-        rows[1] = e.Summary;
-        errorList.Items.Add(new ListViewItem(rows));
+        columns[0] = cnt.ToString();
+        columns[1] = e.Summary;
+        errorList.Items.Add(new ListViewItem(columns));
         cnt++;
       }
       // Selecting the first row raises RowChanged, so the details fill without a tap.
