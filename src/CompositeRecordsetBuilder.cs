@@ -22,14 +22,14 @@ namespace QuateRio.Mobile.Core
 			{
 				// The first recordset with a given name creates the entry; later ones with the
 				// same name only append their fields to it.
-				Recordset hold = FindMatchingRecordset(compositeRecordsetList, recordset.GetRsetName());
-				if (hold == null)
+				Recordset match = FindMatchingRecordset(compositeRecordsetList, recordset.GetRsetName());
+				if (match == null)
 				{
 					AddDynamicRecorsetToList(compositeRecordsetList, recordset);
 				}
 				else
 				{
-					((DynamicRecordset)hold).AddFields(recordset.GetFields());
+					((DynamicRecordset)match).AddFields(recordset.GetFields());
 				}
 			}
 
@@ -41,10 +41,10 @@ namespace QuateRio.Mobile.Core
 				if (newRecordset.GetRecordsetType() == RecordsetType.EditableRsetLookupTable ||
 					newRecordset.GetRecordsetType() == RecordsetType.RsetLookupTable)
 				{
-					Recordset hold = FindMatchingRecordset(compositeRecordsetList, newRecordset.GetShareName());
-					if (hold != null)
+					Recordset match = FindMatchingRecordset(compositeRecordsetList, newRecordset.GetShareName());
+					if (match != null)
 					{
-						((DynamicRecordset)hold).AddFields(newRecordset.GetFields());
+						((DynamicRecordset)match).AddFields(newRecordset.GetFields());
 					}
 				}
 			}
