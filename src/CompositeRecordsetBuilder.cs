@@ -25,7 +25,7 @@ namespace QuateRio.Mobile.Core
 				Recordset match = FindMatchingRecordset(compositeRecordsetList, recordset.GetRsetName());
 				if (match == null)
 				{
-					AddDynamicRecorsetToList(compositeRecordsetList, recordset);
+					AddDynamicRecordsetToList(compositeRecordsetList, recordset);
 				}
 				else
 				{
@@ -65,7 +65,7 @@ namespace QuateRio.Mobile.Core
 			return null;
 		}
 
-		private static void AddDynamicRecorsetToList(List<Recordset> recordsets, Recordset rsetToAdd)
+		private static void AddDynamicRecordsetToList(List<Recordset> recordsets, Recordset rsetToAdd)
 		{
 			DynamicRecordset newRecordset = new DynamicRecordset(rsetToAdd.GetRsetName(), rsetToAdd.GetConceptualName(), rsetToAdd.GetShareName(), rsetToAdd.GetRecordsetType());
 			newRecordset.AddFields(rsetToAdd.GetFields());
