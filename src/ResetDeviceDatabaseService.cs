@@ -101,11 +101,11 @@ namespace QuateRio.Mobile.Core
                 List<string> lookups = GetListOfSimpleLookups();
                 LookupTable[] list = MobileApp.GetServiceMgr().GetService<ISimpleLookupManager>().GetLookupTables();
 
-                foreach (LookupTable new_item in list)
+                foreach (LookupTable lookupTable in list)
                 {
                     // Remove drops only the first match, but the query uses DISTINCT, so each type
                     // appears once.
-                    lookups.Remove(new_item.tableName);
+                    lookups.Remove(lookupTable.tableName);
                 }
 
                 foreach (string lookup in lookups)
@@ -134,9 +134,9 @@ namespace QuateRio.Mobile.Core
             /// When false, only the tables listed in product sync packets are emptied; when true,
             /// every table in the schema is emptied except SimpleLookup and Settings.
             /// </summary>
-            private static void CleanTables(bool deleteRefenceData)
+            private static void CleanTables(bool deleteReferenceData)
             {
-                if (deleteRefenceData == false)
+                if (deleteReferenceData == false)
                 {
                     IProductsService productSvc = MobileApp.GetServiceMgr().GetService<IProductsService>();
                     List<SyncPacket> packets = new List<SyncPacket>();
