@@ -89,7 +89,7 @@ namespace QuateRio.Mobile.Core
         /// <summary>
         /// Update callback to allow forms can update names on the screen.
         /// </summary>
-        private UpdateActionHandler bo;
+        private UpdateActionHandler updateActionHandler;
 
         private bool attachmentErrors;
 
@@ -165,12 +165,12 @@ namespace QuateRio.Mobile.Core
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                bo += value;	// register the event
+                updateActionHandler += value;	// register the event
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                bo -= value;	// unregister the event
+                updateActionHandler -= value;	// unregister the event
             }
         }
 
@@ -336,7 +336,7 @@ namespace QuateRio.Mobile.Core
         /// <param name="newAction">The new action to set.</param>
         public void ChangeAction(string newAction)
         {
-            UpdateActionHandler handler = bo;
+            UpdateActionHandler handler = updateActionHandler;
             if (handler != null)
                 handler(newAction);
         }
@@ -666,7 +666,7 @@ namespace QuateRio.Mobile.Core
             string[] editableRsets = rSetList.Split(',');
 
             bool moduleChanges = false;
-            bool area51 = false;
+            bool modulesAvailable = false;
             // Sized for the worst case of one entry per rset.
             string[] suffixPages = new string[editableRsets.Length];
             int suffixPageIndex = 0;
@@ -696,7 +696,7 @@ namespace QuateRio.Mobile.Core
                 // touching modules.
                 if (syncFormsOnly)
                 {
-                    area51 = true;
+                    modulesAvailable = true;
                     GetXMLFile(rSetUID, rSetConceptualName);
                 }
                 else
@@ -733,7 +733,7 @@ namespace QuateRio.Mobile.Core
                         {
                             writer.Write(productBytes);
                         }
-                        area51 = true;
+                        modulesAvailable = true;
 
                         //check for module changes
                         string comparisonSuffixPath = DirectoryService.BinDir + "Quaterio.Mobile." + pageName + ".Business.dll";
@@ -770,9 +770,9 @@ namespace QuateRio.Mobile.Core
 
             FlexViewManager.Reset();
 
-            // area51 is false only when no rset produced a module or form, including an empty rset
+            // modulesAvailable is false only when no rset produced a module or form, including an empty rset
             // list.
-            if (!area51)
+            if (!modulesAvailable)
             {
                 nowServing = "Error - no modules were available for download.";
                 ChangeAction(nowServing);
@@ -979,7 +979,7 @@ namespace QuateRio.Mobile.Core
         protected void DeleteRecordsByOIDs(Recordset recordset, List<int> oids)
         {
             string tableName = recordset.GetRsetName();
-            string oidFaieldName = recordset.GetFields()[0].CGFieldUID;
+            string oidFieldName = recordset.GetFields()[0].CGFieldUID;
             while (oids.Count > 0)
             {
                 StringBuilder delStr = new StringBuilder();
@@ -1008,7 +1008,7 @@ namespace QuateRio.Mobile.Core
                 // Rows flagged saved=1 failed to upload and keep their local edits, so they are
                 // not deleted.
                 string strSQL = string.Format(
-                "DELETE {0} WHERE {1} IN ({2}) AND saved is null", tableName, oidFaieldName, delStr);
+                "DELETE {0} WHERE {1} IN ({2}) AND saved is null", tableName, oidFieldName, delStr);
                 using (SqlCeCommand cmdDelete = new SqlCeCommand(strSQL, conn))
                 {
                     cmdDelete.ExecuteNonQuery();
@@ -1120,7 +1120,7 @@ namespace QuateRio.Mobile.Core
             }
 
             CheckIfSyncCancelled();
-            DataSet dataSetx = new DataSet();
+            DataSet rowsToUpload = new DataSet();
 
             try
             {
@@ -1150,10 +1150,10 @@ namespace QuateRio.Mobile.Core
 
                 using (SqlCeDataAdapter cmdInsert = new SqlCeDataAdapter(strSQL, conn))
                 {
-                    cmdInsert.Fill(dataSetx, recordset.GetRsetName());
+                    cmdInsert.Fill(rowsToUpload, recordset.GetRsetName());
                 }
 
-                if (dataSetx.Tables[recordset.GetRsetName()].Rows.Count < 1)
+                if (rowsToUpload.Tables[recordset.GetRsetName()].Rows.Count < 1)
                 {
                     return;
                 }
@@ -1163,7 +1163,7 @@ namespace QuateRio.Mobile.Core
                 // save off the setup and use it again.
                 if (recordset.GetRecordsetType() == RecordsetType.EditableRsetLookupTable)
                 {
-                    dataSetx.Tables[0].TableName = recordset.GetShareName();
+                    rowsToUpload.Tables[0].TableName = recordset.GetShareName();
                 }
             }
             catch (System.Exception ex)
@@ -1173,18 +1173,18 @@ namespace QuateRio.Mobile.Core
 
             try
             {
-                remoteService.Timeout = CalcInsertUpdateTimeout(dataSetx.Tables[0].Rows.Count);
-                string nowServing = "Inserting " + dataSetx.Tables[0].Rows.Count + " " + recordset.GetConceptualName();
+                remoteService.Timeout = CalcInsertUpdateTimeout(rowsToUpload.Tables[0].Rows.Count);
+                string nowServing = "Inserting " + rowsToUpload.Tables[0].Rows.Count + " " + recordset.GetConceptualName();
                 ChangeAction(nowServing);
 
                 int readErrorCount = 0;
-                DataSet ds = dataSetx.Copy();
-                bool hasMorRows = false;
+                DataSet ds = rowsToUpload.Copy();
+                bool hasMoreRows = false;
 
                 do
                 {
                     CheckIfSyncCancelled();
-                    hasMorRows = BreakupRecords(ds, dataSetx);
+                    hasMoreRows = BreakupRecords(ds, rowsToUpload);
                     // The rename runs on every batch because BreakupRecords refills the table
                     // through ItemArray, which leaves the columns as renamed on the first pass.
                     RenameColumns(ds.Tables[0], recordset);
@@ -1197,7 +1197,7 @@ namespace QuateRio.Mobile.Core
                     }
                     readErrorCount += results.Tables["Errors"].Rows.Count;
                     AddErrors(results.Tables["Errors"], recordset, "Uploading a new " + recordset.GetConceptualName());
-                } while (hasMorRows);
+                } while (hasMoreRows);
 
 
                 if (readErrorCount > 0)
@@ -1270,17 +1270,17 @@ namespace QuateRio.Mobile.Core
                 strSQL += string.Format(@" ORDER BY {0}Oid, _OrderedId", baseName);
             }
 
-            DataSet dataSetx = new DataSet();
+            DataSet rowsToUpload = new DataSet();
 
             try
             {
                 SqlCeConnection conn = DbaseConnManager.GetConnection();
                 using (SqlCeDataAdapter cmdUpdate = new SqlCeDataAdapter(strSQL, conn))
                 {
-                    cmdUpdate.Fill(dataSetx, recordset.GetRsetName());
+                    cmdUpdate.Fill(rowsToUpload, recordset.GetRsetName());
                 }
 
-                if (dataSetx.Tables[recordset.GetRsetName()].Rows.Count < 1)
+                if (rowsToUpload.Tables[recordset.GetRsetName()].Rows.Count < 1)
                 {
                     return;
                 }
@@ -1290,7 +1290,7 @@ namespace QuateRio.Mobile.Core
                 // save off the setup and use it again.
                 if (recordset.GetRecordsetType() == RecordsetType.EditableRsetLookupTable)
                 {
-                    dataSetx.Tables[0].TableName = recordset.GetShareName();
+                    rowsToUpload.Tables[0].TableName = recordset.GetShareName();
                 }
             }
             catch (System.Exception ex)
@@ -1300,24 +1300,24 @@ namespace QuateRio.Mobile.Core
 
             try
             {
-                remoteService.Timeout = CalcInsertUpdateTimeout(dataSetx.Tables[0].Rows.Count);
-                string nowServing = "Updating " + dataSetx.Tables[0].Rows.Count + " " + recordset.GetConceptualName();
+                remoteService.Timeout = CalcInsertUpdateTimeout(rowsToUpload.Tables[0].Rows.Count);
+                string nowServing = "Updating " + rowsToUpload.Tables[0].Rows.Count + " " + recordset.GetConceptualName();
                 ChangeAction(nowServing);
 
                 int readErrorCount = 0;
-                DataSet ds = dataSetx.Copy();
-                bool hasMorRows = false;
+                DataSet ds = rowsToUpload.Copy();
+                bool hasMoreRows = false;
 
                 do
                 {
                     CheckIfSyncCancelled();
-                    hasMorRows = BreakupRecords(ds, dataSetx);
+                    hasMoreRows = BreakupRecords(ds, rowsToUpload);
 
                     RenameColumns(ds.Tables[0], recordset);
                     DataSet results = remoteService.UpdateData(ds, DeviceID.GetDeviceID(), nowServing);
                     readErrorCount += results.Tables["Errors"].Rows.Count;
                     AddErrors(results.Tables["Errors"], recordset, "Uploading an edited " + recordset.GetConceptualName());
-                } while (hasMorRows);
+                } while (hasMoreRows);
 
                 if (readErrorCount > 0)
                 {
@@ -1359,17 +1359,17 @@ namespace QuateRio.Mobile.Core
                 strSQL += string.Format(@" ORDER BY {0}Oid, _OrderedId", baseName);
             }
 
-            DataSet dataSetx = new DataSet();
+            DataSet rowsToUpload = new DataSet();
 
             try
             {
                 SqlCeConnection conn = DbaseConnManager.GetConnection();
                 using (SqlCeDataAdapter cmdUpdate = new SqlCeDataAdapter(strSQL, conn))
                 {
-                    cmdUpdate.Fill(dataSetx, recordset.GetRsetName());
+                    cmdUpdate.Fill(rowsToUpload, recordset.GetRsetName());
                 }
 
-                if (dataSetx.Tables[recordset.GetRsetName()].Rows.Count < 1)
+                if (rowsToUpload.Tables[recordset.GetRsetName()].Rows.Count < 1)
                 {
                     return;
                 }
@@ -1381,12 +1381,12 @@ namespace QuateRio.Mobile.Core
 
             try
             {
-                remoteService.Timeout = CalcInsertUpdateTimeout(dataSetx.Tables[recordset.GetRsetName()].Rows.Count);
-                string nowServing = "Updating " + dataSetx.Tables[recordset.GetRsetName()].Rows.Count + " " + recordset.GetConceptualName();
+                remoteService.Timeout = CalcInsertUpdateTimeout(rowsToUpload.Tables[recordset.GetRsetName()].Rows.Count);
+                string nowServing = "Updating " + rowsToUpload.Tables[recordset.GetRsetName()].Rows.Count + " " + recordset.GetConceptualName();
                 ChangeAction(nowServing);
 
-                RenameColumns(dataSetx.Tables[0], recordset);
-                DataSet results = remoteService.UpdateData(dataSetx, DeviceID.GetDeviceID(), nowServing);
+                RenameColumns(rowsToUpload.Tables[0], recordset);
+                DataSet results = remoteService.UpdateData(rowsToUpload, DeviceID.GetDeviceID(), nowServing);
 
                 if (results.Tables["Errors"].Rows.Count > 0)
                 {
@@ -1782,15 +1782,15 @@ namespace QuateRio.Mobile.Core
         protected void GetBasemap()
         {
             CheckIfSyncCancelled();
-            BaseMapInfo mybBaseMapInfo = ReadBasemapInfo();
+            BaseMapInfo localBaseMapInfo = ReadBasemapInfo();
             ChangeAction("Checking Mobile Basemap");
 
             remoteService.Timeout = 30000;
             BaseMapInfo serverBaseMapInfo = remoteService.GetBasemapInfo(
                 DeviceID.GetDeviceID(),
-                mybBaseMapInfo.baseMapFilename,
-                mybBaseMapInfo.baseMapFilesize,
-                mybBaseMapInfo.baseMapFileDateTime);
+                localBaseMapInfo.baseMapFilename,
+                localBaseMapInfo.baseMapFilesize,
+                localBaseMapInfo.baseMapFileDateTime);
 
             // 0 means current. 1 means the local basemap is cleared and the info is rewritten. 2
             // means download. 3 means the server has no basemap, so the local one is cleared and
@@ -3215,14 +3215,14 @@ namespace QuateRio.Mobile.Core
                 dt.Columns.Add("STREETNAME", GetFieldType("String"));
                 ds.Tables.Add(dt);
 
-                // getAllData is true when rows already exist. It keeps the saved filter and makes
+                // hasRecords is true when rows already exist. It keeps the saved filter and makes
                 // each chunk replace existing oids. With no rows, the filter is cleared for a full
                 // download.
-                bool getAllData = CheckIfSimpleLookupRecordsExists("cgRoutes");
+                bool hasRecords = CheckIfSimpleLookupRecordsExists("cgRoutes");
 
                 string newFilter = Settings.GetSetting("LastRouteSync");
                 //if the table is empty, make sure we get a fresh copy of this lookup
-                if (!getAllData)
+                if (!hasRecords)
                 {
                     newFilter = "";
                 }
@@ -3249,7 +3249,7 @@ namespace QuateRio.Mobile.Core
                     }
                     ChangeAction(updatingMsg);
 					CheckIfSyncCancelled();
-                    PersistStringArrayToSimpleLookupTable("cgRoutes", results, getAllData);
+                    PersistStringArrayToSimpleLookupTable("cgRoutes", results, hasRecords);
                 }
 
                 Settings.SetSetting("LastRouteSync", newFilter);
@@ -3282,11 +3282,11 @@ namespace QuateRio.Mobile.Core
                 }
                 ds.Tables.Add(dt);
 
-                bool getAllData = CheckIfRecordsExistInTable(customLookups[i].GetRsetName());
+                bool hasRecords = CheckIfRecordsExistInTable(customLookups[i].GetRsetName());
 
                 string newFilter = Settings.GetSetting("Last" + customLookups[i].GetRsetName() + "Sync");
                 //if the table is empty, make sure we get a fresh copy of this lookup
-                if (!getAllData)
+                if (!hasRecords)
                 {
                     newFilter = "";
                 }
@@ -3314,7 +3314,7 @@ namespace QuateRio.Mobile.Core
 					CheckIfSyncCancelled();
                     // When we update a user defined lookup, we need to make sure we delete all the old records first
                     // so that there are no stray records that we have to look for and cause problems.
-                    if (getAllData)
+                    if (hasRecords)
                     {
                         List<int> oidlist = new List<int>();
                         foreach (string result in results)
@@ -3346,11 +3346,11 @@ namespace QuateRio.Mobile.Core
                 dt.Columns.Add(lookup.fieldName, GetFieldType("String"));
                 ds.Tables.Add(dt);
 
-                bool getAllData = CheckIfSimpleLookupRecordsExists(tableName);
+                bool hasRecords = CheckIfSimpleLookupRecordsExists(tableName);
 
                 string newFilter = Settings.GetSetting("Last" + tableName + "Sync");
                 //if the table is empty, make sure we get a fresh copy of this lookup
-                if (!getAllData)
+                if (!hasRecords)
                 {
                     newFilter = "";
                 }
@@ -3376,7 +3376,7 @@ namespace QuateRio.Mobile.Core
                     ChangeAction(updatingMsg);
 					
 					CheckIfSyncCancelled();
-                    PersistStringArrayToSimpleLookupTable(tableName, results, getAllData);
+                    PersistStringArrayToSimpleLookupTable(tableName, results, hasRecords);
                 }
 
                 Settings.SetSetting("Last" + tableName + "Sync", newFilter);
@@ -3413,28 +3413,28 @@ namespace QuateRio.Mobile.Core
 
             // Get all of the EditableRsetLookupTables
             List<Recordset> recordsetsWithInserts2;
-            List<string> loadedShareNames = new List<string>();
+            List<string> seenRsetNames = new List<string>();
             List<Recordset> sharedRecordsets = new List<Recordset>();
-            List<string> loadedLoadedShareNames = new List<string>();
+            List<string> sharedRsetNames = new List<string>();
 
             foreach (SyncPacket packet in syncPackets)
             {
                 foreach (Recordset recordset in packet.Recordsets)
                 {
-                    string shareName = recordset.GetRsetName();
-                    if (loadedShareNames.Contains(shareName))
+                    string rsetName = recordset.GetRsetName();
+                    if (seenRsetNames.Contains(rsetName))
                     {
                         // Collects every rset name that appears in more than one packet, each
                         // added once, so its deletions can be deferred.
-                        if (!(loadedLoadedShareNames.Contains(shareName)))
+                        if (!(sharedRsetNames.Contains(rsetName)))
                         {
-                            loadedLoadedShareNames.Add(shareName);
+                            sharedRsetNames.Add(rsetName);
                             sharedRecordsets.Add(recordset);
                         }
                     }
                     else
                     {
-                        loadedShareNames.Add(shareName);
+                        seenRsetNames.Add(rsetName);
                     }
                 }
             }
@@ -4237,7 +4237,7 @@ namespace QuateRio.Mobile.Core
             CreateReferenceDataDataSet(emptyTables, populatedTables);
             
             string lastSyncDate = Settings.GetSetting("LastSync");
-            string lastSyncDateEmptyTables = "";
+            string newLastSync = "";
 
             if (populatedTables.Tables.Count > 0)
             {
@@ -4245,7 +4245,7 @@ namespace QuateRio.Mobile.Core
                 // Populated tables ask for changes since the last sync. The date the server
                 // returns is preferred for the new LastSync.
                 ProcessReferenceData(populatedTables, ref tableDateStamp);
-                lastSyncDateEmptyTables = tableDateStamp;
+                newLastSync = tableDateStamp;
             }
 
             if (emptyTables.Tables.Count > 0)
@@ -4253,10 +4253,10 @@ namespace QuateRio.Mobile.Core
                 string tableDateStamp = "";
                 ProcessReferenceData(emptyTables, ref tableDateStamp);
                 // The empty tables' date is used only when no populated table returned one.
-                lastSyncDateEmptyTables = lastSyncDateEmptyTables.Length == 0 ? tableDateStamp : lastSyncDateEmptyTables;
+                newLastSync = newLastSync.Length == 0 ? tableDateStamp : newLastSync;
             }
 
-            Settings.SetSetting("LastSync", lastSyncDateEmptyTables);
+            Settings.SetSetting("LastSync", newLastSync);
         }
 
         public void ProcessReferenceData(DataSet dataset, ref string lastSyncDate)
