@@ -1,4 +1,4 @@
-// Tests of the map, the map group list and GPS (issue 8): the map's layers from their rows, its tools,
+// Tests of the map, the map group list and GPS: the map's layers from their rows, its tools,
 // the group list of a selection, the GPS screen and the map's locator, and the rules under them.
 using System;
 using System.Collections.Generic;
