@@ -34,11 +34,11 @@ namespace QuateRio.Mobile.Core
         /// <summary>
         /// Passed to DrawNonRectangularMapImage as the overlay transparency level.
         /// </summary>
-        private short opacity = 15;
-        public short Opacity
+        private short transparency = 15;
+        public short Transparency
         {
-            get { return opacity; }
-            set { opacity = value; }
+            get { return transparency; }
+            set { transparency = value; }
         }
 
         private int currentItem;
@@ -78,7 +78,7 @@ namespace QuateRio.Mobile.Core
             // non-rectangular outline shows.
             MapToolBar.DrawNonRectangularMapImage( display, GetMapTipImage(),
                         System.Drawing.Color.FromArgb(255, 255, 255),
-                        location.X, location.Y, Opacity);
+                        location.X, location.Y, Transparency);
             DisplayCurrentAssetInformation(display);
         }
 

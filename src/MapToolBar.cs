@@ -329,7 +329,7 @@ namespace QuateRio.Mobile.Core
 
         //This method is used to draw the map image based on the bitmap passed.
         //The transparentColor is used to make the image fit properly and some part of image becomes transparent.
-        public static void DrawNonRectangularMapImage(Display display, Bitmap bitmap, Color transparentColor, int x, int y, short opacity)
+        public static void DrawNonRectangularMapImage(Display display, Bitmap bitmap, Color transparentColor, int x, int y, short transparency)
         {
 
             Rectangle overlayArea = new Rectangle(x, y, bitmap.Width, bitmap.Height);
@@ -346,18 +346,18 @@ namespace QuateRio.Mobile.Core
             screenImageGraphics.Dispose();
             screenImageAttributes.Dispose();
             MapImage mapImage = new MapImage(screenBitmap);
-            display.DrawMapImage(mapImage, x, y, (short)opacity);
+            display.DrawMapImage(mapImage, x, y, transparency);
 
             //Disposed off mapImage as already being used and Disposed off screenBitmap passed as parameter;
             screenBitmap.Dispose();
             mapImage.Dispose();
         }
 
-        public static void DrawMapImage(MapPaintEventArgs e, int hotSpotWidth, Color color, int x, int y, short opacity)
+        public static void DrawMapImage(MapPaintEventArgs e, int hotSpotWidth, Color color, int x, int y, short transparency)
         {
             Bitmap b = MakeNewBitmap(hotSpotWidth, color);
             MapImage mapImage = new MapImage(b);
-            e.Display.DrawMapImage(mapImage, x, y, (short)opacity);
+            e.Display.DrawMapImage(mapImage, x, y, transparency);
 
             //Disposed off mapImage as already being used and Disposed off Bitmap b because it is created here only
             b.Dispose();
