@@ -263,9 +263,9 @@ namespace QuateRio.Mobile.Core
 
             // if the guy isn't outside the shrunken extender, don't center it
             Envelope shrunkenExtent = Map.GetExtent();
-            double tenthWidth = shrunkenExtent.Width;
-            double tenthHeight = shrunkenExtent.Height;
-            shrunkenExtent = shrunkenExtent.Resize(-.14 * tenthWidth, -.14 * tenthHeight);
+            double extentWidth = shrunkenExtent.Width;
+            double extentHeight = shrunkenExtent.Height;
+            shrunkenExtent = shrunkenExtent.Resize(-.14 * extentWidth, -.14 * extentHeight);
             if (shrunkenExtent.Contains(validLocationX, validLocationY))
             {
                 Map.Invalidate();
