@@ -464,27 +464,27 @@ namespace QuateRio.Mobile.Core
         {
             // Every button is bottom-aligned using the pan button's height, so all buttons are
             // assumed to be the same height.
-            int onelessthan = Map.ClientSize.Height - panToolBitmap.Height;
+            int buttonTop = Map.ClientSize.Height - panToolBitmap.Height;
 
             // find out where to put the toolbar buttons, and set up the corresponding rectangles; paint from the right margin backwards
             int rightMargin = Map.ClientSize.Width / 2;
             int xPos = rightMargin - panToolBitmap.Width;
             int zoomxPos = rightMargin;
 
-            panRect = new Rectangle(xPos, onelessthan, panToolBitmap.Width, panToolBitmap.Height);
+            panRect = new Rectangle(xPos, buttonTop, panToolBitmap.Width, panToolBitmap.Height);
             xPos -= selectAssetBitmap.Width;
 
-            selectAssetRect = new Rectangle(xPos, onelessthan, selectAssetBitmap.Width, selectAssetBitmap.Height);
+            selectAssetRect = new Rectangle(xPos, buttonTop, selectAssetBitmap.Width, selectAssetBitmap.Height);
             xPos -= locatorBitmap.Width;
 
-            locationRect = new Rectangle(xPos, onelessthan, locatorBitmap.Width, locatorBitmap.Height);
-            zoomOutRect = new Rectangle(zoomxPos, onelessthan, zoomOutBitmap.Width, zoomOutBitmap.Height);
+            locationRect = new Rectangle(xPos, buttonTop, locatorBitmap.Width, locatorBitmap.Height);
+            zoomOutRect = new Rectangle(zoomxPos, buttonTop, zoomOutBitmap.Width, zoomOutBitmap.Height);
             zoomxPos += zoomOutRect.Width;
 
-            zoomInRect = new Rectangle(zoomxPos, onelessthan, zoomInBitmap.Width, zoomInBitmap.Height);
+            zoomInRect = new Rectangle(zoomxPos, buttonTop, zoomInBitmap.Width, zoomInBitmap.Height);
             zoomxPos += zoomInRect.Width;
 
-            fullExtentRect = new Rectangle(zoomxPos, onelessthan, fullExtentBitmap.Width, fullExtentBitmap.Height);
+            fullExtentRect = new Rectangle(zoomxPos, buttonTop, fullExtentBitmap.Width, fullExtentBitmap.Height);
 
             // There is a bug in PocketPC 2003, where the menu bar created after setting the InputPanelEnabled (New Smartdevice project)
             // to false, will not paint on the map. To work around this issue, we need to hide the menubar behind the MapToolBar.
