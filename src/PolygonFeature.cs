@@ -24,24 +24,24 @@ namespace QuateRio.Mobile.Core
             }
 
             List<LineSegment> lineSegments = new List<LineSegment>();
-            Coordinate firstCoord = null;
-            Coordinate lastCoord = null;
+            Coordinate prevCoord = null;
+            Coordinate currCoord = null;
             foreach (LinearPoints curPoints in points)
             {
-                if (firstCoord == null)
+                if (prevCoord == null)
                 {
-                    firstCoord = new Coordinate(curPoints.X, curPoints.Y);
+                    prevCoord = new Coordinate(curPoints.X, curPoints.Y);
                 }
                 else
                 {
-                    lastCoord = new Coordinate(curPoints.X, curPoints.Y);
-                    lineSegments.Add(new LineSegment(firstCoord, lastCoord));
-                    firstCoord = lastCoord;
+                    currCoord = new Coordinate(curPoints.X, curPoints.Y);
+                    lineSegments.Add(new LineSegment(prevCoord, currCoord));
+                    prevCoord = currCoord;
                 }
             }
 
             // The final segment joins the last point back to the first, closing the ring.
-            lineSegments.Add(new LineSegment(firstCoord, new Coordinate(points[0].X, points[0].Y)));
+            lineSegments.Add(new LineSegment(prevCoord, new Coordinate(points[0].X, points[0].Y)));
 
             return lineSegments;
         }
