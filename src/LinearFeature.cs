@@ -34,7 +34,7 @@ namespace QuateRio.Mobile.Core
             if (points == null || points.Count <= 1)
                 return null;
 
-            List<LineSegment> dsp = new List<LineSegment>();
+            List<LineSegment> segments = new List<LineSegment>();
             Coordinate prevcoord = null;
             Coordinate currcoord;
             foreach (LinearPoints point in points)
@@ -48,7 +48,7 @@ namespace QuateRio.Mobile.Core
                     continue;
                 }
                 currcoord = new Coordinate(point.X, point.Y);
-                dsp.Add(new LineSegment(prevcoord, currcoord));
+                segments.Add(new LineSegment(prevcoord, currcoord));
                 // After a break the next vertex starts a new part. For example, vertices A, B
                 // (break), C, D give segments A-B and C-D, with no segment B-C.
                 if (point.BreakFollows)
@@ -57,7 +57,7 @@ namespace QuateRio.Mobile.Core
                     prevcoord = currcoord;
                 
             }
-            return dsp;
+            return segments;
         }
 
         public override Envelope GetBoundingEnvelope()
