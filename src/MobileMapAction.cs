@@ -658,12 +658,12 @@ namespace QuateRio.Mobile.Core
 		private CoordinateCollection GetSelectionEnvelope()
 		{
 			// Prepare the points to be drawn for any feedback geometry not onto the map and for an actual selection envelope
-			CoordinateCollection circle = new CoordinateCollection();
-			circle.Add(firstPoint);
-			circle.Add(new Coordinate(currentPoint.X, firstPoint.Y));
-			circle.Add(currentPoint);
-			circle.Add(new Coordinate(firstPoint.X, currentPoint.Y));
-			return circle;
+			CoordinateCollection corners = new CoordinateCollection();
+			corners.Add(firstPoint);
+			corners.Add(new Coordinate(currentPoint.X, firstPoint.Y));
+			corners.Add(currentPoint);
+			corners.Add(new Coordinate(firstPoint.X, currentPoint.Y));
+			return corners;
 		}
 		
 		/// <summary>
