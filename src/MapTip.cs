@@ -315,12 +315,12 @@ namespace QuateRio.Mobile.Core
                 return;
             }
 
-            string luvTableName = crudeventargs.TableName;
+            string tableName = crudeventargs.TableName;
             // Child coordinate and event tables map back to their parent asset table.
-            luvTableName = luvTableName.Replace("_cgCoordinates", "");
-            luvTableName = luvTableName.Replace("_cgEvents", "");
+            tableName = tableName.Replace("_cgCoordinates", "");
+            tableName = tableName.Replace("_cgEvents", "");
 
-            if (string.Compare(luvTableName, Items[0].TableName, true) != 0)
+            if (string.Compare(tableName, Items[0].TableName, true) != 0)
             {
                 return;
             }
@@ -329,7 +329,7 @@ namespace QuateRio.Mobile.Core
             // such as after a delete, it is not re-added.
             Items[0].DeleteFeature(crudeventargs.Oid);
 
-            Feature feature = Workspace.GetFeatureFromSpatialEngine(Items[0], crudeventargs.Oid, luvTableName);
+            Feature feature = Workspace.GetFeatureFromSpatialEngine(Items[0], crudeventargs.Oid, tableName);
             if (feature != null)
             {
                 Items[0].AddFeature(feature);
