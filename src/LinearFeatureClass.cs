@@ -36,9 +36,9 @@ namespace QuateRio.Mobile.Core
 		{
             // Each new instance takes the next color from the LineColor cycle; line widths grow on
             // hi-res screens.
-            baseSymbol = new Symbol(new ESRI.ArcGIS.Mobile.StrokePaintOperation(LineColor.GetColor(), (short)(MobileApp.IsScreenHiRes() ? 3 : 1), 0));
-            activeSymbol = new Symbol(new ESRI.ArcGIS.Mobile.StrokePaintOperation(Color.DarkOrange, (short)(MobileApp.IsScreenHiRes() ? 7 : 3), 0));
-            selectedSymbol = new Symbol(new ESRI.ArcGIS.Mobile.StrokePaintOperation(Color.DarkOrange, (short)(MobileApp.IsScreenHiRes() ? 10 : 5), 0));
+            baseSymbol = new Symbol(new ESRI.ArcGIS.Mobile.StrokePaintOperation(LineColor.GetColor(), MobileApp.IsScreenHiRes() ? 3 : 1, 0));
+            activeSymbol = new Symbol(new ESRI.ArcGIS.Mobile.StrokePaintOperation(Color.DarkOrange, MobileApp.IsScreenHiRes() ? 7 : 3, 0));
+            selectedSymbol = new Symbol(new ESRI.ArcGIS.Mobile.StrokePaintOperation(Color.DarkOrange, MobileApp.IsScreenHiRes() ? 10 : 5, 0));
 		}
 
 		protected override void Draw( Display display ) 

@@ -52,8 +52,8 @@ namespace QuateRio.Mobile.Core
         {
             polygonBrush = PolygonColor.GetColor();
             selectedPolygon = new Pen(Color.DarkOrange, MobileApp.IsScreenHiRes() ? 10 : 5);
-            baseSymbol = new Symbol((PaintOperation)new StrokePaintOperation(LineColor.GetColor(), MobileApp.IsScreenHiRes() ? (short)3 : (short)1, (short)0));
-            activePolygon = new Pen(Color.DarkOrange, MobileApp.IsScreenHiRes() ? (short)7 : (short)3);
+            baseSymbol = new Symbol(new StrokePaintOperation(LineColor.GetColor(), MobileApp.IsScreenHiRes() ? 3 : 1, 0));
+            activePolygon = new Pen(Color.DarkOrange, MobileApp.IsScreenHiRes() ? 7 : 3);
         }
 
         /// <summary>
@@ -65,8 +65,8 @@ namespace QuateRio.Mobile.Core
         {
             polygonBrush = fillColor;
             selectedPolygon = new Pen(Color.DarkOrange, MobileApp.IsScreenHiRes() ? 10 : 5);
-            baseSymbol = new Symbol((PaintOperation)new StrokePaintOperation(LineColor.GetColor(), MobileApp.IsScreenHiRes() ? (short)3 : (short)1, (short)0));
-            activePolygon = new Pen(Color.DarkOrange, MobileApp.IsScreenHiRes() ? (short)7 : (short)3);
+            baseSymbol = new Symbol(new StrokePaintOperation(LineColor.GetColor(), MobileApp.IsScreenHiRes() ? 3 : 1, 0));
+            activePolygon = new Pen(Color.DarkOrange, MobileApp.IsScreenHiRes() ? 7 : 3);
         }
 
         protected override void Draw(Display display)
