@@ -436,7 +436,7 @@ namespace QuateRio.Mobile.Core
         /// <summary>
         /// Works the same way as CreateLinearFeature, but builds polygons and has no break flags.
         /// </summary>
-        private void CreatePolygonFeature(string sqlStatement, Dictionary<int, PolygonFeature> dicLines, string parentOidCol, bool glow)
+        private void CreatePolygonFeature(string sqlStatement, Dictionary<int, PolygonFeature> dicPolygons, string parentOidCol, bool glow)
         {
             SqlCeConnection conn = DbaseConnManager.GetConnection();
             int currentOid = -1;
@@ -451,7 +451,7 @@ namespace QuateRio.Mobile.Core
                         {
                             if (currentOid != (int)sdr.GetValue(parentOidCol) && currentOid != -1)
                             {
-                                dicLines.Add(currentOid, new PolygonFeature(currentOid, glow, coordinates));
+                                dicPolygons.Add(currentOid, new PolygonFeature(currentOid, glow, coordinates));
                                 coordinates.Clear();
                             }
                             // the isActive flag is only set after if there is detail
@@ -462,7 +462,7 @@ namespace QuateRio.Mobile.Core
 
                         // add the last set of points
                         if (coordinates.Count > 0)
-                            dicLines.Add(currentOid, new PolygonFeature(currentOid, glow, coordinates));
+                            dicPolygons.Add(currentOid, new PolygonFeature(currentOid, glow, coordinates));
                     }
                 }
             }
