@@ -114,11 +114,11 @@ namespace QuateRio.Mobile.Core
         /// Locator toggle state. It is separate from MapMode, so following the GPS can stay on
         /// while any map mode is selected.
         /// </summary>
-        bool location = false;
+        bool locationMode = false;
 
         public bool IsLocationMode()
         {
-            return location;
+            return locationMode;
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace QuateRio.Mobile.Core
         /// </summary>
         private void HandleCheckGPSInactive(object sender, EventArgs e)
         {
-            if ((location) && (!gpsActive))
+            if ((locationMode) && (!gpsActive))
             {
                 LocatorBitmap = MobileApp.GetServiceMgr().GetService<IImageService>().LocatorOnNoSignal;
                 Map.Invalidate();
@@ -199,7 +199,7 @@ namespace QuateRio.Mobile.Core
         // invoked whenever a GPS thread event is created
         private void HandleGPSThreadEvent(object sender, System.EventArgs args)
         {
-            if (location)
+            if (locationMode)
             {
                 navService.UpdateUI(new EventHandler(UpdateLiveLocation), args);
             }
@@ -367,7 +367,7 @@ namespace QuateRio.Mobile.Core
         public void StopFollowMe()
         {
             // simulate this button being unchecked
-            location = false;
+            locationMode = false;
             gpsInActiveTimer.Enabled = false;
             validLocation = false;
             LocatorBitmap = MobileApp.GetServiceMgr().GetService<IImageService>().LocatorOffBtn;
@@ -381,7 +381,7 @@ namespace QuateRio.Mobile.Core
             // it.
             Memory.ShowMemory();
             //We need to show that dude
-            if (location && validLocation)
+            if (locationMode && validLocation)
             {
                 //Screen point will be used to map the extent to draw the bitmap on map
                 Point point = Map.ToClient(new Coordinate(validLocationX, validLocationY));
@@ -518,8 +518,8 @@ namespace QuateRio.Mobile.Core
             {
                 // Toggling clears any old fix, so the marker stays hidden until the next valid GPS
                 // event. The watchdog runs only while the locator is on.
-                location = !location;
-                if (location)
+                locationMode = !locationMode;
+                if (locationMode)
                 {
                     LocatorBitmap = MobileApp.GetServiceMgr().GetService<IImageService>().LocatorOnBtn;
                 }
@@ -528,7 +528,7 @@ namespace QuateRio.Mobile.Core
                     LocatorBitmap = MobileApp.GetServiceMgr().GetService<IImageService>().LocatorOffBtn;
                 }
 
-                gpsInActiveTimer.Enabled = location;
+                gpsInActiveTimer.Enabled = locationMode;
                 validLocation = false;
             }
             else if (fullExtentRect.Contains(point))
