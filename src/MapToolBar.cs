@@ -114,11 +114,11 @@ namespace QuateRio.Mobile.Core
         /// Locator toggle state. It is separate from MapMode, so following the GPS can stay on
         /// while any map mode is selected.
         /// </summary>
-        bool location = false;
+        bool locationMode = false;
 
         public bool IsLocationMode()
         {
-            return location;
+            return locationMode;
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace QuateRio.Mobile.Core
         /// </summary>
         private void HandleCheckGPSInactive(object sender, EventArgs e)
         {
-            if ((location) && (!gpsActive))
+            if ((locationMode) && (!gpsActive))
             {
                 LocatorBitmap = MobileApp.GetServiceMgr().GetService<IImageService>().LocatorOnNoSignal;
                 Map.Invalidate();
@@ -199,7 +199,7 @@ namespace QuateRio.Mobile.Core
         // invoked whenever a GPS thread event is created
         private void HandleGPSThreadEvent(object sender, System.EventArgs args)
         {
-            if (location)
+            if (locationMode)
             {
                 navService.UpdateUI(new EventHandler(UpdateLiveLocation), args);
             }
@@ -263,9 +263,9 @@ namespace QuateRio.Mobile.Core
 
             // if the guy isn't outside the shrunken extender, don't center it
             Envelope shrunkenExtent = Map.GetExtent();
-            double tenthWidth = shrunkenExtent.Width;
-            double tenthHeight = shrunkenExtent.Height;
-            shrunkenExtent = shrunkenExtent.Resize(-.14 * tenthWidth, -.14 * tenthHeight);
+            double extentWidth = shrunkenExtent.Width;
+            double extentHeight = shrunkenExtent.Height;
+            shrunkenExtent = shrunkenExtent.Resize(-.14 * extentWidth, -.14 * extentHeight);
             if (shrunkenExtent.Contains(validLocationX, validLocationY))
             {
                 Map.Invalidate();
@@ -329,7 +329,7 @@ namespace QuateRio.Mobile.Core
 
         //This method is used to draw the map image based on the bitmap passed.
         //The transparentColor is used to make the image fit properly and some part of image becomes transparent.
-        public static void DrawNonRectangularMapImage(Display display, Bitmap bitmap, Color transparentColor, int x, int y, short opacity)
+        public static void DrawNonRectangularMapImage(Display display, Bitmap bitmap, Color transparentColor, int x, int y, short transparency)
         {
 
             Rectangle overlayArea = new Rectangle(x, y, bitmap.Width, bitmap.Height);
@@ -346,18 +346,18 @@ namespace QuateRio.Mobile.Core
             screenImageGraphics.Dispose();
             screenImageAttributes.Dispose();
             MapImage mapImage = new MapImage(screenBitmap);
-            display.DrawMapImage(mapImage, x, y, (short)opacity);
+            display.DrawMapImage(mapImage, x, y, transparency);
 
             //Disposed off mapImage as already being used and Disposed off screenBitmap passed as parameter;
             screenBitmap.Dispose();
             mapImage.Dispose();
         }
 
-        public static void DrawMapImage(MapPaintEventArgs e, int hotSpotWidth, Color color, int x, int y, short opacity)
+        public static void DrawMapImage(MapPaintEventArgs e, int hotSpotWidth, Color color, int x, int y, short transparency)
         {
             Bitmap b = MakeNewBitmap(hotSpotWidth, color);
             MapImage mapImage = new MapImage(b);
-            e.Display.DrawMapImage(mapImage, x, y, (short)opacity);
+            e.Display.DrawMapImage(mapImage, x, y, transparency);
 
             //Disposed off mapImage as already being used and Disposed off Bitmap b because it is created here only
             b.Dispose();
@@ -367,7 +367,7 @@ namespace QuateRio.Mobile.Core
         public void StopFollowMe()
         {
             // simulate this button being unchecked
-            location = false;
+            locationMode = false;
             gpsInActiveTimer.Enabled = false;
             validLocation = false;
             LocatorBitmap = MobileApp.GetServiceMgr().GetService<IImageService>().LocatorOffBtn;
@@ -381,7 +381,7 @@ namespace QuateRio.Mobile.Core
             // it.
             Memory.ShowMemory();
             //We need to show that dude
-            if (location && validLocation)
+            if (locationMode && validLocation)
             {
                 //Screen point will be used to map the extent to draw the bitmap on map
                 Point point = Map.ToClient(new Coordinate(validLocationX, validLocationY));
@@ -464,27 +464,27 @@ namespace QuateRio.Mobile.Core
         {
             // Every button is bottom-aligned using the pan button's height, so all buttons are
             // assumed to be the same height.
-            int onelessthan = Map.ClientSize.Height - panToolBitmap.Height;
+            int buttonTop = Map.ClientSize.Height - panToolBitmap.Height;
 
             // find out where to put the toolbar buttons, and set up the corresponding rectangles; paint from the right margin backwards
             int rightMargin = Map.ClientSize.Width / 2;
             int xPos = rightMargin - panToolBitmap.Width;
             int zoomxPos = rightMargin;
 
-            panRect = new Rectangle(xPos, onelessthan, panToolBitmap.Width, panToolBitmap.Height);
+            panRect = new Rectangle(xPos, buttonTop, panToolBitmap.Width, panToolBitmap.Height);
             xPos -= selectAssetBitmap.Width;
 
-            selectAssetRect = new Rectangle(xPos, onelessthan, selectAssetBitmap.Width, selectAssetBitmap.Height);
+            selectAssetRect = new Rectangle(xPos, buttonTop, selectAssetBitmap.Width, selectAssetBitmap.Height);
             xPos -= locatorBitmap.Width;
 
-            locationRect = new Rectangle(xPos, onelessthan, locatorBitmap.Width, locatorBitmap.Height);
-            zoomOutRect = new Rectangle(zoomxPos, onelessthan, zoomOutBitmap.Width, zoomOutBitmap.Height);
+            locationRect = new Rectangle(xPos, buttonTop, locatorBitmap.Width, locatorBitmap.Height);
+            zoomOutRect = new Rectangle(zoomxPos, buttonTop, zoomOutBitmap.Width, zoomOutBitmap.Height);
             zoomxPos += zoomOutRect.Width;
 
-            zoomInRect = new Rectangle(zoomxPos, onelessthan, zoomInBitmap.Width, zoomInBitmap.Height);
+            zoomInRect = new Rectangle(zoomxPos, buttonTop, zoomInBitmap.Width, zoomInBitmap.Height);
             zoomxPos += zoomInRect.Width;
 
-            fullExtentRect = new Rectangle(zoomxPos, onelessthan, fullExtentBitmap.Width, fullExtentBitmap.Height);
+            fullExtentRect = new Rectangle(zoomxPos, buttonTop, fullExtentBitmap.Width, fullExtentBitmap.Height);
 
             // There is a bug in PocketPC 2003, where the menu bar created after setting the InputPanelEnabled (New Smartdevice project)
             // to false, will not paint on the map. To work around this issue, we need to hide the menubar behind the MapToolBar.
@@ -518,8 +518,8 @@ namespace QuateRio.Mobile.Core
             {
                 // Toggling clears any old fix, so the marker stays hidden until the next valid GPS
                 // event. The watchdog runs only while the locator is on.
-                location = !location;
-                if (location)
+                locationMode = !locationMode;
+                if (locationMode)
                 {
                     LocatorBitmap = MobileApp.GetServiceMgr().GetService<IImageService>().LocatorOnBtn;
                 }
@@ -528,7 +528,7 @@ namespace QuateRio.Mobile.Core
                     LocatorBitmap = MobileApp.GetServiceMgr().GetService<IImageService>().LocatorOffBtn;
                 }
 
-                gpsInActiveTimer.Enabled = location;
+                gpsInActiveTimer.Enabled = locationMode;
                 validLocation = false;
             }
             else if (fullExtentRect.Contains(point))
