@@ -1,4 +1,4 @@
-// Tests of adding and editing a record (issue 6): the edit form built from the form XML, its
+// Tests of adding and editing a record: the edit form built from the form XML, its
 // controls bound to the business object, child grids, lookups, quantities, GPS capture, photos,
 // carry-overs, the auto screens, the support search and the Go button, and the rules under them.
 using System;
