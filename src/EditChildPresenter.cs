@@ -643,25 +643,22 @@ namespace QuateRio.Mobile.Core
 
 		private void CaptureGPSBtnPressed()
 		{
-			double longitude = 0;
 			double latitude = 0;
+			double longitude = 0;
 			string hDOP = "";
 			string pDOP = "";
+			string correctionType = "";
 			string accuracy = "";
 			string gpsDate = "";
-			string positionType = "";
 			string receiverType = "";
 
-			if(this.serviceMgr.GetService<IGPSService>().GetPosition(ref longitude, ref latitude, 
-					ref hDOP, ref pDOP, ref accuracy, ref gpsDate,
-					ref positionType, ref receiverType) == true)
+			if(this.serviceMgr.GetService<IGPSService>().GetPosition(ref latitude, ref longitude, 
+					ref hDOP, ref pDOP, ref correctionType, ref accuracy,
+					ref gpsDate, ref receiverType) == true)
 			{
-				this.serviceMgr.GetService<ICoordinateTransformService>().Transform(ref latitude, ref longitude);
+				this.serviceMgr.GetService<ICoordinateTransformService>().Transform(ref longitude, ref latitude);
 
-				// GetPosition fills its outputs in its own order (latitude, longitude, ..., correctionType,
-				// accuracy, gpsDate), so the locals named latitude, longitude, gpsDate, positionType and
-				// accuracy hold the longitude (x), latitude (y), accuracy, GPS date and correction type.
-				HandleCapture(latitude, longitude, gpsDate, positionType, accuracy, receiverType, hDOP, pDOP); 
+				HandleCapture(longitude, latitude, accuracy, gpsDate, correctionType, receiverType, hDOP, pDOP); 
 			}
 			else
 			{
