@@ -765,11 +765,11 @@ namespace QuateRio.Mobile.Core
 						reflector.DoesPropertyExist(model, "ParentOid"))
 					{
 						// Get the needed values out:
-						string eiupmentId = (string)reflector.GetProperty(model, "EquipmentID");
+						string equipmentId = (string)reflector.GetProperty(model, "EquipmentID");
 						string equipmentType = (string)reflector.GetProperty(model, "EquipmentType");
 						int signalGroupOid = (int)reflector.GetProperty(model, "ParentOid");
 
-						if(!DatabaseUtilities.IsEquipInSignalGroup(eiupmentId, equipmentType, signalGroupOid))
+						if(!DatabaseUtilities.IsEquipInSignalGroup(equipmentId, equipmentType, signalGroupOid))
 						{						
 							serviceMgr.GetService<IMessageService>().DisplayMessage("Equipment ID is not part of specified Signal Group", MessageType.Warning);
 							return false;
