@@ -13,7 +13,7 @@ namespace QuateRio.Mobile.Core
         public MobileTimeCtrl()
         {
             this.GotFocus += new EventHandler(OnGotFocus);
-            this.Validating += new CancelEventHandler(DateTextBox_Validating);
+            this.Validating += new CancelEventHandler(MobileTimeCtrl_Validating);
             this.DropDownStyle = ComboBoxStyle.DropDown;
 
             #region Fill with valid times
@@ -71,8 +71,8 @@ namespace QuateRio.Mobile.Core
         {
             if (MobileApp.UseSIP())
             {
-                Microsoft.WindowsCE.Forms.InputPanel IP = new Microsoft.WindowsCE.Forms.InputPanel();
-                IP.Enabled = true;
+                Microsoft.WindowsCE.Forms.InputPanel panel = new Microsoft.WindowsCE.Forms.InputPanel();
+                panel.Enabled = true;
             }
 
             // See if it has ever been edited.
@@ -123,7 +123,7 @@ namespace QuateRio.Mobile.Core
                 this.Text = newValue.ToString();
         }
 
-        private void DateTextBox_Validating(object sender, CancelEventArgs e)
+        private void MobileTimeCtrl_Validating(object sender, CancelEventArgs e)
         {
             try
             {
@@ -138,8 +138,8 @@ namespace QuateRio.Mobile.Core
             catch (Exception)
             {
                 e.Cancel = true;
-                IMessageService MessageService = MobileApp.GetServiceMgr().GetService<IMessageService>();
-                MessageService.DisplayMessage("A time value is expected.\nPlease correct the format and try again.",
+                IMessageService messageService = MobileApp.GetServiceMgr().GetService<IMessageService>();
+                messageService.DisplayMessage("A time value is expected.\nPlease correct the format and try again.",
                     MessageType.Warning);
             }
         }
