@@ -244,8 +244,8 @@ namespace QuateRio.Mobile.Core
                 list = sortMethod.Invoke(list, args);
             }
 
-            string infoType2 = nameSpace + "." + className + "Info";
-            infoType = a.GetType(infoType2);
+            string infoTypeName = nameSpace + "." + className + "Info";
+            infoType = a.GetType(infoTypeName);
 
             IList items = (IList)list;
             // A leading empty item lets the user pick no value.
@@ -301,8 +301,8 @@ namespace QuateRio.Mobile.Core
                 list = sortMethod.Invoke(list, args);
             }
 
-            string infoType2 = nameSpace + "." + className + "Info";
-            infoType = a.GetType(infoType2);
+            string infoTypeName = nameSpace + "." + className + "Info";
+            infoType = a.GetType(infoTypeName);
 
             IList items = (IList)list;
             newComboBox.Items.Add("");
@@ -555,12 +555,12 @@ namespace QuateRio.Mobile.Core
                 panel.Anchor =  AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
                 panel.AutoScroll = true;
 
-                FlexControl flexCtrl2 = flexCtrl.Controls[0];
+                FlexControl onlyChild = flexCtrl.Controls[0];
                 // The panel is added before its children are built, whereas the TabControl below
                 // is added only after all pages are filled.
                 container.Add(panel);
 
-                ProcessControls(panel.Controls, flexCtrl2.Controls);
+                ProcessControls(panel.Controls, onlyChild.Controls);
             }
             else
             {
@@ -850,7 +850,7 @@ namespace QuateRio.Mobile.Core
             if (possiblySharedList == true && IsReadOnly(flexCtrl) && wantCarryOvers == false)
                 newTextBox.ReadOnly = true;
 
-            bool goenable = false;
+            bool gotoEnabled = false;
             string theRset = "";
             if (list != null)
             {
@@ -888,7 +888,7 @@ namespace QuateRio.Mobile.Core
                                 theRset = theRset.Substring(0, theRset.Length - 6);
 
                             if (serviceMgr.GetService<IProductsService>().IsProductLoaded(theRset))
-                                goenable = true;
+                                gotoEnabled = true;
                         }
                     }
                 }
@@ -903,16 +903,16 @@ namespace QuateRio.Mobile.Core
             if (possiblySharedList == true && IsReadOnly(flexCtrl) && wantCarryOvers == false)
             {
                 if (MobileApp.IsScreenHiRes())
-                    newTextBox.Size = new Size(newTextBox.Width - (goenable == true ? 40 : 0), newTextBox.Height);
+                    newTextBox.Size = new Size(newTextBox.Width - (gotoEnabled == true ? 40 : 0), newTextBox.Height);
                 else
-                    newTextBox.Size = new Size(newTextBox.Width - (goenable == true ? 20 : 0), newTextBox.Height);
+                    newTextBox.Size = new Size(newTextBox.Width - (gotoEnabled == true ? 20 : 0), newTextBox.Height);
             }
             else
             {
                 if (MobileApp.IsScreenHiRes())
-                    newTextBox.Size = new Size(newTextBox.Width - (goenable == true ? 80 : 40), newTextBox.Height);
+                    newTextBox.Size = new Size(newTextBox.Width - (gotoEnabled == true ? 80 : 40), newTextBox.Height);
                 else
-                    newTextBox.Size = new Size(newTextBox.Width - (goenable == true ? 40 : 20), newTextBox.Height);
+                    newTextBox.Size = new Size(newTextBox.Width - (gotoEnabled == true ? 40 : 20), newTextBox.Height);
             }
             string lookupBinding = GetSimpleBinding(flexCtrl);
 
@@ -923,19 +923,19 @@ namespace QuateRio.Mobile.Core
             }
             newTextBox.Font = new Font("Tahoma", 7, FontStyle.Regular);
 
-            ImageButton theBtn = new ImageButton();
-            GotoButton theBtn2 = null;
+            ImageButton lookupBtn = new ImageButton();
+            GotoButton gotoBtn = null;
             // Buttons are placed from the box's right edge, so this must follow the width
             // reduction.
-            theBtn.Location = new Point(newTextBox.Right + 2, newTextBox.Top);
+            lookupBtn.Location = new Point(newTextBox.Right + 2, newTextBox.Top);
             if (MobileApp.IsScreenHiRes())
-                theBtn.Size = new Size(36, 36);
+                lookupBtn.Size = new Size(36, 36);
             else
-                theBtn.Size = new Size(18, 18);
-            theBtn.TabStop = false;
-            theBtn.Name = buttonName;
+                lookupBtn.Size = new Size(18, 18);
+            lookupBtn.TabStop = false;
+            lookupBtn.Name = buttonName;
             if (btnClickedEventHandler != null)
-                theBtn.Click += btnClickedEventHandler;
+                lookupBtn.Click += btnClickedEventHandler;
 
             // For shared lists, the rset passed to the box becomes the list's type name without
             // "InfoList".
@@ -947,21 +947,21 @@ namespace QuateRio.Mobile.Core
                 if (rset.EndsWith("InfoList"))
                     rset = rset.Substring(0, rset.Length - 8);
             }
-            newTextBox.Attach(theBtn, rset);
+            newTextBox.Attach(lookupBtn, rset);
 
-            if (goenable == true)
+            if (gotoEnabled == true)
             {
-                theBtn2 = new GotoButton(theRset, newTextBox);
+                gotoBtn = new GotoButton(theRset, newTextBox);
                 if (possiblySharedList == true && IsReadOnly(flexCtrl) && wantCarryOvers == false)
-                    theBtn2.Location = new Point(newTextBox.Right + 2, newTextBox.Top);
+                    gotoBtn.Location = new Point(newTextBox.Right + 2, newTextBox.Top);
                 else
-                    theBtn2.Location = new Point(theBtn.Right + 2, theBtn.Top);
+                    gotoBtn.Location = new Point(lookupBtn.Right + 2, lookupBtn.Top);
                 
                 if (MobileApp.IsScreenHiRes())
-                    theBtn2.Size = new Size(36, 36);
+                    gotoBtn.Size = new Size(36, 36);
                 else
-                    theBtn2.Size = new Size(18, 18);
-                theBtn2.TabStop = false;
+                    gotoBtn.Size = new Size(18, 18);
+                gotoBtn.TabStop = false;
             }
 
             if (wantCarryOvers)
@@ -972,10 +972,10 @@ namespace QuateRio.Mobile.Core
             // The lookup button is only shown when it is usable; the box keeps a reference through
             // Attach either way.
             if (possiblySharedList == false || IsReadOnly(flexCtrl) == false || wantCarryOvers == true)
-                container.Add(theBtn);
+                container.Add(lookupBtn);
 
-            if (goenable == true)
-                container.Add(theBtn2);
+            if (gotoEnabled == true)
+                container.Add(gotoBtn);
 
             // The initial value is pushed into the box explicitly after it is added to the
             // container.
@@ -1251,8 +1251,8 @@ namespace QuateRio.Mobile.Core
 
         private void CreateTimeCtrl(Control.ControlCollection container, FlexControl flexCtrl)
         {
-            MobileTimeCtrl newDateCtrl = new MobileTimeCtrl();
-            ProcessCommonAttributes(newDateCtrl, flexCtrl);
+            MobileTimeCtrl newTimeCtrl = new MobileTimeCtrl();
+            ProcessCommonAttributes(newTimeCtrl, flexCtrl);
 
             string simpleBinding = GetSimpleBinding(flexCtrl);
             if (simpleBinding != null)
@@ -1262,19 +1262,19 @@ namespace QuateRio.Mobile.Core
                 if (prop != null)
                 {
                     System.Windows.Forms.Binding bind = new System.Windows.Forms.Binding("Text", model, simpleBinding, true);
-                    newDateCtrl.DataBindings.Add(bind);
+                    newTimeCtrl.DataBindings.Add(bind);
                     bindings.Add(new MobileBinding(simpleBinding, bind));
                 }
             }
 
             if (IsReadOnly(flexCtrl))
             {
-                newDateCtrl.Enabled = false;
+                newTimeCtrl.Enabled = false;
             }
-            newDateCtrl.Font = new Font("Tahoma", 7, FontStyle.Regular);
+            newTimeCtrl.Font = new Font("Tahoma", 7, FontStyle.Regular);
             if (wantCarryOvers)
-                CreateCarryOverCtrl(container, newDateCtrl, simpleBinding);
-            container.Add(newDateCtrl);
+                CreateCarryOverCtrl(container, newTimeCtrl, simpleBinding);
+            container.Add(newTimeCtrl);
         }
 
         /// <summary>
