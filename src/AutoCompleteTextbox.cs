@@ -154,7 +154,7 @@ namespace QuateRio.Mobile.Core
 		public void Attach(ImageButton buddy)
 		{
 			this.buddy = buddy;
-			imageService = (IImageService)MobileApp.GetServiceMgr().GetService<IImageService>();
+			imageService = MobileApp.GetServiceMgr().GetService<IImageService>();
 			SetBuddyFound(false);
 			filterSelectedHandler = new FilterSelected(this.FilterSelected);
 			filterCancelledHandler = new FilterCancelled(this.FilterCancelled);
@@ -165,7 +165,7 @@ namespace QuateRio.Mobile.Core
         {
             this.buddy = buddy;
             this.lookupType = lookupType;
-            imageService = (IImageService)MobileApp.GetServiceMgr().GetService<IImageService>();
+            imageService = MobileApp.GetServiceMgr().GetService<IImageService>();
             SetBuddyFound(false);
             filterSelectedHandler = new FilterSelected(this.FilterSelected);
             filterCancelledHandler = new FilterCancelled(this.FilterCancelled);
