@@ -61,7 +61,7 @@ namespace QuateRio.Mobile.Core
 		}
 		void StartTimer()
 		{
-			timer.Enabled = true;;
+			timer.Enabled = true;
 		}
 		void StopTimer()
 		{
@@ -181,7 +181,7 @@ namespace QuateRio.Mobile.Core
             if (string.IsNullOrEmpty(lookupType))
                 return;
 
-            string cname = string.Empty; ;
+            string cname = string.Empty;
 
             // Handlers are added on each click and removed only by FilterSelected or
             // FilterCancelled, so the search screen must raise one of them to avoid stacking.

@@ -14,7 +14,7 @@ namespace QuateRio.Mobile
         public SatelliteControl()
         {
             // Fixed 18x18 size; the two images sit at the left and right edges.
-            Size = new System.Drawing.Size(18, 18); ;
+            Size = new System.Drawing.Size(18, 18);
         }
 
         public Image SatelliteImage
