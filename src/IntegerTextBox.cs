@@ -22,13 +22,13 @@ namespace QuateRio.Mobile.Core
         {
             base.OnKeyPress(e);
             NumberFormatInfo nfi = CultureInfo.CurrentCulture.NumberFormat;
-            string s = nfi.NegativeSign;
-            string val = e.KeyChar.ToString();
+            string negativeSign = nfi.NegativeSign;
+            string keyInput = e.KeyChar.ToString();
 
             if (char.IsDigit(e.KeyChar)) return;
             // Only the culture's negative sign is allowed besides digits; its position is not
             // checked here, so "1-2" is caught by Validating.
-            if (val.Equals(s)) return;
+            if (keyInput.Equals(negativeSign)) return;
             // Character 8 is backspace, so editing still works.
             if (e.KeyChar == 8) return;
             e.Handled = true;
