@@ -483,7 +483,7 @@ namespace QuateRio.Mobile.Core {
             this.filterDateCtrl5.Size = new System.Drawing.Size(70, 19);
             this.filterDateCtrl5.TabIndex = 47;
             this.filterDateCtrl5.Visible = false;
-            this.filterDateCtrl5.TextChanged2 += new System.EventHandler(this.OnFilterValueChanged);
+            this.filterDateCtrl5.DateTextChanged += new System.EventHandler(this.OnFilterValueChanged);
             // 
             // filterDoubleTextbox5
             // 
@@ -559,7 +559,7 @@ namespace QuateRio.Mobile.Core {
             this.filterDateCtrl4.Size = new System.Drawing.Size(70, 19);
             this.filterDateCtrl4.TabIndex = 37;
             this.filterDateCtrl4.Visible = false;
-            this.filterDateCtrl4.TextChanged2 += new System.EventHandler(this.OnFilterValueChanged);
+            this.filterDateCtrl4.DateTextChanged += new System.EventHandler(this.OnFilterValueChanged);
             // 
             // filterDoubleTextbox4
             // 
@@ -635,7 +635,7 @@ namespace QuateRio.Mobile.Core {
             this.filterDateCtrl3.Size = new System.Drawing.Size(70, 19);
             this.filterDateCtrl3.TabIndex = 27;
             this.filterDateCtrl3.Visible = false;
-            this.filterDateCtrl3.TextChanged2 += new System.EventHandler(this.OnFilterValueChanged);
+            this.filterDateCtrl3.DateTextChanged += new System.EventHandler(this.OnFilterValueChanged);
             // 
             // filterDoubleTextbox3
             // 
@@ -711,7 +711,7 @@ namespace QuateRio.Mobile.Core {
             this.filterDateCtrl2.Size = new System.Drawing.Size(70, 19);
             this.filterDateCtrl2.TabIndex = 17;
             this.filterDateCtrl2.Visible = false;
-            this.filterDateCtrl2.TextChanged2 += new System.EventHandler(this.OnFilterValueChanged);
+            this.filterDateCtrl2.DateTextChanged += new System.EventHandler(this.OnFilterValueChanged);
             // 
             // filterDoubleTextbox2
             // 
@@ -787,7 +787,7 @@ namespace QuateRio.Mobile.Core {
             this.filterDateCtrl1.Size = new System.Drawing.Size(70, 19);
             this.filterDateCtrl1.TabIndex = 7;
             this.filterDateCtrl1.Visible = false;
-            this.filterDateCtrl1.TextChanged2 += new System.EventHandler(this.OnFilterValueChanged);
+            this.filterDateCtrl1.DateTextChanged += new System.EventHandler(this.OnFilterValueChanged);
             // 
             // filterDoubleTextbox1
             // 

@@ -17,7 +17,7 @@ namespace QuateRio.Mobile.Core
 		private EventHandler DateHandler;
 		private DateTimeMode mode;
 
-        public event EventHandler TextChanged2;
+        public event EventHandler DateTextChanged;
 
         /// <summary>Clean up any resources being used.</summary>
 		protected override void Dispose(bool disposing)
@@ -197,9 +197,9 @@ namespace QuateRio.Mobile.Core
 				{
 					this.DataBindings[0].WriteValue();
 				}
-                if (TextChanged2 != null)
+                if (DateTextChanged != null)
                 {
-                    TextChanged2(this, null);
+                    DateTextChanged(this, null);
                 }
 			}
 		}
