@@ -61,7 +61,7 @@ namespace QuateRio.Mobile.Core
 		}
 		void StartTimer()
 		{
-			timer.Enabled = true;;
+			timer.Enabled = true;
 		}
 		void StopTimer()
 		{
@@ -154,7 +154,7 @@ namespace QuateRio.Mobile.Core
 		public void Attach(ImageButton buddy)
 		{
 			this.buddy = buddy;
-			imageService = (IImageService)MobileApp.GetServiceMgr().GetService<IImageService>();
+			imageService = MobileApp.GetServiceMgr().GetService<IImageService>();
 			SetBuddyFound(false);
 			filterSelectedHandler = new FilterSelected(this.FilterSelected);
 			filterCancelledHandler = new FilterCancelled(this.FilterCancelled);
@@ -165,7 +165,7 @@ namespace QuateRio.Mobile.Core
         {
             this.buddy = buddy;
             this.lookupType = lookupType;
-            imageService = (IImageService)MobileApp.GetServiceMgr().GetService<IImageService>();
+            imageService = MobileApp.GetServiceMgr().GetService<IImageService>();
             SetBuddyFound(false);
             filterSelectedHandler = new FilterSelected(this.FilterSelected);
             filterCancelledHandler = new FilterCancelled(this.FilterCancelled);
@@ -181,7 +181,7 @@ namespace QuateRio.Mobile.Core
             if (string.IsNullOrEmpty(lookupType))
                 return;
 
-            string cname = string.Empty; ;
+            string cname = string.Empty;
 
             // Handlers are added on each click and removed only by FilterSelected or
             // FilterCancelled, so the search screen must raise one of them to avoid stacking.

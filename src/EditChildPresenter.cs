@@ -643,25 +643,22 @@ namespace QuateRio.Mobile.Core
 
 		private void CaptureGPSBtnPressed()
 		{
-			double longitude = 0;
 			double latitude = 0;
+			double longitude = 0;
 			string hDOP = "";
 			string pDOP = "";
+			string correctionType = "";
 			string accuracy = "";
 			string gpsDate = "";
-			string positionType = "";
 			string receiverType = "";
 
-			if(this.serviceMgr.GetService<IGPSService>().GetPosition(ref longitude, ref latitude, 
-					ref hDOP, ref pDOP, ref accuracy, ref gpsDate,
-					ref positionType, ref receiverType) == true)
+			if(this.serviceMgr.GetService<IGPSService>().GetPosition(ref latitude, ref longitude, 
+					ref hDOP, ref pDOP, ref correctionType, ref accuracy,
+					ref gpsDate, ref receiverType) == true)
 			{
-				this.serviceMgr.GetService<ICoordinateTransformService>().Transform(ref latitude, ref longitude);
+				this.serviceMgr.GetService<ICoordinateTransformService>().Transform(ref longitude, ref latitude);
 
-				// GetPosition fills its outputs in its own order (latitude, longitude, ..., correctionType,
-				// accuracy, gpsDate), so the locals named latitude, longitude, gpsDate, positionType and
-				// accuracy hold the longitude (x), latitude (y), accuracy, GPS date and correction type.
-				HandleCapture(latitude, longitude, gpsDate, positionType, accuracy, receiverType, hDOP, pDOP); 
+				HandleCapture(longitude, latitude, accuracy, gpsDate, correctionType, receiverType, hDOP, pDOP); 
 			}
 			else
 			{
@@ -768,11 +765,11 @@ namespace QuateRio.Mobile.Core
 						reflector.DoesPropertyExist(model, "ParentOid"))
 					{
 						// Get the needed values out:
-						string eiupmentId = (string)reflector.GetProperty(model, "EquipmentID");
+						string equipmentId = (string)reflector.GetProperty(model, "EquipmentID");
 						string equipmentType = (string)reflector.GetProperty(model, "EquipmentType");
 						int signalGroupOid = (int)reflector.GetProperty(model, "ParentOid");
 
-						if(!DatabaseUtilities.IsEquipInSignalGroup(eiupmentId, equipmentType, signalGroupOid))
+						if(!DatabaseUtilities.IsEquipInSignalGroup(equipmentId, equipmentType, signalGroupOid))
 						{						
 							serviceMgr.GetService<IMessageService>().DisplayMessage("Equipment ID is not part of specified Signal Group", MessageType.Warning);
 							return false;
