@@ -23,10 +23,10 @@ namespace QuateRio.Mobile.Core
 			Cursor.Current = Cursors.WaitCursor;
 
 			string className = "";
-			string endspace = "";
+			string namespaceName = "";
 
 			base.GetUriString("classname", ref className);
-			base.GetUriString("namespace", ref endspace);
+			base.GetUriString("namespace", ref namespaceName);
 
 			this.view = view;
 			this.serviceMgr = serviceMgr;
@@ -48,7 +48,7 @@ namespace QuateRio.Mobile.Core
 			this.view.CancelBtnPressed +=new ButtonClickedEventHandler(CancelBtnPressed);
 			
 			listPresenter = new BindableListviewPresenter(view.GetGrid());
-			listPresenter.Attach(className, endspace);
+			listPresenter.Attach(className, namespaceName);
 
 			// The list is filtered from the start whenever the uri carries a filter value.
 			base.GetUriString("filter", ref  this.filter);
