@@ -37,7 +37,7 @@ namespace QuateRio.Mobile.Core
             string sql = "";
             // The object id column is named after the class, for example "_" + "Assets" + "OID"
             // gives "_AssetsOID".
-            string oidosid = "_" + className + "OID";
+            string oidColumn = "_" + className + "OID";
             string tablename = "_" + className;
             // The Worksheets table keys its display id as _WorksheetID; every other table uses
             // _ID.
@@ -48,10 +48,10 @@ namespace QuateRio.Mobile.Core
             {
                 // The fallback table uses the _cg prefix and a lower-case "Oid" column suffix.
                 tablename = "_cg" + className;
-                oidosid = "_cg" + className + "Oid";
+                oidColumn = "_cg" + className + "Oid";
             }
 
-            sql = string.Format("SELECT {0}, {1} FROM {2}", oidosid, idColumnToReturn, tablename);
+            sql = string.Format("SELECT {0}, {1} FROM {2}", oidColumn, idColumnToReturn, tablename);
 
             using (SqlCeCommand command = new SqlCeCommand(sql, conn))
             {
