@@ -14,7 +14,7 @@ namespace QuateRio.Mobile.Core
 {
     public class VersaSearchInfoList : ReadOnlyListBase<VersaSearchInfoList, VersaSearchInfo>
     {
-        private SortedBindingList<VersaSearchInfo> sortedEvents;
+        private SortedBindingList<VersaSearchInfo> sortedInfos;
 
         private VersaSearchInfoList() { }
 
@@ -66,7 +66,7 @@ namespace QuateRio.Mobile.Core
                     }
                     IsReadOnly = true;
 
-                    // This also sets sortedEvents. GetInfo, GetIndex and GetCount all read that
+                    // This also sets sortedInfos. GetInfo, GetIndex and GetCount all read that
                     // field, so they depend on this call.
                     GetSortedList(GetSortExpression(GetDefaultColumnToSort()), ListSortDirection.Ascending);
                 }
@@ -131,11 +131,11 @@ namespace QuateRio.Mobile.Core
         /// <param name="sortedDirection">A ListSortDirection representing the sort direction.</param>
         public SortedBindingList<VersaSearchInfo> GetSortedList(string sortedColumn, ListSortDirection sortedDirection)
         {
-            // Each call replaces sortedEvents, so indexes from GetInfo and GetIndex always refer
+            // Each call replaces sortedInfos, so indexes from GetInfo and GetIndex always refer
             // to the most recently requested order.
-            sortedEvents = new SortedBindingList<VersaSearchInfo>(this);
-            sortedEvents.ApplySort(sortedColumn, sortedDirection);
-            return sortedEvents;
+            sortedInfos = new SortedBindingList<VersaSearchInfo>(this);
+            sortedInfos.ApplySort(sortedColumn, sortedDirection);
+            return sortedInfos;
         }
 
         /// <summary>
@@ -148,10 +148,10 @@ namespace QuateRio.Mobile.Core
             if (index < 0)
                 throw new ArgumentException("Error - invalid index");
 
-            if (index >= sortedEvents.Count)
-                throw new MobileException(String.Format("Error trying to get index {0} from VersaSearchInfoList which has a size of {1}", index, sortedEvents.Count));
+            if (index >= sortedInfos.Count)
+                throw new MobileException(String.Format("Error trying to get index {0} from VersaSearchInfoList which has a size of {1}", index, sortedInfos.Count));
 
-            return sortedEvents[index];
+            return sortedInfos[index];
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace QuateRio.Mobile.Core
         public int GetIndex(int oid)
         {
             int ix = 0;
-            foreach (VersaSearchInfo info in sortedEvents)
+            foreach (VersaSearchInfo info in sortedInfos)
             {
                 if (info.Oid == oid)
                     return ix;
@@ -172,7 +172,7 @@ namespace QuateRio.Mobile.Core
 
         public int GetCount()
         {
-            return sortedEvents.Count;
+            return sortedInfos.Count;
         }
     }
 }
