@@ -81,15 +81,14 @@ namespace QuateRio.Mobile.Core
         {
             // There is a single "ID" column, 216 pixels wide, matching the single entry in
             // GetColumnBindings.
-            ColumnHeader[] array = new ColumnHeader[1];
+            ColumnHeader[] colHeaders = new ColumnHeader[1];
             for (int i = 0; i < 1; i++)
             {
-                array[i] = new ColumnHeader();
+                colHeaders[i] = new ColumnHeader();
             }
-            array[0].Text = "ID";
-            const int width = 216;
-            array[0].Width = width;
-            return array;
+            colHeaders[0].Text = "ID";
+            colHeaders[0].Width = 216;
+            return colHeaders;
         }
 
         public static int GetDefaultColumnToSort()
