@@ -87,7 +87,7 @@ namespace QuateRio.Mobile.Core
             SqlCeCommand cmd = new SqlCeCommand(sql, cn);
             try
             {
-                SafeDataReader dr = new SafeDataReader( ( IDataReader ) cmd.ExecuteReader() );
+                SafeDataReader dr = new SafeDataReader( cmd.ExecuteReader() );
                 try
                 {
                     // The list is unlocked only while rows are added, then locked again.

@@ -52,7 +52,7 @@ namespace QuateRio.Mobile.Core
 
             using (SqlCeCommand cmd = new SqlCeCommand(sql, DbaseConnManager.GetConnection()))
             {
-                using (SafeDataReader dr = new SafeDataReader((IDataReader)cmd.ExecuteReader()))
+                using (SafeDataReader dr = new SafeDataReader(cmd.ExecuteReader()))
                 {
                     IsReadOnly = false;
                     while (dr.Read())
