@@ -218,7 +218,7 @@ namespace QuateRio.Mobile.Core {
             filterValueCtrls.Add(null);
 
             // events
-            this.Resize += new EventHandler(HomeScrn_Resize);
+            this.Resize += new EventHandler(FindView_Resize);
             backgroundImage.Paint += new PaintEventHandler(ScrnPaint);
             backgroundImage.MouseDown += new MouseEventHandler(OnMouseDown);
             viewBtn.Click += new EventHandler(ViewBtnClick);
@@ -288,7 +288,7 @@ namespace QuateRio.Mobile.Core {
         #endregion
 
         #region private methods
-        private void HomeScrn_Resize(object sender, EventArgs e)
+        private void FindView_Resize(object sender, EventArgs e)
         {
             LoadImages();
             backgroundImage.Invalidate();
