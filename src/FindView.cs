@@ -585,7 +585,7 @@ namespace QuateRio.Mobile.Core {
 
             if (filterAutoTextboxes[index].Visible)
             {
-                CheckBoxFieldValueAutoTextbox(friendlyName, filterAutoTextboxes[index]);
+                CheckFieldValueAutoTextbox(friendlyName, filterAutoTextboxes[index]);
             }
         }
 
@@ -610,7 +610,7 @@ namespace QuateRio.Mobile.Core {
             }
         }
 
-        private void CheckBoxFieldValueAutoTextbox(string friendlyName, AutoCompleteTextbox textBox)
+        private void CheckFieldValueAutoTextbox(string friendlyName, AutoCompleteTextbox textBox)
         {
             string lookupName = fieldList.GetLookupByFriendlyName(friendlyName);
             if(string.IsNullOrEmpty(lookupName))
