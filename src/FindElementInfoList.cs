@@ -185,7 +185,7 @@ namespace QuateRio.Mobile.Core
                 {
 
                     string columnName = fields.GetColumnByFriendlyName(elem.FriendlyFieldName);
-                    FindFieldType columnType = fields.GetFieldTypeByFriendlyName(elem.FriendlyFieldName);
+                    FindFieldType fieldType = fields.GetFieldTypeByFriendlyName(elem.FriendlyFieldName);
 
                     // A friendly name that does not resolve to a column drops the row silently.
                     if (!string.IsNullOrEmpty(columnName))
@@ -196,7 +196,7 @@ namespace QuateRio.Mobile.Core
                         GetOperatorAndFilterValue(elem.Oper, elem.FilterValue, ref filterOp, ref filterValue);
 
                         //boolean types need to be converted to 1 or 0 for SQL compatiblity
-                        if (columnType == FindFieldType.Boolean)
+                        if (fieldType == FindFieldType.Boolean)
                         {
                             // Only the exact string "Yes" becomes 1; every other value, including
                             // "yes", becomes 0.
@@ -211,8 +211,8 @@ namespace QuateRio.Mobile.Core
                         }
                         
                         filterElements.Add(new
-                            FilterElement(GetColumnName(columnName, columnType, elem.Oper),
-                                        GetColumnTypeFromFindElementType(columnType),
+                            FilterElement(GetColumnName(columnName, fieldType, elem.Oper),
+                                        GetColumnTypeFromFindElementType(fieldType),
                                         filterOp,
                                         filterValue));
                     }
