@@ -94,7 +94,7 @@ namespace QuateRio.Mobile.Core
             }
         }
 
-        private ColumnType GetColumnTypeFromFindElementType(FindFieldType fieldType)
+        private ColumnType GetColumnTypeFromFindFieldType(FindFieldType fieldType)
         {
             switch (fieldType)
             {
@@ -212,7 +212,7 @@ namespace QuateRio.Mobile.Core
                         
                         filterElements.Add(new
                             FilterElement(GetColumnName(columnName, fieldType, elem.Oper),
-                                        GetColumnTypeFromFindElementType(fieldType),
+                                        GetColumnTypeFromFindFieldType(fieldType),
                                         filterOp,
                                         filterValue));
                     }
