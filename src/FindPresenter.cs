@@ -123,8 +123,8 @@ namespace QuateRio.Mobile.Core
       {
         object[] parms = new object[1];
         parms[0] = filterRows.BuildWhereStatement(tableName, fieldList, filterRows.Operand);
-        IList recordset = (IList)reflector.InvokeStaticMethod(pagename + "InfoList", "GetList", parms);
-        int oid = (int)reflector.GetProperty(recordset[0], "Oid");
+        IList infoList = (IList)reflector.InvokeStaticMethod(pagename + "InfoList", "GetList", parms);
+        int oid = (int)reflector.GetProperty(infoList[0], "Oid");
         if (reflector.Exists(pagename, oid))
         {
           serviceMgr.GetService<INavigationService>().ShowScreen("Mobile/Child/Edit?childname=" + 
