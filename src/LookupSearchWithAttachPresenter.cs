@@ -71,8 +71,7 @@ namespace QuateRio.Mobile.Core
         private void AttachmentChanged(string attachment)
         {
             // The attachment path is rewritten by UpdateMUTCDPath before being shown.
-            string presenterAttachFilename = StringUtils.UpdateMUTCDPath( attachment );
-            view.SetAttachmentImage(presenterAttachFilename);
+            view.SetAttachmentImage(StringUtils.UpdateMUTCDPath( attachment ));
         }
 
         private void FilterEditChanged( string filter )
