@@ -6,40 +6,40 @@ namespace QuateRio.Mobile.Core
 	{
 		//filtering methods used in the unique values lists
 
-		public static bool StartsWith(object obj1, object obj2)
+		public static bool StartsWith(object item, object filter)
 		{
-			if (obj2 == null)
+			if (filter == null)
 			{
 				//show everything if we don't have a starting point
 				return true;
 			}
 			// A filter value that is not a string throws here, because this cast is outside the
 			// try block.
-			string val2 = (string)obj2;
-			val2 = val2.ToLower();
-			if (string.IsNullOrEmpty(val2))
+			string filterText = (string)filter;
+			filterText = filterText.ToLower();
+			if (string.IsNullOrEmpty(filterText))
 			{
 				//show everything if the user hit the key but then 
 				//erased all the characters
 				return true;
 			}
-			string val1;
+			string itemText;
 			try
 			{
-				val1 = (string)obj1;
+				itemText = (string)item;
 			}
 			catch
 			{
 				//comparing to null, blank spaces, or other non-strings - show anyway
 				return true;
 			}
-			if (val1 == null)
+			if (itemText == null)
 			{
 				return true;
 			}
 			//try regardless of case
-			val1 = val1.ToLower();
-			if (val1.StartsWith(val2))
+			itemText = itemText.ToLower();
+			if (itemText.StartsWith(filterText))
 			{
 				return true;
 			}
