@@ -218,7 +218,7 @@ namespace QuateRio.Mobile.Core {
             filterValueCtrls.Add(null);
 
             // events
-            this.Resize += new EventHandler(HomeScrn_Resize);
+            this.Resize += new EventHandler(FindView_Resize);
             backgroundImage.Paint += new PaintEventHandler(ScrnPaint);
             backgroundImage.MouseDown += new MouseEventHandler(OnMouseDown);
             viewBtn.Click += new EventHandler(ViewBtnClick);
@@ -288,7 +288,7 @@ namespace QuateRio.Mobile.Core {
         #endregion
 
         #region private methods
-        private void HomeScrn_Resize(object sender, EventArgs e)
+        private void FindView_Resize(object sender, EventArgs e)
         {
             LoadImages();
             backgroundImage.Invalidate();
@@ -585,7 +585,7 @@ namespace QuateRio.Mobile.Core {
 
             if (filterAutoTextboxes[index].Visible)
             {
-                CheckBoxFieldValueAutoTextbox(friendlyName, filterAutoTextboxes[index]);
+                CheckFieldValueAutoTextbox(friendlyName, filterAutoTextboxes[index]);
             }
         }
 
@@ -610,7 +610,7 @@ namespace QuateRio.Mobile.Core {
             }
         }
 
-        private void CheckBoxFieldValueAutoTextbox(string friendlyName, AutoCompleteTextbox textBox)
+        private void CheckFieldValueAutoTextbox(string friendlyName, AutoCompleteTextbox textBox)
         {
             string lookupName = fieldList.GetLookupByFriendlyName(friendlyName);
             if(string.IsNullOrEmpty(lookupName))

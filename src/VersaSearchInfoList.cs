@@ -14,7 +14,7 @@ namespace QuateRio.Mobile.Core
 {
     public class VersaSearchInfoList : ReadOnlyListBase<VersaSearchInfoList, VersaSearchInfo>
     {
-        private SortedBindingList<VersaSearchInfo> sortedEvents;
+        private SortedBindingList<VersaSearchInfo> sortedInfos;
 
         private VersaSearchInfoList() { }
 
@@ -37,7 +37,7 @@ namespace QuateRio.Mobile.Core
             string sql = "";
             // The object id column is named after the class, for example "_" + "Assets" + "OID"
             // gives "_AssetsOID".
-            string oidosid = "_" + className + "OID";
+            string oidColumn = "_" + className + "OID";
             string tablename = "_" + className;
             // The Worksheets table keys its display id as _WorksheetID; every other table uses
             // _ID.
@@ -48,10 +48,10 @@ namespace QuateRio.Mobile.Core
             {
                 // The fallback table uses the _cg prefix and a lower-case "Oid" column suffix.
                 tablename = "_cg" + className;
-                oidosid = "_cg" + className + "Oid";
+                oidColumn = "_cg" + className + "Oid";
             }
 
-            sql = string.Format("SELECT {0}, {1} FROM {2}", oidosid, idColumnToReturn, tablename);
+            sql = string.Format("SELECT {0}, {1} FROM {2}", oidColumn, idColumnToReturn, tablename);
 
             using (SqlCeCommand command = new SqlCeCommand(sql, conn))
             {
@@ -66,7 +66,7 @@ namespace QuateRio.Mobile.Core
                     }
                     IsReadOnly = true;
 
-                    // This also sets sortedEvents. GetInfo, GetIndex and GetCount all read that
+                    // This also sets sortedInfos. GetInfo, GetIndex and GetCount all read that
                     // field, so they depend on this call.
                     GetSortedList(GetSortExpression(GetDefaultColumnToSort()), ListSortDirection.Ascending);
                 }
@@ -81,15 +81,14 @@ namespace QuateRio.Mobile.Core
         {
             // There is a single "ID" column, 216 pixels wide, matching the single entry in
             // GetColumnBindings.
-            ColumnHeader[] array = new ColumnHeader[1];
+            ColumnHeader[] colHeaders = new ColumnHeader[1];
             for (int i = 0; i < 1; i++)
             {
-                array[i] = new ColumnHeader();
+                colHeaders[i] = new ColumnHeader();
             }
-            array[0].Text = "ID";
-            const int width = 216;
-            array[0].Width = width;
-            return array;
+            colHeaders[0].Text = "ID";
+            colHeaders[0].Width = 216;
+            return colHeaders;
         }
 
         public static int GetDefaultColumnToSort()
@@ -131,11 +130,11 @@ namespace QuateRio.Mobile.Core
         /// <param name="sortedDirection">A ListSortDirection representing the sort direction.</param>
         public SortedBindingList<VersaSearchInfo> GetSortedList(string sortedColumn, ListSortDirection sortedDirection)
         {
-            // Each call replaces sortedEvents, so indexes from GetInfo and GetIndex always refer
+            // Each call replaces sortedInfos, so indexes from GetInfo and GetIndex always refer
             // to the most recently requested order.
-            sortedEvents = new SortedBindingList<VersaSearchInfo>(this);
-            sortedEvents.ApplySort(sortedColumn, sortedDirection);
-            return sortedEvents;
+            sortedInfos = new SortedBindingList<VersaSearchInfo>(this);
+            sortedInfos.ApplySort(sortedColumn, sortedDirection);
+            return sortedInfos;
         }
 
         /// <summary>
@@ -148,10 +147,10 @@ namespace QuateRio.Mobile.Core
             if (index < 0)
                 throw new ArgumentException("Error - invalid index");
 
-            if (index >= sortedEvents.Count)
-                throw new MobileException(String.Format("Error trying to get index {0} from VersaSearchInfoList which has a size of {1}", index, sortedEvents.Count));
+            if (index >= sortedInfos.Count)
+                throw new MobileException(String.Format("Error trying to get index {0} from VersaSearchInfoList which has a size of {1}", index, sortedInfos.Count));
 
-            return sortedEvents[index];
+            return sortedInfos[index];
         }
 
         /// <summary>
@@ -161,7 +160,7 @@ namespace QuateRio.Mobile.Core
         public int GetIndex(int oid)
         {
             int ix = 0;
-            foreach (VersaSearchInfo info in sortedEvents)
+            foreach (VersaSearchInfo info in sortedInfos)
             {
                 if (info.Oid == oid)
                     return ix;
@@ -172,7 +171,7 @@ namespace QuateRio.Mobile.Core
 
         public int GetCount()
         {
-            return sortedEvents.Count;
+            return sortedInfos.Count;
         }
     }
 }
